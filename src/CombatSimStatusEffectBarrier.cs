@@ -1,0 +1,20 @@
+using UnityEngine;
+
+public class CombatSimStatusEffectBarrier : CombatSimStatusEffect
+{
+	public CombatSimStatusEffectBarrier()
+	{
+	
+	}
+
+	/// <summary>
+	/// Barrier ends at the start of the owner's own turn.
+	/// </summary>
+	public override void HandleEffect(CombatSimCard actor, int phase, bool isCurrentTurn)
+	{
+		if(phase == CombatSim.ACTION_TURN_INIT && isCurrentTurn)
+		{
+			actor.ClearEffect("barrier");
+		}
+	}
+}

@@ -1,0 +1,35 @@
+using UnityEngine;
+
+/// <summary>
+/// Like pierce but also applies shrapnel damage on finish.
+/// </summary>
+public class CombatSkillShrapnel : CombatSkill 
+{
+	public CombatSkillShrapnel(CombatPlayer controller, string skillID)
+		: base(controller, skillID)
+	{
+	}
+	
+	protected override void PlayTargetAnimation(CombatEntity target)
+	{
+		if(target == null)
+		{
+			Debug.LogError("skill attack target animation, target not found");
+			return;
+		}
+		
+		CombatEffect effect1 = new CombatEffect {
+			SkillID = _skillID,
+			Amount = 0,
+			EffectName = "concussive_target",
+			Duration = 1f,
+			LoopForever = false,
+			PlayImmediate = false
+		};
+		
+		target.doEffect(effect1);
+		
+		target.takeDamage(action.Value, "shrapnel");
+		Managers.Audio.PlaySound ("Strike");
+	}
+}

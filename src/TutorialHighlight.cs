@@ -1,0 +1,11 @@
+using UnityEngine;
+
+[AddComponentMenu("Tyrant/Tutorial/Tutorial Highlight")]
+public class TutorialHighlight : MonoBehaviour
+{
+	// Use this for initialization
+	void Start ()
+	{
+		
+	}
+}

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System;
 using DorvaDex;
 using DorvaDex.Data;
-using Synapse.Utils;
 using Tyrant.Data;
 
 /// <summary>

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using DorvaDex.Data;
 using UnityEngine;
 
-using P31.Threading;
 
 [AddComponentMenu("Tyrant/Managers/Achievement Manager")]
 public class AchievementManager : GameManager

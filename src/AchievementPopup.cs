@@ -28,7 +28,7 @@ public class AchievementPopup : Popup
     private StoreGridBox storeBox;
 
     private ServiceAchievementData data;
-    private List<SynCore.Data.DataObject> dataList;
+    private List<DorvaDex.Data.DataObject> dataList;
 
     public UnitInfoPopup unitInfoPopup;
 
@@ -96,7 +96,7 @@ public class AchievementPopup : Popup
     {
         // Seconds remaining: for example endTime 5000 at game time 4400 gives 600, shown as a
         // digital clock.
-        TimeLeftLabel.text = "" + FormatUtils.TimeDigital(data.endTime - SynCore.AbstractManagers.GameTime.seconds);
+        TimeLeftLabel.text = "" + FormatUtils.TimeDigital(data.endTime - DorvaDex.AbstractManagers.GameTime.seconds);
     }
     public void LoadAchievement(ServiceAchievementData data)
     {

@@ -48,7 +48,7 @@ public class AchievementTooltip : MonoBehaviour
     }
     public void open()
     {
-        List<SynCore.Data.DataObject> achievements = Managers.Achievement.getAchievements();
+        List<DorvaDex.Data.DataObject> achievements = Managers.Achievement.getAchievements();
 
         // With no objectives the tooltip hides itself.
         if(achievements.Count <= 0  )

@@ -1,8 +1,6 @@
 using System.Collections;
-using Synapse.Utils;
 using DorvaDex.Data;
 using UnityEngine;
-using P31.Threading;
 
 [AddComponentMenu("Tyrant/Managers/App Manager")]
 public class AppManager : GameManager

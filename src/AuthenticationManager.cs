@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Tyrant.Headquarters;
 
 
 [AddComponentMenu("Tyrant/Managers/Authentication Manager")]

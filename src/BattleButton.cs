@@ -1,6 +1,6 @@
 using System;
 using System.Collections;
-using DorvaDex.AbstractManagers;
+using static DorvaDex.AbstractManagers;
 using UnityEngine;
 
 /// <summary>

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 
 using UnityEngine;
 
-using DorvaDex.AbstractManagers;
+using static DorvaDex.AbstractManagers;
 
 /// <summary>
 /// Runtime view of one battle of any kind, built from the matching service payload; fields a

@@ -1,9 +1,7 @@
 using System.Collections.Generic;
-using LitJson;
 using DorvaDex.Data;
 using Json = DorvaDex.Data.StreamExtensions;
 using UnityEngine;
-using Tyrant.Logging;
 using Tyrant.Utils;
 
 /// <summary>

@@ -5,7 +5,7 @@ public class BounceOut : MonoBehaviour {
 	/// <summary>
 	/// Shrinks to half size with a bounce, then deactivates through the hide callback.
 	/// </summary>
-	public void bounceOut(float time) {
+	public void bounceOut(float time = 0.5f) {
 		
 		// iTween cannot run on an inactive object, so the call is skipped.
 		if(!gameObject.activeSelf) return;

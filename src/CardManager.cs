@@ -1,11 +1,9 @@
 using System.Collections.Generic;
 using System.Linq;
-using SynCore.Data;
+using DorvaDex.Data;
 using UnityEngine;
 using Tyrant.Data;
-using Tyrant.Modal.Popup;
 using System;
-using Tyrant.Headquarters;
 
 [AddComponentMenu("Tyrant/Managers/Card Manager")]
 public class CardManager : GameManager {
@@ -35,7 +33,7 @@ public class CardManager : GameManager {
 	private List<ServiceTraitData> _TraitTypes = new List<ServiceTraitData>();
 
   public override void Startup() {
-    StartCoroutine(LoadData(SynCore.AbstractManagers.Data.GetData("cardsdata"), OnDataLoaded));
+    StartCoroutine(LoadData(DorvaDex.AbstractManagers.Data.GetData("cardsdata"), OnDataLoaded));
   }
 
   public override void Shutdown() {
@@ -66,7 +64,7 @@ public class CardManager : GameManager {
 
     // Without split card file keys, cards are parsed from the same cardsdata blob as the other
     // tables.
-    if (SynCore.AbstractManagers.Data.cardFileKeys == null) {
+    if (DorvaDex.AbstractManagers.Data.cardFileKeys == null) {
 
       _CardDS = new StaticDataProvider<Card, CardMapper>(cardData);
       _Cards = _CardDS.SelectAll() ?? new List<Card>();
@@ -75,11 +73,11 @@ public class CardManager : GameManager {
 
       // load cards
       _Cards = new List<Card>();
-      foreach(var cardFileKey in SynCore.AbstractManagers.Data.cardFileKeys) {
+      foreach(var cardFileKey in DorvaDex.AbstractManagers.Data.cardFileKeys) {
 
         // _CardDS ends up holding only the last file's provider, so the FindByID fallback in
         // GetCardByID searches that file alone.
-        _CardDS = new StaticDataProvider<Card, CardMapper>(SynCore.AbstractManagers.Data.GetOptionalData(cardFileKey));
+        _CardDS = new StaticDataProvider<Card, CardMapper>(DorvaDex.AbstractManagers.Data.GetOptionalData(cardFileKey));
 
         List<Card> cards = _CardDS.SelectAll() ?? new List<Card>();
         _Cards.AddRange(cards);
@@ -412,7 +410,7 @@ public class CardManager : GameManager {
   public bool isUpgrading() {
 
     // Needs a positive slot index and an end time still in the future.
-    bool upgrading = getUpgradingIndex() > 0 && getUpgradeEndTime() - SynCore.AbstractManagers.GameTime.seconds > 0L;
+    bool upgrading = getUpgradingIndex() > 0 && getUpgradeEndTime() - DorvaDex.AbstractManagers.GameTime.seconds > 0L;
     
     if (wasUpgrading && !upgrading) {
       Managers.Tutorial.SendEvent("upgradeCardFinished", "1");

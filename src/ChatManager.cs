@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using SynCore.Data;
+using DorvaDex.Data;
 
 public class ChatManager : GameManager {
 
@@ -63,10 +63,10 @@ public class ChatManager : GameManager {
 		getRoom(room_id).clear();
 	}
 
-  public override void OnAPIResponse(SynCore.Data.JSONObject response) {
+  public override void OnAPIResponse(DorvaDex.Data.JSONObject response) {
 		if (response.HasField(APIConstants.PARAMETER_KEY_CHAT_ENABLED)) {
 
-      bool chatEnabled = SynCore.Data.JSONUtils.ToJSONInt(response, APIConstants.PARAMETER_KEY_CHAT_ENABLED) > 0;
+      bool chatEnabled = DorvaDex.Data.JSONUtils.ToJSONInt(response, APIConstants.PARAMETER_KEY_CHAT_ENABLED) > 0;
       // Rooms are updated only when the flag changes, which appends or drops the offline notice.
       if (CHAT_ENABLED != chatEnabled) {
 
@@ -79,11 +79,11 @@ public class ChatManager : GameManager {
       }
 		}
     if (response.HasField(APIConstants.PARAMETER_KEY_CHAT_REFRESH_TIME)) {
-      REFRESH_TIME = SynCore.Data.JSONUtils.ToJSONInt(response, APIConstants.PARAMETER_KEY_CHAT_REFRESH_TIME);
+      REFRESH_TIME = DorvaDex.Data.JSONUtils.ToJSONInt(response, APIConstants.PARAMETER_KEY_CHAT_REFRESH_TIME);
     }
 
     if (response.HasField(APIConstants.PARAMETER_KEY_CHAT_MESSAGE)) {
-      SynCore.Data.JSONObject chatRoomMessages = response.GetField(APIConstants.PARAMETER_KEY_CHAT_MESSAGE);
+      DorvaDex.Data.JSONObject chatRoomMessages = response.GetField(APIConstants.PARAMETER_KEY_CHAT_MESSAGE);
       foreach(var chatMessage in chatRoomMessages.list) {
         string room_id = chatMessage.Key;
         List<ServiceChatData> msgs = chatMessage.ToJSONList<ServiceChatData>();
@@ -141,8 +141,8 @@ public class ChatRoom {
 	public bool updateChat(float refreshTime) {
 		updateQueuedMessages();
 
-		if (this.refreshTime > SynCore.AbstractManagers.GameTime.seconds) { return false; }
-		this.refreshTime = SynCore.AbstractManagers.GameTime.seconds + (long)refreshTime;
+		if (this.refreshTime > DorvaDex.AbstractManagers.GameTime.seconds) { return false; }
+		this.refreshTime = DorvaDex.AbstractManagers.GameTime.seconds + (long)refreshTime;
 		return true;
 	}
 
@@ -154,7 +154,7 @@ public class ChatRoom {
 		foreach(ServiceChatData chat in queuedMessages) {
 			// Held back until the local clock passes the message's game time plus the offset, so a
 			// batch plays out at its original pace.
-			if (SynCore.AbstractManagers.GameTime.seconds > chat.gametime + timerOffset) {
+			if (DorvaDex.AbstractManagers.GameTime.seconds > chat.gametime + timerOffset) {
 				messagesToRemove.Add(chat);
 				if (!chat.userID.Equals(Managers.Authentication.UserID)) {
 					chatMessages.Add(chat);
@@ -221,7 +221,7 @@ public class ChatRoom {
 
 			// Offset from the batch's first message, capped at 15 seconds, so old batches still
 			// trickle in instead of arriving all at once.
-			timerOffset = SynCore.AbstractManagers.GameTime.seconds - messages[0].gametime;
+			timerOffset = DorvaDex.AbstractManagers.GameTime.seconds - messages[0].gametime;
 			if (timerOffset > 15) { timerOffset = 15; }
 			queuedMessages.AddRange(messages);
 
@@ -230,7 +230,7 @@ public class ChatRoom {
 
 	public void addPlayerMessage(string text) {
 		ServiceChatData chatData = new ServiceChatData();
-		chatData.gametime = SynCore.AbstractManagers.GameTime.seconds;
+		chatData.gametime = DorvaDex.AbstractManagers.GameTime.seconds;
 		chatData.text = text;
 		// Time 0 leaves latestTimeIndex unchanged, so the next fetch is not moved past this
 		// message.

@@ -57,7 +57,7 @@ public class ChatPanel : MonoBehaviour {
 	}
 	
 	public void onChatInputTapped() {
-		Managers.ScreenMgr.keyboard.openKeyboard(string.Empty, new CallbackUpdateKeyboard(this.onChatMessageUpdated), new CallbackCompleteKeyboard(this.onChatMessageConfirmed), new CallbackKeyboardPosition(this.onKeyboardPositionUpdated), null, 125);
+		Managers.ScreenMgr.keyboard.openKeyboard(string.Empty, new KeyboardUtil.CallbackUpdateKeyboard(this.onChatMessageUpdated), new KeyboardUtil.CallbackCompleteKeyboard(this.onChatMessageConfirmed), new KeyboardUtil.CallbackKeyboardPosition(this.onKeyboardPositionUpdated), null, 125);
 	}
 	
 	public void onChatMessageUpdated(string message, string cursor) {

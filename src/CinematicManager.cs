@@ -1,5 +1,4 @@
 using UnityEngine;
-using Tyrant.Cinematic;
 
 public class CinematicManager : GameManager {
 	

@@ -2,12 +2,8 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using DorvaDex.Data;
-using DorvaDex.Enums;
 using UnityEngine;
 using Tyrant.Utils;
-using Tyrant.Combat;
-using Tyrant.Util;
-using Tyrant.ObjectExtensions;
 
 /// <summary>
 /// Battle screen controller: loads terrain, handles taps on units and command pods, shows target

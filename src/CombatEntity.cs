@@ -519,7 +519,7 @@ public class CombatEntity : Entity {
         root.transform.localScale = new Vector3(10f, 10f, 10f);
 	}
 	
-	public Transform doEffect(CombatEffect effect, bool actor, bool globalParent = false)
+	public Transform doEffect(CombatEffect effect, bool actor = false, bool globalParent = false)
 	{
         // With no effect instance or no root, nothing is shown and null is returned, so callers
         // must allow for a missing transform.

@@ -1,20 +1,17 @@
 using System.Linq;
 using System;
 using UnityEngine.EventSystems;
-using MiniJSON;
 using System.Xml.Serialization;
 using System.Text;
 using System.Security.Cryptography;
 using DorvaDex;
-using DorvaDex.AbstractManagers;
+using static DorvaDex.AbstractManagers;
 using DorvaDex.Data;
-using DorvaDex.Math;
 
 using UnityEngine;
 
 
 using Tyrant;
-using Tyrant.Util;
 
 /// <summary>
 /// Drives battles against the server: each Start method picks the map to load, starts the matching

@@ -11,6 +11,12 @@ public class CombatSim
 	public const int PHASE_ACTION = 5;
 	public const int PHASE_END = 6;
 
+	// Skills and status effects are handed the phase id; these name the phases they trigger on.
+	public const int ACTION_TURN_INIT = PHASE_UPKEEP;
+	public const int ACTION_DRAW_COMBAT_CARD = PHASE_DRAW;
+	public const int ACTION_ON_DRAW = PHASE_PRE_ACTION;
+	public const int ACTION_COMBAT_TURN_END = PHASE_END;
+
 	public const int STARTING_HAND_SIZE = 3;
 
 	private ServiceCombatData combatData;

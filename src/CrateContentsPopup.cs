@@ -1,4 +1,3 @@
-using DataModels;
 using DorvaDex;
 using UnityEngine;
 

@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.Reflection;
 using Tyrant;
 using DorvaDex;
-using DorvaDex.IO;
 using Tyrant.Utils;
 
 /// <summary>

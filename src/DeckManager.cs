@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System;
 using DorvaDex;
-using DorvaDex.AbstractManagers;
+using static DorvaDex.AbstractManagers;
 using DorvaDex.Data;
 using Tyrant.Data;
 

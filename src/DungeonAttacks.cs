@@ -1,5 +1,5 @@
 using System;
-using DorvaDex.AbstractManagers;
+using static DorvaDex.AbstractManagers;
 using UnityEngine;
 
 /// <summary>

@@ -1,4 +1,3 @@
-using MiniJSON;
 using Tyrant;
 using DorvaDex;
 using DorvaDex.Data;

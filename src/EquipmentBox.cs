@@ -1,5 +1,5 @@
 using UnityEngine;
-using SynCore.Data;
+using DorvaDex.Data;
 
 public class EquipmentBox : SwipeElement
 {
@@ -14,7 +14,7 @@ public class EquipmentBox : SwipeElement
     {
     }
 
-    public override void UpdateElement(int index, SynCore.Data.DataObject data)
+    public override void UpdateElement(int index, DorvaDex.Data.DataObject data)
     {
         _index = index;
         _data = data as ServiceEquipmentData;

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using SynCore.Data;
+using DorvaDex.Data;
 
 public class EquipmentGrid : SwipeGrid
 {
@@ -26,7 +26,7 @@ public class EquipmentGrid : SwipeGrid
         this.unit_index = unit_index;
         this.showCommanderEquipment = showCommanderEquipment;
 
-        List<SynCore.Data.DataObject> equipments_list = new List<SynCore.Data.DataObject>();
+        List<DorvaDex.Data.DataObject> equipments_list = new List<DorvaDex.Data.DataObject>();
 
         List<ServiceEquipmentData> equipments = Managers.Equipment.getEquipmentData();
         foreach (var equipment in equipments)

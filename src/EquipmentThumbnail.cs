@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using SynCore.Data;
+using DorvaDex.Data;
 
 public class EquipmentThumbnail : SwipeElement
 {
@@ -54,7 +54,7 @@ public class EquipmentThumbnail : SwipeElement
     /// <summary>
     /// Thumbnail of one equipment item: image, rarity frame, bonuses, owned count and skill icons.
     /// </summary>
-    public override void UpdateElement(int index, SynCore.Data.DataObject data)
+    public override void UpdateElement(int index, DorvaDex.Data.DataObject data)
     {
         base.UpdateElement(index, data);
         Load(data as ServiceEquipmentData);

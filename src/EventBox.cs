@@ -1,9 +1,7 @@
 using UnityEngine;
-using SynCore.Data;
+using DorvaDex.Data;
 
-using ExitGames.Client.Photon;
-using Tyrant.Util;
-using SynCore;
+using DorvaDex;
 
 public class EventBox : SwipeElement
 {
@@ -15,7 +13,7 @@ public class EventBox : SwipeElement
 
     private ServiceEventData eventData;
 
-    public override void UpdateElement(int index, SynCore.Data.DataObject data)
+    public override void UpdateElement(int index, DorvaDex.Data.DataObject data)
     {
         _index = index;
 
@@ -44,7 +42,7 @@ public class EventBox : SwipeElement
         {
             // Elapsed equals duration minus time left; for example a 3600 s event with 600 s left
             // fills to 3000/3600.
-            int timeLeft = (int)(eventData.EndTime - SynCore.AbstractManagers.GameTime.seconds);
+            int timeLeft = (int)(eventData.EndTime - DorvaDex.AbstractManagers.GameTime.seconds);
             int eventDuration = (int)(eventData.EndTime - eventData.StartTime);
             timeLeftLabel.text = FormatUtils.TimeDigital(timeLeft);
             progressBar.SetValue(eventDuration - timeLeft, eventDuration);

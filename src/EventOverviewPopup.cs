@@ -3,7 +3,6 @@ using System;
 using Tyrant;
 using DorvaDex;
 using DorvaDex.Data;
-using DorvaDex.Utils;
 
 /// <summary>
 /// Shows one timed event with points, rank, rewards and a countdown that turns into a claim button

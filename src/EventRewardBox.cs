@@ -3,8 +3,6 @@ using System;
 using DorvaDex;
 using DorvaDex.Data;
 using Tyrant;
-using Tyrant.Battle;
-using DorvaDex.Managers;
 
 /// <summary>
 /// One reward tier in the event reward grid, showing rank and point requirements and the reward

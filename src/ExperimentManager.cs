@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using DorvaDex.Data;
-using DorvaDex.AbstractManagers;
 using UnityEngine.UI;
 using Tyrant.Data;
 

@@ -1,4 +1,4 @@
-using SynCore.Data;
+using DorvaDex.Data;
 
 /// <summary>
 /// Pairs a fusion with the card to display as its result, carrying the chosen trait.

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
-using SynCore;
-using SynCore.Data;
+using DorvaDex;
+using DorvaDex.Data;
 using UnityEngine;
 
 /// <summary>
@@ -466,7 +466,7 @@ public class FusionPopup : Popup
 		fusionPanel.gameObject.SetActive(false);
 
 		long endSecs = Managers.Player.taskData.ForgeEndTime;
-		long remainingSecs = endSecs - SynCore.AbstractManagers.GameTime.seconds;
+		long remainingSecs = endSecs - DorvaDex.AbstractManagers.GameTime.seconds;
 		// Once the end time passes, ask the store to finish the forge and show the normal panel
 		// again.
 		if (remainingSecs < 0)
@@ -490,7 +490,7 @@ public class FusionPopup : Popup
 		if (fusionProgressBar != null)
 		{
 			// For example, start 100, end 700, now 400 gives 300 of 600 on the bar.
-			fusionProgressBar.SetValue((int)(SynCore.AbstractManagers.GameTime.seconds - startSecs), (int)(endSecs - startSecs));
+			fusionProgressBar.SetValue((int)(DorvaDex.AbstractManagers.GameTime.seconds - startSecs), (int)(endSecs - startSecs));
 			fusionProgressBar.SetText("Fusing - " + FormatUtils.TimeFull(remainingSecs));
 		}
 	}

@@ -1,5 +1,4 @@
 using UnityEngine;
-using DorvaDex.AbstractManagers;
 using DorvaDex.Data;
 
 /// <summary>

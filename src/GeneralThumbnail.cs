@@ -1,5 +1,5 @@
 using UnityEngine;
-using SynCore.Data;
+using DorvaDex.Data;
 
 /// <summary>
 /// Thumbnail that shows either a unit or an equipment item, keeping only one visible.

@@ -1,7 +1,5 @@
 using System.Collections.Generic;
-using LitJson;
 using DorvaDex.Data;
-using Tyrant.Logging;
 using Tyrant.Utils;
 using Json = DorvaDex.Data.StreamExtensions;
 using UnityEngine;

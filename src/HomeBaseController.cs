@@ -1,12 +1,10 @@
-using Melrono.Tyrant;
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using Tyrant.Utils;
 using UnityEngine;
-using MelronoCore.Data;
-using MelronoCore.AbstractManagers;
-using Melrono.Tyrant.Services;
+using DorvaDex.Data;
+using static DorvaDex.AbstractManagers;
 
 /// <summary>
 /// Home base screen controller. Listeners and the finger tap handler are registered in Start and
@@ -846,7 +844,7 @@ public class HomeBaseController : MonoBehaviour
 	protected void FingerGestures_OnFingerTap(int fingerIndex, Vector2 fingerPos)
     {
 		// Taps through an open popup must not reach the helicarrier buttons.
-		if(Popup.IsPopupOpen()){
+		if(DorvaDex.AbstractManagers.Popup.IsPopupOpen()){
 			return;
 		}
 		

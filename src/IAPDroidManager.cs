@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using System.Collections.Generic;
-using JsonFx.Json;
 using Prime31;
 
 /// <summary>

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using SynCore.Data;
+using DorvaDex.Data;
 
 public class InventoryManager : GameManager
 {

@@ -89,7 +89,7 @@ public class KongGameObject : MonoBehaviour {
 			string tmp;
 			foreach (string s in Managers.Analytics.CommonFields.keys)
 			{
-				tmp = SynCore.Data.JSONUtils.ToJSONString(Managers.Analytics.CommonFields, s);
+				tmp = DorvaDex.Data.JSONUtils.ToJSONString(Managers.Analytics.CommonFields, s);
 				novaData.Add(s, tmp);
 			}
 		}
@@ -146,7 +146,7 @@ public class KongGameObject : MonoBehaviour {
 			case "KONG_API_EVENT_READY":
 				//This is the first event sent after the API is set up. It means that the API is ready, but there are no guarantees that the user information is available yet.
 				Debug.Log("Kongregate API is ready");
-                if (!SynCore.AbstractManagers.IsReady)
+                if (!DorvaDex.AbstractManagers.IsReady)
                 {
                     if (api.Services.IsGuest() || api.Services.GetGameAuthToken() != null)
                     {
@@ -176,12 +176,12 @@ public class KongGameObject : MonoBehaviour {
 				mGuest = api.Services.IsGuest();
 				Debug.Log("EVENT GAME AUTH: user " + mUserId + " " + (mGuest ? "is" : "is not") + " a guest");
 				Debug.Log ("game auth has changed to:" + mAuthToken);
-                if (SynCore.AbstractManagers.IsReady)
+                if (DorvaDex.AbstractManagers.IsReady)
                 {
                     Debug.LogError("***RESETSCREEN*** KongGameAuthChanged");
                     Application.LoadLevel("ResetScreen");
                 }
-                if (!_hasLogged && !SynCore.AbstractManagers.IsReady)
+                if (!_hasLogged && !DorvaDex.AbstractManagers.IsReady)
                 {
                     _hasLogged = true;
                     managers.OnKongLogged();

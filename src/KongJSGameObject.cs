@@ -356,7 +356,7 @@ public class KongJSGameObject : MonoBehaviour
         }
 
         PlayerPrefs.SetString("kong_done", "done"); 
-        if (reset && SynCore.AbstractManagers.IsReady)
+        if (reset && DorvaDex.AbstractManagers.IsReady)
 		{
 			Debug.LogError("***RESETSCREEN*** KongJSReset");
         	Application.LoadLevel("ResetScreen");

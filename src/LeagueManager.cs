@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
-using P31RestKit;
 using DorvaDex.Data;
-using Tyrant.Leagues;
 
 public class LeagueManager : GameManager
 {

@@ -1,11 +1,9 @@
-using Melrono.Tyrant;
-using MelronoCore.AbstractManagers;
-using MelronoCore.Data;
+using static DorvaDex.AbstractManagers;
+using DorvaDex.Data;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using MelronoCore;
-using Melrono.Tyrant.Services;
+using DorvaDex;
 
 /// <summary>
 /// One tile in the league reward list. It shows a unit, an item or a crate, either its token cost

@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using DorvaDex;
-using DorvaDex.Patterns;
 
 [AddComponentMenu("Tyrant/Managers/Managers")]
 public class Managers : AbstractManagers

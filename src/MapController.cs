@@ -1,7 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using DorvaDex.Data;
-using DorvaDex.AbstractManagers;
+using static DorvaDex.AbstractManagers;
 using UnityEngine;
 
 public class MapController : MapInputInterface

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using DorvaDex;
 using Tyrant.Data;
-using Tyrant.Battle;
 using UnityEngine;
 
 /// <summary>

@@ -1,5 +1,4 @@
 using System.Collections;
-using Tyrant.Battle;
 using Tyrant.Data;
 using UnityEngine;
 

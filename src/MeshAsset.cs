@@ -1,6 +1,6 @@
 using UnityEngine;
 using System;
-using DorvaDex.AbstractManagers;
+using static DorvaDex.AbstractManagers;
 
 public class MeshAsset
 {

@@ -1,7 +1,6 @@
 using System.Linq;
 using System.Collections.Generic;
 using UnityEngine;
-using P31RestKit;
 using DorvaDex.Data;
 
 [AddComponentMenu("Tyrant/Managers/Mission Manager")]

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using P31RestKit;
-using LC.Direct.NET;
 using DorvaDex;
 using DorvaDex.Data;
 

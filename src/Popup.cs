@@ -1,6 +1,5 @@
 using UnityEngine;
 using Tyrant.Utils;
-using DorvaDex.Util;
 
 /// <summary>
 /// Base popup; opening and closing go through Managers.ScreenMgr. The close button, tooltip and

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using LitJson;
 using Json = DorvaDex.Data.StreamExtensions;
 using DorvaDex.Data;
 using UnityEngine;

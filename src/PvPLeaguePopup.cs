@@ -3,7 +3,6 @@ using System.Collections;
 
 using UnityEngine;
 
-using P31RestKit;
 using DorvaDex;
 using DorvaDex.Data;
 

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System.Collections;
-using SynCore.Data;
+using DorvaDex.Data;
 
 /// <summary>
 /// Receives raid state from server responses and polls open raids so callers know when to request a
@@ -45,7 +45,7 @@ public class RaidManager : GameManager {
         _status = TManagerStatus.Shutdown;
     }
 
-    public override void OnAPIResponse(SynCore.Data.JSONObject json) {
+    public override void OnAPIResponse(DorvaDex.Data.JSONObject json) {
 
         // raids_enabled changes only when the field is present, so a response without it keeps the
         // previous setting.

@@ -1,8 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System;
-using DorvaDex.Common.Math;
-using DorvaDex.Common.Laboratory._3rd_Party.Extension_Methods;
 using UnityEngine.UI;
 
 /// <summary>

@@ -1,6 +1,5 @@
 using UnityEngine;
 using DorvaDex;
-using DorvaDex.IO;
 using Tyrant;
 
 /// <summary>

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System.Collections;
-using KongregateAPI;
 using System;
 
 [AddComponentMenu("Tyrant/Managers/Screen Manager")]
@@ -25,7 +24,7 @@ public partial class ScreenManager : GameManager {
 	public SpeedUpPopup SpeedUpPopup;
 	public InfopediaPopup InfopediaPopup;
 	public GeneralRankingPopup RankingPopup;
-	[SerializeField] public SynCore.PopupLoaderHook EventOverviewPopup;
+	[SerializeField] public DorvaDex.PopupLoaderHook EventOverviewPopup;
 	[SerializeField] private RewardsPopup rewardsPopup;
 	[SerializeField] private NewUnitPopup newUnitPopup;
 	[SerializeField] private NewItemPopup newItemPopup;
@@ -101,9 +100,9 @@ public partial class ScreenManager : GameManager {
 		keyboard = new KeyboardUtil();
 
 		// Needs _cam from Awake, so Awake must have run first.
-		SynCore.AbstractManagers.Popup.BasePopupDepth = -600;
-		SynCore.AbstractManagers.Popup.SetCameraBounds(ActiveCamera.NativeScreenExtents);
-		SynCore.AbstractManagers.Popup.SetPopupShadow(ShadowBG.gameObject);
+		DorvaDex.AbstractManagers.Popup.BasePopupDepth = -600;
+		DorvaDex.AbstractManagers.Popup.SetCameraBounds(ActiveCamera.NativeScreenExtents);
+		DorvaDex.AbstractManagers.Popup.SetPopupShadow(ShadowBG.gameObject);
 	}
 
 	void Update() {
@@ -132,7 +131,7 @@ public partial class ScreenManager : GameManager {
 	/// hides the loading screen at 3s.
 	/// </summary>
 	IEnumerator WaitForReady() {
-		while(!SynCore.AbstractManagers.IsReady)
+		while(!DorvaDex.AbstractManagers.IsReady)
 			yield return 0;
 
 		yield return new WaitForSeconds(MinLoadingSeconds);
@@ -173,7 +172,7 @@ public partial class ScreenManager : GameManager {
 			return false;
 		}
 
-		if (_isLoading || !SynCore.AbstractManagers.IsReady) {
+		if (_isLoading || !DorvaDex.AbstractManagers.IsReady) {
 			Debug.Log("waiting for screen load...");
 			return false;
 		}
@@ -183,7 +182,7 @@ public partial class ScreenManager : GameManager {
 			return false;
 		}
 		Messenger.Broadcast("SCREEN_NAVIGATING_AWAY");
-		SynCore.AbstractManagers.Popup.CloseAllPopups();
+		DorvaDex.AbstractManagers.Popup.CloseAllPopups();
 		showFadeToBlack();
 		// Reset on every navigation so parameters from the previous screen don't carry over.
 		ScreenParams = new Dictionary<string, string>();
@@ -205,7 +204,7 @@ public partial class ScreenManager : GameManager {
 				break;
 			case TScreen.Combat:
 				// The combat map bundle load is started before the scene load is queued.
-				SynCore.AbstractManagers.AssetBundles.loadBundle(Managers.Combat.mapBundle);
+				DorvaDex.AbstractManagers.AssetBundles.loadBundle(Managers.Combat.mapBundle);
 				ShowNav();
 				if (param == "boss") {
 					Managers.Audio.PlayBossMusic();
@@ -301,9 +300,9 @@ public partial class ScreenManager : GameManager {
 		float startTime = Time.time;
 		while(isFading)
 			yield return 0;
-		while(!SynCore.AbstractManagers.IsReady)
+		while(!DorvaDex.AbstractManagers.IsReady)
 			yield return 0;
-		SynCore.AbstractManagers.Popup.Flush();
+		DorvaDex.AbstractManagers.Popup.Flush();
 		Application.LoadLevel(screenName);
 		hideFadeToBlack();
 		bool needAnchors = true;
@@ -538,7 +537,7 @@ public partial class ScreenManager : GameManager {
 	}
 
 	public void Open(Popup popup) {
-		SynCore.AbstractManagers.Popup.AttachPopup(popup.name, popup.gameObject);
+		DorvaDex.AbstractManagers.Popup.AttachPopup(popup.name, popup.gameObject);
 		PagedGrid.CheckForTop();
 	}
 
@@ -557,7 +556,7 @@ public partial class ScreenManager : GameManager {
 		}
 	}
 
-	public void CloseActivePopup() { SynCore.AbstractManagers.Popup.CloseActivePopup(); }
+	public void CloseActivePopup() { DorvaDex.AbstractManagers.Popup.CloseActivePopup(); }
 
 	/// <summary>
 	/// Combat screens handle back themselves; Map and Guild return to Base outside the tutorial;

@@ -44,6 +44,10 @@ public class ServiceCardData : ServiceData
 			Map(json);
 	}
 
+	public ServiceCardData(int cardID) : this(cardID, null)
+	{
+	}
+
 	public int UnitIndex { get; set; }
 	public int CardID { get; set; }
 	public int DeckID { get; set; }

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using DorvaDex.Data;
-using DorvaDex.AbstractManagers;
 using UnityEngine;
 
 public static class JSONObjectHelper_ServiceCombatData

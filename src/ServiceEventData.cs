@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using SynCore.Data;
+using DorvaDex.Data;
 
 /// <summary>
 /// Limited-time event read from server JSON. Map may run on an existing object; optional sections

@@ -1,6 +1,4 @@
 using DorvaDex.Data;
-using Tyrant.Usable;
-using Belsavex;
 
 /// <summary>
 /// Reward row for one event tier: a card, an item or a pack, plus rank and point requirements.

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using DorvaDex.Data;
 using Tyrant.Data;
-using Tyrant.Network;
 
 public class ServiceFactionBoostData : ServiceData
 {

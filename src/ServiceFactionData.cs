@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using DorvaDex.Data;
 using Tyrant.Data;
-using Tyrant.Network;
-using Belsavex;
 
 public class ServiceFactionData : ServiceData
 {

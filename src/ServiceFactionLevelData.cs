@@ -1,7 +1,6 @@
 using UnityEngine;
 using DorvaDex.Data;
 using Tyrant.Data;
-using Tyrant.Network;
 
 public class ServiceFactionLevelData : ServiceData
 {

@@ -1,4 +1,3 @@
-using DorvaDex.AbstractManagers;
 using DorvaDex.Data;
 using Tyrant.Data;
 

@@ -1,4 +1,4 @@
-using DorvaDex.AbstractManagers;
+using static DorvaDex.AbstractManagers;
 using DorvaDex.Data;
 using System.Collections.Generic;
 using Tyrant.Data;

@@ -1,5 +1,4 @@
 using DorvaDex.Data;
-using Tyrant.Usable;
 
 public class ServiceItemData : ServiceData
 {

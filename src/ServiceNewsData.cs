@@ -1,6 +1,5 @@
 using DorvaDex.Data;
 using Tyrant.Data;
-using Tyrant.Network;
 
 public class ServiceNewsData : ServiceData
 {

@@ -1,5 +1,4 @@
 using DorvaDex.Data;
-using Tyrant.Network;
 
 public class ServicePurchaseIdentifierData : ServiceData
 {

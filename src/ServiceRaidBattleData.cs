@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using DorvaDex.Data;
-using DorvaDex.AbstractManagers;
+using static DorvaDex.AbstractManagers;
 
 /// <summary>
 /// Raid battle node: static data comes from Map, and live state comes from ReadStatus. ReadStatus

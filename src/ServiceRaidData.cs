@@ -1,6 +1,6 @@
 using UnityEngine;
 using DorvaDex.Data;
-using DorvaDex.AbstractManagers;
+using static DorvaDex.AbstractManagers;
 using System.Collections.Generic;
 
 /// <summary>

@@ -1,4 +1,3 @@
-using Loc;
 using DorvaDex.Data;
 
 /// <summary>

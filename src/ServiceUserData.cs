@@ -2,7 +2,6 @@ using System;
 
 using DorvaDex.Data;
 
-using P31RestKit;
 
 /// <summary>
 /// Player profile read from the server: identity, currencies, ratings, progression and settings.

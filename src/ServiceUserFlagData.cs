@@ -1,5 +1,4 @@
 using DorvaDex.Data;
-using P31RestKit;
 
 public class ServiceUserFlagData : ServiceData
 {

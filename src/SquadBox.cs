@@ -1,6 +1,4 @@
 using DorvaDex.Data;
-using P31RestKit;
-using DorvaDex.AbstractManagers;
 
 public class SquadBox : SwipeElement
 {

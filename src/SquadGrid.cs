@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using DorvaDex.Data;
-using P31RestKit;
 
 public class SquadGrid : SwipeGrid
 {

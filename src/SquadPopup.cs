@@ -1,8 +1,6 @@
-using NodeBackedConstants;
 using UnityEngine;
-using P31RestKit;
 using DorvaDex.Data;
-using DorvaDex.AbstractManagers;
+using static DorvaDex.AbstractManagers;
 
 public class SquadPopup : Popup
 {

@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
-using P31RestKit;
-using DorvaDex.AbstractManagers;
+using static DorvaDex.AbstractManagers;
 
 /// <summary>
 /// Shows squad health and repair time, and offers a paid rush while the squad's damage is past its

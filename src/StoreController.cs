@@ -202,6 +202,22 @@ public class StoreController : MonoBehaviour
         }
     }
 
+    /// <summary>
+    /// Battle-ticket offers go through the same confirmation rules as a store item bought by id.
+    /// </summary>
+    public void BattleTicketPurchase(ServiceStoreItemData item)
+    {
+        BuyStoreItem(item.ItemID);
+    }
+
+    /// <summary>
+    /// The free crate is bought at once, without a confirmation popup.
+    /// </summary>
+    public void OpenOneFreeCrate(ServiceStoreItemData item)
+    {
+        BuyStoreItem(item, false);
+    }
+
     public void onWarBondsNeeded(int wbNeeded)
     {
         AddWarBonds(wbNeeded);

@@ -3,7 +3,6 @@ using System.Collections;
 using System;
 using Tyrant.Data;
 using DorvaDex.Data;
-using DorvaDex.Managers;
 
 /// <summary>
 /// Grid tile for one store offer, either a WarBondData package or a StoreData item; the same tile

@@ -195,7 +195,7 @@ public class StoreManager : GameManager {
 	/// Refresh everything store manager handles.
 	/// </summary>
 	public void Refresh() {
-      StartCoroutine(GameManager.Service.GetStoreData());
+      StartCoroutine(GameManager.Service.GetStoreData(new APICallback(OnStoreDataRetrieved)));
 	}
 
    public void checkForForgeItem()

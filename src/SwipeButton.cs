@@ -3,6 +3,7 @@ using UnityEngine;
 public class SwipeButton : tk2dButton
 {
 	protected GameObject storedTarget;
+	public float targetScale = 1f;
 
 
 	public SwipeButton()

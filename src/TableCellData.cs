@@ -1,5 +1,4 @@
 using UnityEngine;
-using P31RestKit;
 
 /// <summary>
 /// One cell of a ranking table; the header row also reads BoardID, RankType, Sortable and

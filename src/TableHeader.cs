@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using SimpleJSON;
 using Tyrant.Utils;
 
 public class TableHeader : TableRow

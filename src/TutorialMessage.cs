@@ -1,7 +1,6 @@
 using UnityEngine;
 
 using DorvaDex;
-using DataModels;
 
 [AddComponentMenu("Tyrant/Tutorial/Tutorial Message")]
 public class TutorialMessage : MonoBehaviour {

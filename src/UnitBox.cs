@@ -1,5 +1,4 @@
 using UnityEngine;
-using P31RestKit;
 using DorvaDex.Data;
 
 public class UnitBox : SwipeElement

@@ -1,6 +1,5 @@
 using UnityEngine;
 using Tyrant.Utils;
-using DorvaDex.AbstractManagers;
 
 /// <summary>
 /// Drags unit thumbnails between drag targets; only one drag is tracked at a time, and the finger

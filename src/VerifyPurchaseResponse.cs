@@ -1,5 +1,4 @@
 using DorvaDex.Data;
-using Tyrant.Whisper;
 public class VerifyPurchaseResponse : APIResponse
 {
 	public string	gross_amount			{get; set;}

@@ -1,0 +1,4 @@
+/// <summary>
+/// A Messenger listener without a value.
+/// </summary>
+public delegate void Callback();

@@ -1,0 +1,6 @@
+/// <summary>
+/// Told when a box in a promotions flyout is clicked.
+/// </summary>
+public interface IBoxItemClickedNotify
+{
+}

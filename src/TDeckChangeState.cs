@@ -1,0 +1,7 @@
+/// <summary>
+/// States broadcast with DECK_CHANGE_STATE.
+/// </summary>
+public enum TDeckChangeState
+{
+    Cancel
+}

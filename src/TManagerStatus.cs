@@ -1,0 +1,6 @@
+public enum TManagerStatus
+{
+    Uninitialized,
+    Started,
+    Shutdown
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Tiers that LoggingManager can filter on; the inspector lists the active ones.
+/// </summary>
+public enum TTier
+{
+}

@@ -1,0 +1,7 @@
+namespace Tyrant.Data
+{
+    public class UnitType : XmlObject
+    {
+        public string Name { get; set; }
+    }
+}

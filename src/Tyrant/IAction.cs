@@ -1,0 +1,10 @@
+namespace Tyrant
+{
+    /// <summary>
+    /// Something a component does when told to.
+    /// </summary>
+    public interface IAction
+    {
+        void Execute();
+    }
+}

@@ -1,0 +1,62 @@
+// Stand-in for the engine: Animator. No controllers exist here; it holds the state played, the parameters and
+// triggers set and its speed and culling mode, and animates nothing.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class Animator : Behaviour
+    {
+        float m_Speed = 1f;
+        AnimatorCullingMode m_CullingMode;
+        string m_StateName;
+        int m_Layer;
+        float m_NormalizedTime;
+        readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
+        readonly HashSet<string> triggers = new HashSet<string>();
+
+        public float speed
+        {
+            get { return m_Speed; }
+            set { m_Speed = value; }
+        }
+
+        public AnimatorCullingMode cullingMode
+        {
+            get { return m_CullingMode; }
+            set { m_CullingMode = value; }
+        }
+
+        public void Play(string stateName)
+        {
+            Play(stateName, -1, float.NegativeInfinity);
+        }
+
+        public void Play(string stateName, int layer, float normalizedTime)
+        {
+            m_StateName = stateName;
+            m_Layer = layer;
+            m_NormalizedTime = normalizedTime;
+        }
+
+        public void SetBool(string name, bool value)
+        {
+            bools[name] = value;
+        }
+
+        public void SetTrigger(string name)
+        {
+            triggers.Add(name);
+        }
+
+        // Advances the animator by deltaTime: nothing to evaluate here.
+        public void Update(float deltaTime)
+        {
+        }
+    }
+
+    public enum AnimatorCullingMode
+    {
+        AlwaysAnimate = 0,
+        BasedOnRenderers = 1
+    }
+}

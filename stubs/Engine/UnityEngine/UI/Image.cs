@@ -1,0 +1,23 @@
+// Stand-in for the engine's UI: Image, holds its colour and fill amount; draws nothing.
+using UnityEngine.EventSystems;
+
+namespace UnityEngine.UI
+{
+    public class Image : UIBehaviour
+    {
+        Color m_Color = Color.white;
+        float m_FillAmount = 1f;
+
+        public Color color
+        {
+            get { return m_Color; }
+            set { m_Color = value; }
+        }
+
+        public float fillAmount
+        {
+            get { return m_FillAmount; }
+            set { m_FillAmount = Mathf.Clamp01(value); }
+        }
+    }
+}

@@ -1,0 +1,589 @@
+// Stand-in for the game's server: the answer table. Each API name records the plain change its
+// request names in the account (a flag, a squad's units, an equipped item ...) and answers with the
+// account keys its caller reads. It applies no game rules: battles, draws and prices come from the
+// seed data as it stands.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.Json;
+using System.Text.Json.Nodes;
+
+namespace StandIn
+{
+    internal static class Answers
+    {
+        internal sealed class Entry
+        {
+            public readonly Func<Call, string> Change;
+            public readonly string[] Keys;
+
+            public Entry(Func<Call, string> change, params string[][] keys)
+            {
+                Change = change;
+                Keys = keys.SelectMany(k => k).Distinct().ToArray();
+            }
+        }
+
+        // Reply key groups, named after the callers that read them.
+        static readonly string[] None = new string[0];
+        static readonly string[] User = { "user_data" };
+        static readonly string[] Units = { "user_data", "user_units", "user_decks", "user_tasks", "base_upgrades" };
+        static readonly string[] Battle = { "battle_data", "user_data", "user_units", "use_combat_sim" };
+        static readonly string[] Map = { "current_campaigns", "locations", "hunting_targets", "new_rival", "active_events", "raids_enabled", "raids", "raid_battles", "raid_status", "battleground_effect_data", "raid_rewards" };
+        static readonly string[] Store = { "store_items", "is_vc_on_sale", "user_data", "user_units", "user_inventory", "user_tasks" };
+        static readonly string[] Guild = { "faction", "faction_invites", "guild_bonus", "character_token", "user_data" };
+        static readonly string[] GuildWar = { "guild_war_active", "guild_war_event_data", "guild_war_battles", "guild_war_matches", "guild_war_local_rankings", "guild_war_global_rankings", "guild_war_member_rankings", "guild_war_join_guild_msg", "guild_war_recruit_msg" };
+        static readonly string[] League = { "league_data", "league_rewards", "player_league_data", "league_rankings_data" };
+        static readonly string[] Chat = { "chat_enabled", "chat_refresh_time" };
+        static readonly string[] Init = Units.Concat(Map).Concat(Store).Concat(Chat).Concat(new[] {
+            "client_version", "battle_to_resume", "user_achievements", "user_items", "mission_completions", "max_energy",
+            "max_stamina", "latest_reports", "upgrades_data", "news", "equipment", "fusion_recipes", "traits_data",
+            "feature_locks", "config_data", "variables", "command_pod_equipment_enabled", "new_trait_id",
+            "new_trait_unit_index", "factions", "faction_levels", "faction_info", "faction_config", "faction",
+            "faction_invites", "guild_bonus", "ranking_data" }).ToArray();
+
+        public static readonly Dictionary<string, Entry> Table = new Dictionary<string, Entry>
+        {
+            // start-up and account
+            ["getUserAccount"] = new Entry(null, User, new[] { "user_achievements" }),
+            ["init"] = new Entry(null, Init),
+            ["update"] = new Entry(null, Init),
+            ["getUserData"] = new Entry(null, User),
+            ["getVersionNumber"] = new Entry(null, None),
+            ["recordEvent"] = new Entry(null, None),
+            ["setDeviceToken"] = new Entry(c => Put(c.Account.State, "device_token", c.Arg("device_token")), None),
+            ["setUserFlag"] = new Entry(SetUserFlag, None),
+            ["setCurrency"] = new Entry(SetCurrency, User),
+            ["resetDailyBonus"] = new Entry(null, User),
+
+            // squads and units
+            ["setDeckUnits"] = new Entry(SetDeckUnits, Units),
+            ["setActiveDeck"] = new Entry(c => Deck(c) == null ? "No such squad." : Put(c.Account.Obj("user_data"), "active_deck", Int(c.Arg("deck_id"))), Units),
+            ["setCommanderEquipment"] = new Entry(c => PutIn(Deck(c), "commander_item_id", Int(c.Arg("item_id")), "No such squad."), Units),
+            ["rushRepairs"] = new Entry(c => PutIn(Deck(c), "squad_damage", 0, "No such squad."), Units),
+            ["equipUnit"] = new Entry(c => PutIn(Unit(c), "equipment_id", Int(c.Arg("equipment_id")), "No such unit.", c), Units, new[] { "equipment" }),
+            ["unequipUnit"] = new Entry(c => PutIn(Unit(c), "equipment_id", 0, "No such unit.", c), Units, new[] { "equipment" }),
+            ["upgradeUnit"] = new Entry(c => PutIn(Unit(c), "level", Int(Unit(c)?["level"]) + 1, "No such unit.", c), Units),
+            ["salvageUnit"] = new Entry(SalvageUnit, Units),
+            ["bulkSalvage"] = new Entry(null, Units),
+            ["useTraitItem"] = new Entry(UseTraitItem, new[] { "new_trait_id", "new_trait_unit_index" }),
+            ["acceptTrait"] = new Entry(c => EndTrait(c, true), Units),
+            ["rejectTrait"] = new Entry(c => EndTrait(c, false), Units),
+
+            // battles: the seed's battle as it stands, then the seed's outcome
+            ["startMission"] = new Entry(c => SetBattle(c, "battle_data"), Battle),
+            ["startCampaign"] = new Entry(c => SetBattle(c, "battle_data"), Battle),
+            ["startDungeonBattle"] = new Entry(c => SetBattle(c, "battle_data"), Battle),
+            ["startHuntingBattle"] = new Entry(c => SetBattle(c, "battle_data"), Battle),
+            ["startRevengeBattle"] = new Entry(c => SetBattle(c, "battle_data"), Battle),
+            ["fightRaidBattle"] = new Entry(c => SetBattle(c, "battle_data"), Battle),
+            ["fightGuildWar"] = new Entry(c => SetBattle(c, "battle_data"), Battle),
+            ["playCard"] = new Entry(c => SetBattle(c, "battle_outcome"), Battle),
+            ["forfeitBattle"] = new Entry(c => SetBattle(c, "battle_outcome"), Battle),
+            ["getBattleResults"] = new Entry(null, Battle),
+            ["getBattleReports"] = new Entry(null, new[] { "latest_reports", "battle_reports" }),
+
+            // map, rivals, events, raids
+            ["updateMapData"] = new Entry(null, Map, User),
+            ["scanTargets"] = new Entry(null, User, new[] { "hunting_targets" }),
+            ["getHuntingTargets"] = new Entry(null, new[] { "hunting_targets", "new_rival" }),
+            ["setRivalViewed"] = new Entry(c => PutIn(Find(c.Account.List("hunting_targets"), "user_id", c.Arg("rival_id")), "is_new", false, "No such rival."), new[] { "hunting_targets" }),
+            ["refillDungeonBattle"] = new Entry(RefillDungeonBattle, new[] { "active_events" }),
+            ["claimEventRewards"] = new Entry(c => PutIn(Find(c.Account.List("active_events"), "id", c.Arg("event_id")), "claimed_rewards", 1, "No such event."), new[] { "active_events" }, User),
+            ["updateRaidStatus"] = new Entry(null, Map),
+            ["setRaidMarker"] = new Entry(c => PutIn(c.Account.Obj("raid_status")[c.Arg("raid_battle_id")] as JsonObject, "marker_id", Int(c.Arg("marker_id")), "No such raid battle."), Map),
+            ["claimRaidReward"] = new Entry(ClaimRaidReward, Map),
+            ["completeAchievement"] = new Entry(CompleteAchievement, new[] { "user_achievements" }, User),
+            ["getRankings"] = new Entry(GetRankings, None),
+
+            // fusion, store, base upgrades
+            ["getUnitInfo"] = new Entry(c => FusionInfo(c, "unit_fusion_info", "card_id", c.Arg("unit_id")), None),
+            ["getItemFusionInfo"] = new Entry(c => FusionInfo(c, "item_fusion_info", "item_id", c.Arg("item_id")), None),
+            ["startFusion"] = new Entry(null, Store),
+            ["rushFusion"] = new Entry(null, Store),
+            ["rushUnitUpgrade"] = new Entry(null, Store),
+            ["completeStoreItem"] = new Entry(null, Store),
+            ["getStoreData"] = new Entry(null, Store),
+            ["buyStoreItem"] = new Entry(BuyStoreItem, Store, Units),
+            ["buyCoins"] = new Entry(null, Store),
+            ["rechargeStamina"] = new Entry(c => Put(c.Account.Obj("user_data"), "stamina", c.Account.Obj("user_data")["max_stamina"]?.DeepClone()), User),
+            ["collectMoney"] = new Entry(CollectMoney, Units),
+            ["buildBaseUpgrade"] = new Entry(BuildBaseUpgrade, Units),
+            ["rushUpgrade"] = new Entry(RushUpgrade, Units),
+            ["verifyPurchase"] = new Entry(c => "The purchase could not be verified.", None),
+            ["getPurchaseIdentifiers"] = new Entry(null, new[] { "identifiers" }),
+
+            // league
+            ["refreshLeagueData"] = new Entry(null, League),
+            ["claimLeagueReward"] = new Entry(null, League, User),
+
+            // guilds and guild war
+            ["joinFaction"] = new Entry(JoinFaction, Guild),
+            ["acceptFactionInvite"] = new Entry(JoinFaction, Guild),
+            ["leaveFaction"] = new Entry(LeaveFaction, Guild),
+            ["createFaction"] = new Entry(CreateFaction, Guild),
+            ["updateFaction"] = new Entry(null, Guild),
+            ["setFactionMessage"] = new Entry(c => PutIn(MyGuild(c), "message", c.Arg("text"), "You are not in a guild."), Guild),
+            ["setFactionSettings"] = new Entry(c => PutIn(MyGuild(c), "recruitment_status", Int(c.Arg("recruitment_status")), "You are not in a guild.") ?? Put(MyGuild(c), "min_rating", Int(c.Arg("min_rating"))), Guild),
+            ["kickFactionMember"] = new Entry(c => MyGuild(c) == null ? "You are not in a guild." : Remove(Member(c), MyGuild(c)["members"] as JsonArray), Guild),
+            ["assignFactionLeader"] = new Entry(AssignFactionLeader, Guild),
+            ["sendFactionInvite"] = new Entry(SendFactionInvite, Guild),
+            ["getGuildMemberDeck"] = new Entry(GetGuildMemberDeck, None),
+            ["getUsersLFG"] = new Entry(c => Filtered(c, "user_lfg", "name", c.Arg("name")), None),
+            ["getTopFactions"] = new Entry(null, new[] { "guilds" }),
+            ["getRecruitingFactions"] = new Entry(null, new[] { "recruiting_guilds" }),
+            ["getGuildWarStatus"] = new Entry(null, GuildWar),
+            ["refreshGuildRivals"] = new Entry(null, GuildWar),
+            ["getGuildWarRankings"] = new Entry(null, GuildWar),
+            ["claimGuildWarReward"] = new Entry(c => Put(c.Account.Obj("guild_war_event_data"), "has_rewards", 0), GuildWar),
+
+            // chat
+            ["getChat"] = new Entry(c => ChatMessages(c), Chat),
+            ["sendChat"] = new Entry(SendChat, Chat),
+        };
+
+        // ---- shared helpers ----
+
+        static int Int(string text)
+        {
+            int value;
+            return int.TryParse(text, out value) ? value : 0;
+        }
+
+        static int Int(JsonNode node)
+        {
+            return node == null ? 0 : Int(node.ToString());
+        }
+
+        static string Put(JsonObject target, string key, JsonNode value)
+        {
+            target[key] = value;
+            return null;
+        }
+
+        /// <summary>Sets the key on the found object, or answers the error when nothing was found.</summary>
+        static string PutIn(JsonObject target, string key, JsonNode value, string error, Call unitsChanged = null)
+        {
+            if (target == null)
+                return error;
+            target[key] = value;
+            if (unitsChanged != null)
+                SyncDecks(unitsChanged.Account);
+            return null;
+        }
+
+        static string Remove(JsonNode item, JsonArray list)
+        {
+            if (item == null || list == null || !list.Remove(item))
+                return "Not found.";
+            return null;
+        }
+
+        /// <summary>The entry of the list (or keyed object) whose key field, as text, is the id.</summary>
+        static JsonObject Find(JsonNode list, string key, string id)
+        {
+            IEnumerable<JsonNode> items = list is JsonArray ? (IEnumerable<JsonNode>)list.AsArray() : list is JsonObject ? list.AsObject().Select(p => p.Value) : Enumerable.Empty<JsonNode>();
+            return items.OfType<JsonObject>().FirstOrDefault(o => o[key] != null && o[key].ToString() == id);
+        }
+
+        static JsonObject Deck(Call c) { return Find(c.Account.List("user_decks"), "deck_id", c.Arg("deck_id")); }
+
+        static JsonObject Unit(Call c) { return Find(c.Account.List("user_units"), "unit_index", c.Arg("unit_index")); }
+
+        /// <summary>Each squad's "units" holds the units whose deck_id names it.</summary>
+        static void SyncDecks(Account account)
+        {
+            JsonArray units = account.List("user_units");
+            foreach (JsonObject deck in account.List("user_decks").OfType<JsonObject>())
+            {
+                string deckID = deck["deck_id"]?.ToString();
+                deck["units"] = new JsonArray(units.OfType<JsonObject>().Where(u => u["deck_id"]?.ToString() == deckID).Select(u => u.DeepClone()).ToArray());
+            }
+        }
+
+        // ---- changes ----
+
+        static string SetUserFlag(Call c)
+        {
+            JsonObject flags = c.Account.Obj("user_data")["flags"] as JsonObject;
+            if (flags == null)
+                c.Account.Obj("user_data")["flags"] = flags = new JsonObject();
+            string flag = c.Arg("flag");
+            int value = Int(c.Arg("value"));
+            // A flag the seed holds as a boolean stays a boolean.
+            JsonValue old = flags[flag] as JsonValue;
+            bool isBool = old != null && (old.GetValueKind() == JsonValueKind.True || old.GetValueKind() == JsonValueKind.False);
+            flags[flag] = isBool ? (JsonNode)(value != 0) : value;
+            return null;
+        }
+
+        static string SetCurrency(Call c)
+        {
+            foreach (string key in new[] { "tokens", "money", "salvage" })
+                if (c.Form.ContainsKey(key))
+                    c.Account.Obj("user_data")[key] = Int(c.Arg(key));
+            return null;
+        }
+
+        static string SetDeckUnits(Call c)
+        {
+            JsonObject deck = Deck(c);
+            if (deck == null)
+                return "No such squad.";
+            int deckID = Int(c.Arg("deck_id"));
+            JsonArray units = c.Account.List("user_units");
+            JsonObject slots = JsonNode.Parse(c.Arg("units")) as JsonObject;
+            if (slots == null)
+                return "Bad unit list.";
+            foreach (var slot in slots)
+                if (Find(units, "unit_index", slot.Value?.ToString()) == null)
+                    return "No such unit.";
+
+            foreach (JsonObject unit in units.OfType<JsonObject>().Where(u => Int(u["deck_id"]) == deckID))
+            {
+                unit["deck_id"] = 0;
+                unit["slot_id"] = -1;
+            }
+            foreach (var slot in slots)
+            {
+                JsonObject unit = Find(units, "unit_index", slot.Value.ToString());
+                unit["deck_id"] = deckID;
+                unit["slot_id"] = Int(slot.Key);
+            }
+            SyncDecks(c.Account);
+            if (c.Arg("activeYN") == "1")
+                c.Account.Obj("user_data")["active_deck"] = deckID;
+            return null;
+        }
+
+        static string SalvageUnit(Call c)
+        {
+            JsonObject unit = Unit(c);
+            if (unit == null)
+                return "No such unit.";
+            JsonObject userData = c.Account.Obj("user_data");
+            userData["salvage"] = Int(userData["salvage"]) + Int(unit["salvage_value"]);
+            c.Account.List("user_units").Remove(unit);
+            SyncDecks(c.Account);
+            return null;
+        }
+
+        static string UseTraitItem(Call c)
+        {
+            JsonObject item = Find(c.Account.List("equipment"), "id", c.Arg("equipment_id"));
+            if (Unit(c) == null || item == null)
+                return "No such unit or item.";
+            c.Account.State["new_trait_id"] = Int(item["apply_trait"]);
+            c.Account.State["new_trait_unit_index"] = Int(c.Arg("unit_index"));
+            return null;
+        }
+
+        static string EndTrait(Call c, bool accept)
+        {
+            JsonObject unit = Find(c.Account.List("user_units"), "unit_index", c.Account.State["new_trait_unit_index"]?.ToString());
+            if (accept && unit != null)
+                unit["trait_id"] = Int(c.Account.State["new_trait_id"]);
+            c.Account.State["new_trait_id"] = 0;
+            c.Account.State["new_trait_unit_index"] = 0;
+            SyncDecks(c.Account);
+            return null;
+        }
+
+        static string SetBattle(Call c, string seedKey)
+        {
+            JsonNode battle = c.Server.Seed(seedKey);
+            if (battle == null)
+                return "No battle available.";
+            // The seed's rewards name no player; they are this player's.
+            foreach (JsonObject reward in (battle["rewards"] as JsonArray ?? new JsonArray()).OfType<JsonObject>())
+                if (string.IsNullOrEmpty(reward["user_id"]?.ToString()))
+                    reward["user_id"] = c.Account.UserID;
+            c.Account.State["battle_data"] = battle;
+            return null;
+        }
+
+        static string RefillDungeonBattle(Call c)
+        {
+            JsonObject battle = Find(c.Account.List("active_events"), "id", c.Arg("event_id"))?["battle_data"] as JsonObject;
+            return PutIn(battle, "num_attempts", battle?["max_attempts"]?.DeepClone(), "No such event.");
+        }
+
+        static string ClaimRaidReward(Call c)
+        {
+            JsonObject reward = c.Account.List("raid_rewards").OfType<JsonObject>().FirstOrDefault(r =>
+                r["raid_battle_id"]?.ToString() == c.Arg("raid_battle_id") && r["raid_event_index"]?.ToString() == c.Arg("raid_event_index"));
+            return PutIn(reward, "claimed_reward", 1, "No such reward.");
+        }
+
+        static string CompleteAchievement(Call c)
+        {
+            return Remove(Find(c.Account.List("user_achievements"), "achievement_id", c.Arg("achievement_id")), c.Account.List("user_achievements"));
+        }
+
+        static string GetRankings(Call c)
+        {
+            string id = c.Arg("ranking_id");
+            JsonNode boards = c.Account.State["ranking_data"];
+            JsonObject board = Find(boards, "ranking_name", id);
+            if (board == null && boards is JsonObject)
+                board = boards[id] as JsonObject;
+            c.Reply["rankings"] = board != null ? board.DeepClone() : new JsonObject { ["ranking_name"] = id, ["name"] = id, ["data"] = new JsonArray() };
+            return null;
+        }
+
+        /// <summary>The recipe making the card or item, and the recipes that use it.</summary>
+        static string FusionInfo(Call c, string replyKey, string idKey, string id)
+        {
+            JsonArray recipes = c.Account.List("fusion_recipes");
+            JsonObject made = Find(recipes, idKey, id);
+            IEnumerable<JsonNode> components = made?["resource"] is JsonArray resource
+                ? resource.OfType<JsonObject>().Where(r => r[idKey] != null).Select(r => (JsonNode)new JsonObject { [idKey] = r[idKey].DeepClone() })
+                : Enumerable.Empty<JsonNode>();
+            IEnumerable<JsonNode> usedIn = recipes.OfType<JsonObject>()
+                .Where(r => r["resource"] is JsonArray res && res.OfType<JsonObject>().Any(x => x[idKey]?.ToString() == id) && r[idKey] != null)
+                .Select(r => (JsonNode)new JsonObject { [idKey] = r[idKey].DeepClone() });
+            c.Reply[replyKey] = new JsonObject
+            {
+                [idKey == "card_id" ? "id" : "item_id"] = Int(id),
+                ["components"] = new JsonArray(components.ToArray()),
+                ["used_in"] = new JsonArray(usedIn.ToArray()),
+            };
+            return null;
+        }
+
+        /// <summary>
+        /// Takes the price the item lists for the chosen currency and adds the units the seed's item
+        /// holds ("cards_received": unit id → count) as new units.
+        /// </summary>
+        static string BuyStoreItem(Call c)
+        {
+            JsonObject item = Find(c.Account.List("store_items"), "id", c.Arg("item_id"));
+            if (item == null)
+                return "No such store item.";
+            JsonObject userData = c.Account.Obj("user_data");
+            string cost = c.Arg("cost_type") == "2" ? "sc_cost" : c.Arg("cost_type") == "1" ? "hc_cost" : null;
+            string purse = c.Arg("cost_type") == "2" ? "money" : "tokens";
+            if (cost != null)
+                userData[purse] = Int(userData[purse]) - Int(item[cost]);
+
+            JsonArray units = c.Account.List("user_units");
+            JsonArray newUnits = new JsonArray();
+            if (item["cards_received"] is JsonObject received)
+            {
+                foreach (var card in received)
+                {
+                    for (int n = 0; n < Int(card.Value); n++)
+                    {
+                        int index = units.OfType<JsonObject>().Select(u => Int(u["unit_index"])).DefaultIfEmpty(0).Max() + 1;
+                        JsonObject unit = new JsonObject { ["unit_index"] = index, ["unit_id"] = Int(card.Key), ["deck_id"] = 0, ["slot_id"] = -1, ["level"] = 1 };
+                        units.Add(unit);
+                        newUnits.Add(unit.DeepClone());
+                    }
+                }
+            }
+            if (newUnits.Count > 0)
+                c.Reply["new_units"] = newUnits;
+            return null;
+        }
+
+        /// <summary>
+        /// The bank moves to the player: the stored amount (user_tasks.money_amount) plus what the
+        /// base's upgrades list per hour since the last collection, up to their bank cap.
+        /// </summary>
+        static string CollectMoney(Call c)
+        {
+            JsonObject tasks = c.Account.Obj("user_tasks");
+            JsonObject userData = c.Account.Obj("user_data");
+            long elapsed = Math.Max(0L, c.Now - Int(tasks["money_collect_time"]));
+            long amount = Math.Min(Int(tasks["money_amount"]) + elapsed * SumStat(c.Account, "sc_per_hour") / 3600L, SumStat(c.Account, "bank_max"));
+            userData["money"] = Int(userData["money"]) + amount;
+            tasks["money_amount"] = 0;
+            tasks["money_collect_time"] = c.Now;
+            c.Reply["collected_money"] = amount;
+            return null;
+        }
+
+        /// <summary>The stat summed over the current level of every upgrade the base has.</summary>
+        static long SumStat(Account account, string stat)
+        {
+            return account.List("base_upgrades").OfType<JsonObject>().Sum(u =>
+                (long)Int(Find(Find(account.List("upgrades_data"), "id", u["upgrade_id"]?.ToString())?["stats"], "level", u["level"]?.ToString())?[stat]));
+        }
+
+        /// <summary>Records the upgrade as the base's task, ending after the next level's listed time.</summary>
+        static string BuildBaseUpgrade(Call c)
+        {
+            JsonObject definition = Find(c.Account.List("upgrades_data"), "id", c.Arg("upgrade_id"));
+            if (definition == null)
+                return "No such upgrade.";
+            int level = Int(Find(c.Account.List("base_upgrades"), "upgrade_id", c.Arg("upgrade_id"))?["level"]);
+            JsonObject next = Find(definition["stats"], "level", (level + 1).ToString());
+            JsonObject tasks = c.Account.Obj("user_tasks");
+            tasks["upgrading_id"] = Int(c.Arg("upgrade_id"));
+            tasks["upgrade_start_time"] = c.Now;
+            tasks["upgrade_end_time"] = c.Now + Int(next?["time"]);
+            return null;
+        }
+
+        /// <summary>Ends the base's upgrade task: the upgrade is one level up.</summary>
+        static string RushUpgrade(Call c)
+        {
+            JsonObject tasks = c.Account.Obj("user_tasks");
+            string upgradeID = tasks["upgrading_id"]?.ToString();
+            if (Int(upgradeID) <= 0)
+                return "Nothing is being upgraded.";
+            JsonArray upgrades = c.Account.List("base_upgrades");
+            JsonObject upgrade = Find(upgrades, "upgrade_id", upgradeID);
+            if (upgrade == null)
+                upgrades.Add(upgrade = new JsonObject { ["upgrade_id"] = Int(upgradeID), ["level"] = 0 });
+            upgrade["level"] = Int(upgrade["level"]) + 1;
+            tasks["upgrading_id"] = 0;
+            tasks["upgrade_start_time"] = 0;
+            tasks["upgrade_end_time"] = 0;
+            return null;
+        }
+
+        // ---- guilds ----
+
+        static JsonObject MyGuild(Call c)
+        {
+            JsonObject guild = c.Account.State["faction"] as JsonObject;
+            return guild != null && Int(guild["faction_id"]) > 0 ? guild : null;
+        }
+
+        static JsonObject Member(Call c)
+        {
+            return Find(MyGuild(c)?["members"], "user_id", c.Arg("target_user_id"));
+        }
+
+        static JsonObject MeAsMember(Call c, string guildID, bool leader)
+        {
+            JsonObject userData = c.Account.Obj("user_data");
+            return new JsonObject
+            {
+                ["faction_id"] = guildID, ["user_id"] = c.Account.UserID, ["name"] = userData["name"]?.DeepClone(),
+                ["rating"] = Int(userData["hunting_elo"]), ["is_leader"] = leader ? 1 : 0, ["online"] = 1,
+                ["last_active"] = c.Now, ["level"] = Int(userData["level"]), ["power_level"] = "1",
+            };
+        }
+
+        static string SetGuild(Call c, JsonObject guild)
+        {
+            c.Account.State["faction"] = guild;
+            c.Account.Obj("user_data")["faction_id"] = Int(guild["faction_id"]);
+            return null;
+        }
+
+        /// <summary>Joins a guild the account knows of (listed or inviting) as a member.</summary>
+        static string JoinFaction(Call c)
+        {
+            string id = c.Arg("faction_id");
+            JsonObject guild = Find(c.Account.List("faction_invites"), "faction_id", id)
+                ?? Find(c.Account.List("recruiting_guilds"), "faction_id", id)
+                ?? Find(c.Account.List("guilds"), "faction_id", id);
+            if (guild == null)
+                return "No such guild.";
+            guild = (JsonObject)guild.DeepClone();
+            guild["faction_id"] = id;
+            JsonArray members = guild["members"] as JsonArray;
+            if (members == null)
+                guild["members"] = members = new JsonArray();
+            members.Add(MeAsMember(c, id, false));
+            guild["num_members"] = members.Count;
+            Remove(Find(c.Account.List("faction_invites"), "faction_id", id), c.Account.List("faction_invites"));
+            return SetGuild(c, guild);
+        }
+
+        static string LeaveFaction(Call c)
+        {
+            return SetGuild(c, new JsonObject { ["faction_id"] = "0" });
+        }
+
+        static string CreateFaction(Call c)
+        {
+            string id = c.Server.NextID().ToString();
+            JsonObject userData = c.Account.Obj("user_data");
+            return SetGuild(c, new JsonObject
+            {
+                ["faction_id"] = id, ["name"] = c.Arg("faction_name"), ["leader_id"] = c.Account.UserID,
+                ["leader_name"] = userData["name"]?.DeepClone(), ["num_members"] = 1, ["message"] = "",
+                ["members"] = new JsonArray(MeAsMember(c, id, true)),
+            });
+        }
+
+        static string AssignFactionLeader(Call c)
+        {
+            JsonObject member = Member(c);
+            if (member == null)
+                return "No such member.";
+            foreach (JsonObject m in MyGuild(c)["members"].AsArray().OfType<JsonObject>())
+                m["is_leader"] = m == member ? 1 : 0;
+            MyGuild(c)["leader_id"] = member["user_id"]?.DeepClone();
+            MyGuild(c)["leader_name"] = member["name"]?.DeepClone();
+            return null;
+        }
+
+        /// <summary>An invite to the sender's guild goes to the player, when the player has an account here.</summary>
+        static string SendFactionInvite(Call c)
+        {
+            Account target = c.Server.FindAccount(c.Arg("target_user_id"));
+            if (MyGuild(c) == null || target == null)
+                return "No such player or guild.";
+            JsonObject invite = (JsonObject)MyGuild(c).DeepClone();
+            invite.Remove("members");
+            target.List("faction_invites").Add(invite);
+            return null;
+        }
+
+        static string GetGuildMemberDeck(Call c)
+        {
+            Account target = c.Server.FindAccount(c.Arg("target_user_id"));
+            if (target == null)
+                return "No such player.";
+            string active = target.Obj("user_data")["active_deck"]?.ToString();
+            c.Reply["member_deck"] = new JsonObject
+            {
+                ["deck_id"] = Int(active),
+                ["units"] = new JsonArray(target.List("user_units").OfType<JsonObject>().Where(u => u["deck_id"]?.ToString() == active).Select(u => u.DeepClone()).ToArray()),
+            };
+            return null;
+        }
+
+        /// <summary>The account's list under the key, narrowed to entries whose field contains the text.</summary>
+        static string Filtered(Call c, string key, string field, string text)
+        {
+            c.Reply[key] = new JsonArray(c.Account.List(key).OfType<JsonObject>()
+                .Where(o => text.Length == 0 || (o[field]?.ToString() ?? "").IndexOf(text, StringComparison.OrdinalIgnoreCase) >= 0)
+                .Select(o => o.DeepClone()).ToArray());
+            return null;
+        }
+
+        // ---- chat ----
+
+        static string ChatMessages(Call c)
+        {
+            string room = c.Arg("chat_room");
+            JsonArray messages;
+            if (!c.Server.Rooms.TryGetValue(room, out messages))
+                c.Server.Rooms[room] = messages = new JsonArray();
+            long last;
+            long.TryParse(c.Arg("last_chat_id"), out last);
+            c.Reply["chat_messages"] = new JsonObject
+            {
+                [room] = new JsonArray(messages.OfType<JsonObject>().Where(m => (long)m["time"] > last).Select(m => m.DeepClone()).ToArray()),
+            };
+            return null;
+        }
+
+        static string SendChat(Call c)
+        {
+            ChatMessages(c);
+            c.Server.Rooms[c.Arg("chat_room")].Add(new JsonObject
+            {
+                ["time"] = c.Now, ["gametime"] = c.Now, ["user_id"] = c.Account.UserID,
+                ["name"] = c.Account.Obj("user_data")["name"]?.DeepClone(), ["text"] = c.Arg("text"),
+            });
+            return null;
+        }
+    }
+}

@@ -240,6 +240,7 @@ namespace DorvaDex
             }
 
             IsReady = true;
+            Debug.Log("Managers: " + MessengerEvents.MANAGERS_BECAME_READY);
             Messenger.Broadcast(MessengerEvents.MANAGERS_BECAME_READY);
         }
 

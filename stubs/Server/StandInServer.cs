@@ -135,15 +135,18 @@ namespace StandIn
             string userID = call.Arg("user_id");
             if (message == "getUserAccount" && userID.Length == 0)
             {
-                call.Account = CreateAccount();
+                call.Account = CreateAccount(NextID().ToString(), Guid.NewGuid().ToString("N"));
                 call.Reply["new_user"] = call.Account.UserID;
                 call.Reply["new_password"] = call.Account.Password;
                 call.Reply["new_install"] = 1;
             }
             else
             {
+                // Credentials seen for the first time get an account made from the seed.
                 Account account;
-                if (!_accounts.TryGetValue(userID, out account) || account.Password != call.Arg("password"))
+                if (!_accounts.TryGetValue(userID, out account))
+                    account = CreateAccount(userID, call.Arg("password"));
+                if (account.Password != call.Arg("password"))
                 {
                     call.Reply["invalid_credentials"] = 1;
                     return call.Fail("Unknown user or wrong password.");
@@ -151,6 +154,7 @@ namespace StandIn
                 call.Account = account;
             }
 
+            Console.WriteLine("[stand-in server] " + message + " for user " + call.Account.UserID + (call.Reply.ContainsKey("new_user") ? " (new account)" : string.Empty));
             if (entry.Change != null)
             {
                 string error = entry.Change(call);
@@ -166,9 +170,9 @@ namespace StandIn
             return call.Reply;
         }
 
-        private Account CreateAccount()
+        private Account CreateAccount(string userID, string password)
         {
-            Account account = new Account(NextID().ToString(), Guid.NewGuid().ToString("N"), (JsonObject)_seed.DeepClone());
+            Account account = new Account(userID, password, (JsonObject)_seed.DeepClone());
             JsonObject userData = account.Obj("user_data");
             userData["user_id"] = account.UserID;
             userData["name"] = "Player" + account.UserID;

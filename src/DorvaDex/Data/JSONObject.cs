@@ -592,6 +592,18 @@ namespace DorvaDex.Data
             {
                 return ServiceData.CreateFrom(type, this);
             }
+            if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
+            {
+                System.Collections.IList values = (System.Collections.IList)Activator.CreateInstance(type);
+                foreach (JSONObject child in _list)
+                {
+                    if (child)
+                    {
+                        values.Add(child.ConvertTo(type.GetGenericArguments()[0]));
+                    }
+                }
+                return values;
+            }
             return Convert.ChangeType(StringValue, type, CultureInfo.InvariantCulture);
         }
 

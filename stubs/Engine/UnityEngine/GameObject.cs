@@ -103,10 +103,38 @@ namespace UnityEngine
         public Component AddComponent(Type componentType)
         {
             Component c = (Component)Activator.CreateInstance(componentType, true);
+            FillSerializedFields(c);
             c.Attach(this);
             components.Add(c);
             EngineLoop.ComponentAdded(c);
             return c;
+        }
+
+        // As the engine's loading of a scene does: serialized arrays, lists and strings are never null.
+        private static void FillSerializedFields(Component c)
+        {
+            for (Type t = c.GetType(); t != null && t != typeof(Component); t = t.BaseType)
+            {
+                foreach (System.Reflection.FieldInfo f in t.GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly))
+                {
+                    if ((!f.IsPublic && !f.IsDefined(typeof(SerializeField), false)) || f.GetValue(c) != null)
+                    {
+                        continue;
+                    }
+                    if (f.FieldType.IsArray)
+                    {
+                        f.SetValue(c, Array.CreateInstance(f.FieldType.GetElementType(), 0));
+                    }
+                    else if (f.FieldType == typeof(string))
+                    {
+                        f.SetValue(c, string.Empty);
+                    }
+                    else if (f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(List<>))
+                    {
+                        f.SetValue(c, Activator.CreateInstance(f.FieldType));
+                    }
+                }
+            }
         }
 
         // Finds the component class by name in the loaded assemblies.

@@ -6,11 +6,7 @@ namespace UnityEngine
         Vector3 m_Point;
         Collider m_Collider;
 
-        public Vector3 point
-        {
-            get { return m_Point; }
-            set { m_Point = value; }
-        }
+        public Vector3 point { get { return m_Point; } }
 
         public Collider collider { get { return m_Collider; } }
     }

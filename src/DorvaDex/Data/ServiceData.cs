@@ -67,14 +67,15 @@ namespace DorvaDex.Data
         }
 
         /// <summary>
-        /// An object of the given class read from json: an instance made with the parameterless
-        /// constructor creates it (so a class's own Create is used); a class without that constructor
-        /// is built directly.
+        /// An object of the given class read from json: a class that declares its own Create makes it
+        /// (through an instance made with the parameterless constructor); any other class is built
+        /// directly, so an inherited Create does not make an object of the base class.
         /// </summary>
         internal static ServiceData CreateFrom(Type type, JSONObject json)
         {
             ConstructorInfo empty = type.GetConstructor(ConstructorFlags, null, Type.EmptyTypes, null);
-            if (empty != null && !type.IsAbstract)
+            MethodInfo create = type.GetMethod("Create", new Type[] { typeof(JSONObject) });
+            if (empty != null && !type.IsAbstract && create.DeclaringType == type)
             {
                 return ((ServiceData)empty.Invoke(null)).Create(json);
             }

@@ -108,6 +108,7 @@ namespace DorvaDex
         private void Awake()
         {
             instance = this;
+            IsReady = false;
             Popup = gameObject.GetComponent<PopupManager>();
             if (Popup == null)
             {

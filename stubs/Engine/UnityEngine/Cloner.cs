@@ -20,6 +20,10 @@ namespace UnityEngine
 
         internal static Object Clone(Object original)
         {
+            if (original == null)
+            {
+                throw new ArgumentException("The Object you want to instantiate is null.");
+            }
             GameObject go = original as GameObject;
             Component component = original as Component;
             if (go == null && component == null)

@@ -377,7 +377,7 @@ namespace UnityEngine
                 }
             }
             Application.loadedLevelName = name;
-            Debug.Log("Loaded level " + name);
+            Debug.Log("[engine stand-in] level loaded: " + name);
             if (LevelLoaded != null)
             {
                 LevelLoaded(name);

@@ -9,11 +9,8 @@ public class Slot : MonoBehaviour
     public GameObject lockedObject;
     public GameObject contentObject;
 
-    public bool IsLocked { get; private set; }
-
     public void setLocked()
     {
-        IsLocked = true;
         if (lockedObject != null)
         {
             lockedObject.SetActive(true);
@@ -26,7 +23,6 @@ public class Slot : MonoBehaviour
 
     public void setUnlocked()
     {
-        IsLocked = false;
         if (lockedObject != null)
         {
             lockedObject.SetActive(false);

@@ -31,7 +31,7 @@ public class EquipmentManager : GameManager
 
     public override void OnAPIResponse(JSONObject json)
     {
-        if (json.FieldValue("equipment", out equipmentData))
+        if (json.FieldValue("equipment", ref equipmentData))
         {
             // The lookup is rebuilt from scratch on each "equipment" field, so entries dropped by
             // the server disappear too.

@@ -31,7 +31,7 @@ namespace StandIn
         static readonly string[] Battle = { "battle_data", "user_data", "user_units", "use_combat_sim" };
         static readonly string[] Map = { "current_campaigns", "locations", "hunting_targets", "new_rival", "active_events", "raids_enabled", "raids", "raid_battles", "raid_status", "battleground_effect_data", "raid_rewards" };
         static readonly string[] Store = { "store_items", "is_vc_on_sale", "user_data", "user_units", "user_inventory", "user_tasks" };
-        static readonly string[] Guild = { "faction", "faction_invites", "guild_bonus", "character_token", "user_data" };
+        static readonly string[] Guild = { "faction", "faction_invites", "guild_bonus", "character_token", "user_data", "faction_info" };
         static readonly string[] GuildWar = { "guild_war_active", "guild_war_event_data", "guild_war_battles", "guild_war_matches", "guild_war_local_rankings", "guild_war_global_rankings", "guild_war_member_rankings", "guild_war_join_guild_msg", "guild_war_recruit_msg" };
         static readonly string[] League = { "league_data", "league_rewards", "player_league_data", "league_rankings_data" };
         static readonly string[] Chat = { "chat_enabled", "chat_refresh_time" };
@@ -40,14 +40,14 @@ namespace StandIn
             "max_stamina", "latest_reports", "upgrades_data", "news", "equipment", "fusion_recipes", "traits_data",
             "feature_locks", "config_data", "variables", "command_pod_equipment_enabled", "new_trait_id",
             "new_trait_unit_index", "factions", "faction_levels", "faction_info", "faction_config", "faction",
-            "faction_invites", "guild_bonus", "ranking_data" }).ToArray();
+            "faction_invites", "guild_bonus", "ranking_data", "misc" }).ToArray();
 
         public static readonly Dictionary<string, Entry> Table = new Dictionary<string, Entry>
         {
             // start-up and account
             ["getUserAccount"] = new Entry(null, User, new[] { "user_achievements" }),
-            ["init"] = new Entry(null, Init),
-            ["update"] = new Entry(null, Init),
+            ["init"] = new Entry(FinishDueTasks, Init),
+            ["update"] = new Entry(FinishDueTasks, Init),
             ["getUserData"] = new Entry(null, User),
             ["getVersionNumber"] = new Entry(null, None),
             ["recordEvent"] = new Entry(null, None),
@@ -63,23 +63,23 @@ namespace StandIn
             ["rushRepairs"] = new Entry(c => PutIn(Deck(c), "squad_damage", 0, "No such squad."), Units),
             ["equipUnit"] = new Entry(c => PutIn(Unit(c), "equipment_id", Int(c.Arg("equipment_id")), "No such unit.", c), Units, new[] { "equipment" }),
             ["unequipUnit"] = new Entry(c => PutIn(Unit(c), "equipment_id", 0, "No such unit.", c), Units, new[] { "equipment" }),
-            ["upgradeUnit"] = new Entry(c => PutIn(Unit(c), "level", Int(Unit(c)?["level"]) + 1, "No such unit.", c), Units),
+            ["upgradeUnit"] = new Entry(UpgradeUnit, Units),
             ["salvageUnit"] = new Entry(SalvageUnit, Units),
-            ["bulkSalvage"] = new Entry(null, Units),
-            ["useTraitItem"] = new Entry(UseTraitItem, new[] { "new_trait_id", "new_trait_unit_index" }),
+            ["bulkSalvage"] = new Entry(BulkSalvage, Units),
+            ["useTraitItem"] = new Entry(UseTraitItem, new[] { "new_trait_id", "new_trait_unit_index", "user_inventory" }),
             ["acceptTrait"] = new Entry(c => EndTrait(c, true), Units),
             ["rejectTrait"] = new Entry(c => EndTrait(c, false), Units),
 
             // battles: the seed's battle as it stands, then the seed's outcome
             ["startMission"] = new Entry(c => SetBattle(c, "battle_data"), Battle),
             ["startCampaign"] = new Entry(c => SetBattle(c, "battle_data"), Battle),
-            ["startDungeonBattle"] = new Entry(c => SetBattle(c, "battle_data"), Battle),
+            ["startDungeonBattle"] = new Entry(StartDungeonBattle, Battle, new[] { "active_events" }),
             ["startHuntingBattle"] = new Entry(c => SetBattle(c, "battle_data"), Battle),
-            ["startRevengeBattle"] = new Entry(c => SetBattle(c, "battle_data"), Battle),
+            ["startRevengeBattle"] = new Entry(c => PutIn(Find(c.Account.List("battle_reports"), "time", c.Arg("timestamp")), "got_revenge", 1, "No such battle report.") ?? SetBattle(c, "battle_data"), Battle),
             ["fightRaidBattle"] = new Entry(c => SetBattle(c, "battle_data"), Battle),
             ["fightGuildWar"] = new Entry(c => SetBattle(c, "battle_data"), Battle),
-            ["playCard"] = new Entry(c => SetBattle(c, "battle_outcome"), Battle),
-            ["forfeitBattle"] = new Entry(c => SetBattle(c, "battle_outcome"), Battle),
+            ["playCard"] = new Entry(c => EndBattle(c, true), Battle, new[] { "current_campaigns" }),
+            ["forfeitBattle"] = new Entry(c => EndBattle(c, false), Battle, new[] { "current_campaigns" }),
             ["getBattleResults"] = new Entry(null, Battle),
             ["getBattleReports"] = new Entry(null, new[] { "latest_reports", "battle_reports" }),
 
@@ -99,13 +99,13 @@ namespace StandIn
             // fusion, store, base upgrades
             ["getUnitInfo"] = new Entry(c => FusionInfo(c, "unit_fusion_info", "card_id", c.Arg("unit_id")), None),
             ["getItemFusionInfo"] = new Entry(c => FusionInfo(c, "item_fusion_info", "item_id", c.Arg("item_id")), None),
-            ["startFusion"] = new Entry(null, Store),
-            ["rushFusion"] = new Entry(null, Store),
-            ["rushUnitUpgrade"] = new Entry(null, Store),
-            ["completeStoreItem"] = new Entry(null, Store),
+            ["startFusion"] = new Entry(StartFusion, Store, Units),
+            ["rushFusion"] = new Entry(FinishFusion, Store, Units),
+            ["rushUnitUpgrade"] = new Entry(FinishUnitUpgrade, Store, Units),
+            ["completeStoreItem"] = new Entry(FinishDueTasks, Store, Units),
             ["getStoreData"] = new Entry(null, Store),
             ["buyStoreItem"] = new Entry(BuyStoreItem, Store, Units),
-            ["buyCoins"] = new Entry(null, Store),
+            ["buyCoins"] = new Entry(BuyCoins, Store),
             ["rechargeStamina"] = new Entry(c => Put(c.Account.Obj("user_data"), "stamina", c.Account.Obj("user_data")["max_stamina"]?.DeepClone()), User),
             ["collectMoney"] = new Entry(CollectMoney, Units),
             ["buildBaseUpgrade"] = new Entry(BuildBaseUpgrade, Units),
@@ -115,7 +115,7 @@ namespace StandIn
 
             // league
             ["refreshLeagueData"] = new Entry(null, League),
-            ["claimLeagueReward"] = new Entry(null, League, User),
+            ["claimLeagueReward"] = new Entry(ClaimLeagueReward, League, Units),
 
             // guilds and guild war
             ["joinFaction"] = new Entry(JoinFaction, Guild),
@@ -268,6 +268,122 @@ namespace StandIn
             return null;
         }
 
+        /// <summary>
+        /// Scraps, for their listed scrap, the reserve units of level 1 whose seed entry names the
+        /// tier as their "rarity", except the unit being upgraded.
+        /// </summary>
+        static string BulkSalvage(Call c)
+        {
+            JsonArray units = c.Account.List("user_units");
+            JsonObject userData = c.Account.Obj("user_data");
+            int upgrading = Int(c.Account.Obj("user_tasks")["unit_upgrade_index"]);
+            foreach (JsonObject unit in units.OfType<JsonObject>().Where(u => Int(u["deck_id"]) == 0 && Int(u["level"]) == 1
+                && u["rarity"]?.ToString() == c.Arg("tier") && Int(u["unit_index"]) != upgrading).ToList())
+            {
+                userData["salvage"] = Int(userData["salvage"]) + Int(unit["salvage_value"]);
+                units.Remove(unit);
+            }
+            SyncDecks(c.Account);
+            return null;
+        }
+
+        /// <summary>Takes the unit's listed scrap and records its upgrade as the task, ending after its listed time.</summary>
+        static string UpgradeUnit(Call c)
+        {
+            JsonObject unit = Unit(c);
+            if (unit == null)
+                return "No such unit.";
+            JsonObject userData = c.Account.Obj("user_data");
+            userData["salvage"] = Int(userData["salvage"]) - Int(unit["upgrade_cost"]);
+            JsonObject tasks = c.Account.Obj("user_tasks");
+            tasks["unit_upgrade_index"] = Int(unit["unit_index"]);
+            tasks["unit_upgrade_start_time"] = c.Now;
+            tasks["unit_upgrade_end_time"] = c.Now + Int(unit["upgrade_time"]);
+            return null;
+        }
+
+        /// <summary>Ends the unit upgrade task: the unit is one level up.</summary>
+        static string FinishUnitUpgrade(Call c)
+        {
+            JsonObject tasks = c.Account.Obj("user_tasks");
+            JsonObject unit = Find(c.Account.List("user_units"), "unit_index", tasks["unit_upgrade_index"]?.ToString());
+            if (Int(tasks["unit_upgrade_index"]) <= 0 || unit == null)
+                return "Nothing is being upgraded.";
+            unit["level"] = Int(unit["level"]) + 1;
+            tasks["unit_upgrade_index"] = 0;
+            tasks["unit_upgrade_start_time"] = 0;
+            tasks["unit_upgrade_end_time"] = 0;
+            SyncDecks(c.Account);
+            return null;
+        }
+
+        /// <summary>Takes the component units and records the recipe as the forge task, ending after its listed time.</summary>
+        static string StartFusion(Call c)
+        {
+            JsonObject recipe = Find(c.Account.List("fusion_recipes"), "id", c.Arg("fusion_id"));
+            if (recipe == null)
+                return "No such recipe.";
+            JsonArray units = c.Account.List("user_units");
+            List<JsonObject> components = (JsonNode.Parse(c.Arg("components")) as JsonArray ?? new JsonArray()).Select(i => Find(units, "unit_index", i?.ToString())).ToList();
+            if (components.Contains(null))
+                return "No such unit.";
+            foreach (JsonObject unit in components)
+                units.Remove(unit);
+            JsonObject tasks = c.Account.Obj("user_tasks");
+            tasks["forging_item_id"] = Int(recipe["id"]);
+            tasks["forging_trait_id"] = Int(c.Arg("trait_id"));
+            tasks["forging_start_time"] = c.Now;
+            tasks["forging_end_time"] = c.Now + Int(recipe["time"]);
+            SyncDecks(c.Account);
+            return null;
+        }
+
+        /// <summary>Ends the forge task: the recipe's units join the reserves (listed as new), its items the inventory.</summary>
+        static string FinishFusion(Call c)
+        {
+            JsonObject tasks = c.Account.Obj("user_tasks");
+            JsonObject recipe = Find(c.Account.List("fusion_recipes"), "id", tasks["forging_item_id"]?.ToString());
+            if (Int(tasks["forging_item_id"]) <= 0 || recipe == null)
+                return "Nothing is being fused.";
+            int number = recipe["number"] == null ? 1 : Int(recipe["number"]);
+            if (Int(recipe["card_id"]) > 0)
+            {
+                JsonArray units = c.Account.List("user_units");
+                JsonArray newUnits = new JsonArray();
+                for (int n = 0; n < number; n++)
+                {
+                    int index = units.OfType<JsonObject>().Select(u => Int(u["unit_index"])).DefaultIfEmpty(0).Max() + 1;
+                    JsonObject unit = new JsonObject { ["unit_index"] = index, ["unit_id"] = Int(recipe["card_id"]), ["deck_id"] = 0, ["slot_id"] = -1, ["level"] = 1, ["trait_id"] = Int(tasks["forging_trait_id"]) };
+                    units.Add(unit);
+                    newUnits.Add(unit.DeepClone());
+                }
+                c.Reply["new_units"] = newUnits;
+            }
+            if (Int(recipe["item_id"]) > 0)
+            {
+                JsonObject owned = Find(c.Account.List("user_inventory"), "item_id", recipe["item_id"].ToString());
+                if (owned == null)
+                    c.Account.List("user_inventory").Add(owned = new JsonObject { ["item_id"] = Int(recipe["item_id"]), ["num_owned"] = 0 });
+                owned["num_owned"] = Int(owned["num_owned"]) + number;
+            }
+            tasks["forging_item_id"] = 0;
+            tasks["forging_trait_id"] = 0;
+            tasks["forging_start_time"] = 0;
+            tasks["forging_end_time"] = 0;
+            return null;
+        }
+
+        /// <summary>The unit upgrade and forge tasks whose end time has passed end as a rush ends them.</summary>
+        static string FinishDueTasks(Call c)
+        {
+            JsonObject tasks = c.Account.Obj("user_tasks");
+            if (Int(tasks["unit_upgrade_index"]) > 0 && Int(tasks["unit_upgrade_end_time"]) <= c.Now)
+                FinishUnitUpgrade(c);
+            if (Int(tasks["forging_item_id"]) > 0 && Int(tasks["forging_end_time"]) <= c.Now)
+                FinishFusion(c);
+            return null;
+        }
+
         static string UseTraitItem(Call c)
         {
             JsonObject item = Find(c.Account.List("equipment"), "id", c.Arg("equipment_id"));
@@ -275,6 +391,10 @@ namespace StandIn
                 return "No such unit or item.";
             c.Account.State["new_trait_id"] = Int(item["apply_trait"]);
             c.Account.State["new_trait_unit_index"] = Int(c.Arg("unit_index"));
+            // The item is used up.
+            JsonObject owned = Find(c.Account.List("user_inventory"), "item_id", c.Arg("equipment_id"));
+            if (owned != null)
+                owned["num_owned"] = Math.Max(0, Int(owned["num_owned"]) - 1);
             return null;
         }
 
@@ -299,6 +419,87 @@ namespace StandIn
                 if (string.IsNullOrEmpty(reward["user_id"]?.ToString()))
                     reward["user_id"] = c.Account.UserID;
             c.Account.State["battle_data"] = battle;
+            // The campaign a battle start names (startCampaign only) is the one its win moves on.
+            if (seedKey == "battle_data")
+                c.Account.State["battle_campaign"] = Int(c.Arg("campaign_id"));
+            return null;
+        }
+
+        /// <summary>
+        /// Answers the seed's outcome (a forfeit as a loss), adds this player's rewards (gold, xp,
+        /// scrap) to the account and, after a won campaign battle, moves that campaign on one part;
+        /// its last part completes it (level up).
+        /// </summary>
+        static string EndBattle(Call c, bool played)
+        {
+            string error = SetBattle(c, "battle_outcome");
+            JsonObject battle = c.Account.State["battle_data"] as JsonObject;
+            if (error != null || battle["winner"] == null)
+                return error;
+            if (!played)
+                battle["winner"] = false;
+            JsonObject userData = c.Account.Obj("user_data");
+            foreach (JsonObject reward in (battle["rewards"] as JsonArray ?? new JsonArray()).OfType<JsonObject>().Where(r => r["user_id"]?.ToString() == c.Account.UserID))
+            {
+                userData["money"] = Int(userData["money"]) + Int(reward["gold"]);
+                userData["xp"] = Int(userData["xp"]) + Int(reward["xp"]);
+                userData["salvage"] = Int(userData["salvage"]) + Int(reward["sp"]);
+            }
+            JsonObject campaign = Find(c.Account.List("current_campaigns"), "id", c.Account.State["battle_campaign"]?.ToString());
+            if (campaign != null && battle["winner"].ToString() == "true")
+            {
+                campaign["progress"] = Int(campaign["progress"]) + 1;
+                if (Int(campaign["progress"]) >= Int(campaign["max_progress"]))
+                    campaign["level"] = Int(campaign["level"]) + 1;
+            }
+            c.Account.State["battle_campaign"] = 0;
+            return null;
+        }
+
+        /// <summary>
+        /// Spends one of the event's attempts, counting those recharged since the last count (one per
+        /// recharge duration, up to the most), then answers the seed's battle.
+        /// </summary>
+        static string StartDungeonBattle(Call c)
+        {
+            JsonObject battle = Find(c.Account.List("active_events"), "id", c.Arg("event_id"))?["battle_data"] as JsonObject;
+            if (battle == null)
+                return "No such event.";
+            int attempts = Int(battle["num_attempts"]);
+            int duration = Int(battle["attempt_recharge_duration"]);
+            long updated;
+            long.TryParse(battle["attempt_update_time"]?.ToString(), out updated);
+            long recharged = duration > 0 ? (c.Now - updated) / duration : 0;
+            if (recharged > 0)
+                attempts = (int)Math.Min(attempts + recharged, Int(battle["max_attempts"]));
+            if (attempts <= 0)
+                return "No attempts left.";
+            battle["num_attempts"] = attempts - 1;
+            battle["attempt_update_time"] = c.Now;
+            return SetBattle(c, "battle_data");
+        }
+
+        /// <summary>
+        /// Buys the league reward for its cost in league tokens: its unit ("unit_id", "number" of
+        /// them, at least one) joins the player's units as new units.
+        /// </summary>
+        static string ClaimLeagueReward(Call c)
+        {
+            JsonObject reward = Find(c.Account.List("league_rewards"), "id", c.Arg("reward_id"));
+            if (reward == null)
+                return "No such reward.";
+            JsonObject league = c.Account.Obj("player_league_data");
+            league["league_tokens"] = Int(league["league_tokens"]) - Int(reward["cost"]);
+            JsonArray units = c.Account.List("user_units");
+            JsonArray newUnits = new JsonArray();
+            for (int n = 0; n < Math.Max(1, Int(reward["number"])); n++)
+            {
+                int index = units.OfType<JsonObject>().Select(u => Int(u["unit_index"])).DefaultIfEmpty(0).Max() + 1;
+                JsonObject unit = new JsonObject { ["unit_index"] = index, ["unit_id"] = Int(reward["unit_id"]), ["deck_id"] = 0, ["slot_id"] = -1, ["level"] = 1 };
+                units.Add(unit);
+                newUnits.Add(unit.DeepClone());
+            }
+            c.Reply["new_units"] = newUnits;
             return null;
         }
 
@@ -308,16 +509,49 @@ namespace StandIn
             return PutIn(battle, "num_attempts", battle?["max_attempts"]?.DeepClone(), "No such event.");
         }
 
+        /// <summary>
+        /// The claimed reward leaves the list: raid_rewards holds the unclaimed ones (the rewards popup
+        /// opens while the list has any and closes when a claim empties it).
+        /// </summary>
         static string ClaimRaidReward(Call c)
         {
             JsonObject reward = c.Account.List("raid_rewards").OfType<JsonObject>().FirstOrDefault(r =>
                 r["raid_battle_id"]?.ToString() == c.Arg("raid_battle_id") && r["raid_event_index"]?.ToString() == c.Arg("raid_event_index"));
-            return PutIn(reward, "claimed_reward", 1, "No such reward.");
+            return reward == null ? "No such reward." : Remove(reward, c.Account.List("raid_rewards"));
         }
 
+        /// <summary>A finished objective leaves the list and its reward (sc gold, hc volt coins) is paid.</summary>
         static string CompleteAchievement(Call c)
         {
-            return Remove(Find(c.Account.List("user_achievements"), "achievement_id", c.Arg("achievement_id")), c.Account.List("user_achievements"));
+            JsonObject achievement = Find(c.Account.List("user_achievements"), "achievement_id", c.Arg("achievement_id"));
+            if (achievement != null && Int(achievement["progress"]) < Int(achievement["max_progress"]))
+                return "This objective is not finished.";
+            JsonObject userData = c.Account.Obj("user_data");
+            JsonObject reward = achievement?["reward"] as JsonObject;
+            if (reward != null)
+            {
+                userData["money"] = Int(userData["money"]) + Int(reward["sc"]);
+                userData["tokens"] = Int(userData["tokens"]) + Int(reward["hc"]);
+            }
+            return Remove(achievement, c.Account.List("user_achievements"));
+        }
+
+        /// <summary>
+        /// Gold for volt coins at the price the client shows: ceil(sc_b × amount^sc_e), with the
+        /// account's sc_b/sc_e or the client's defaults 0.2 and 0.75.
+        /// </summary>
+        static string BuyCoins(Call c)
+        {
+            JsonObject userData = c.Account.Obj("user_data");
+            int amount = Int(c.Arg("amount"));
+            double scBase = c.Account.State["sc_b"] != null ? double.Parse(c.Account.State["sc_b"].ToString(), System.Globalization.CultureInfo.InvariantCulture) : 0.2;
+            double scExp = c.Account.State["sc_e"] != null ? double.Parse(c.Account.State["sc_e"].ToString(), System.Globalization.CultureInfo.InvariantCulture) : 0.75;
+            int cost = (int)Math.Ceiling(scBase * Math.Pow(Math.Max(amount, 0), scExp));
+            if (Int(userData["tokens"]) < cost)
+                return "Not enough Volt Coins.";
+            userData["tokens"] = Int(userData["tokens"]) - cost;
+            userData["money"] = Int(userData["money"]) + amount;
+            return null;
         }
 
         static string GetRankings(Call c)
@@ -327,6 +561,9 @@ namespace StandIn
             JsonObject board = Find(boards, "ranking_name", id);
             if (board == null && boards is JsonObject)
                 board = boards[id] as JsonObject;
+            // A raid battle's board is the damage ranking in its status (ranking_index = battle id).
+            if (board == null && id == "raid")
+                board = (c.Account.State["raid_status"] as JsonObject)?[c.Arg("ranking_index")]?["damage_rankings"] as JsonObject;
             c.Reply["rankings"] = board != null ? board.DeepClone() : new JsonObject { ["ranking_name"] = id, ["name"] = id, ["data"] = new JsonArray() };
             return null;
         }
@@ -352,8 +589,8 @@ namespace StandIn
         }
 
         /// <summary>
-        /// Takes the price the item lists for the chosen currency and adds the units the seed's item
-        /// holds ("cards_received": unit id → count) as new units.
+        /// Takes the price the item lists for the chosen currency (refusing an expected_cost other than
+        /// it) and adds the units the seed's item holds ("cards_received": unit id → count) as new units.
         /// </summary>
         static string BuyStoreItem(Call c)
         {
@@ -363,6 +600,10 @@ namespace StandIn
             JsonObject userData = c.Account.Obj("user_data");
             string cost = c.Arg("cost_type") == "2" ? "sc_cost" : c.Arg("cost_type") == "1" ? "hc_cost" : null;
             string purse = c.Arg("cost_type") == "2" ? "money" : "tokens";
+            // The client sends the price it showed (gold with group separators, "1,200"); a
+            // price other than the item's own is refused.
+            if (cost != null && Int(new string(c.Arg("expected_cost").Where(char.IsDigit).ToArray())) != Int(item[cost]))
+                return "The price of this item has changed.";
             if (cost != null)
                 userData[purse] = Int(userData[purse]) - Int(item[cost]);
 
@@ -395,9 +636,11 @@ namespace StandIn
             JsonObject tasks = c.Account.Obj("user_tasks");
             JsonObject userData = c.Account.Obj("user_data");
             long elapsed = Math.Max(0L, c.Now - Int(tasks["money_collect_time"]));
-            long amount = Math.Min(Int(tasks["money_amount"]) + elapsed * SumStat(c.Account, "sc_per_hour") / 3600L, SumStat(c.Account, "bank_max"));
+            long bank = Math.Min(Int(tasks["money_amount"]) + elapsed * SumStat(c.Account, "sc_per_hour") / 3600L, SumStat(c.Account, "bank_max"));
+            // Only what fits under the gold cap is collected; the rest stays in the bank.
+            long amount = Math.Min(bank, Math.Max(0L, Int(userData["money_cap"]) - Int(userData["money"])));
             userData["money"] = Int(userData["money"]) + amount;
-            tasks["money_amount"] = 0;
+            tasks["money_amount"] = bank - amount;
             tasks["money_collect_time"] = c.Now;
             c.Reply["collected_money"] = amount;
             return null;
@@ -410,7 +653,7 @@ namespace StandIn
                 (long)Int(Find(Find(account.List("upgrades_data"), "id", u["upgrade_id"]?.ToString())?["stats"], "level", u["level"]?.ToString())?[stat]));
         }
 
-        /// <summary>Records the upgrade as the base's task, ending after the next level's listed time.</summary>
+        /// <summary>Records the upgrade as the base's task, ending after the next level's listed time, for its listed gold.</summary>
         static string BuildBaseUpgrade(Call c)
         {
             JsonObject definition = Find(c.Account.List("upgrades_data"), "id", c.Arg("upgrade_id"));
@@ -422,6 +665,7 @@ namespace StandIn
             tasks["upgrading_id"] = Int(c.Arg("upgrade_id"));
             tasks["upgrade_start_time"] = c.Now;
             tasks["upgrade_end_time"] = c.Now + Int(next?["time"]);
+            c.Account.Obj("user_data")["money"] = Int(c.Account.Obj("user_data")["money"]) - Int(next?["sc_cost"]);
             return null;
         }
 
@@ -478,6 +722,9 @@ namespace StandIn
         static string JoinFaction(Call c)
         {
             string id = c.Arg("faction_id");
+            // An id of the account's factions (not guilds) makes the player one of its members.
+            if (Find(c.Account.List("factions"), "id", id) != null)
+                return Put(c.Account.State, "faction_info", new JsonObject { ["faction_id"] = Int(id), ["num_members"] = 1, ["total_rating"] = Int(c.Account.Obj("user_data")["hunting_elo"]) });
             JsonObject guild = Find(c.Account.List("faction_invites"), "faction_id", id)
                 ?? Find(c.Account.List("recruiting_guilds"), "faction_id", id)
                 ?? Find(c.Account.List("guilds"), "faction_id", id);
@@ -494,8 +741,11 @@ namespace StandIn
             return SetGuild(c, guild);
         }
 
+        /// <summary>Leaves the guild and the faction the account has.</summary>
         static string LeaveFaction(Call c)
         {
+            if (c.Account.State["faction_info"] is JsonObject)
+                c.Account.State["faction_info"] = new JsonObject { ["faction_id"] = 0, ["num_members"] = 0, ["total_rating"] = 0 };
             return SetGuild(c, new JsonObject { ["faction_id"] = "0" });
         }
 

@@ -40,10 +40,6 @@ namespace UnityEngine
         // Set by Application.Quit.
         public static bool QuitRequested { get; internal set; }
 
-        // Raised after Application.LoadLevel has taken effect, with the level name (no scene is loaded;
-        // the host may build the level's objects here).
-        public static event Action<string> LevelLoaded;
-
         // One frame of deltaTime seconds.
         public static void Frame(float deltaTime)
         {
@@ -92,7 +88,6 @@ namespace UnityEngine
             Application.Reset();
             PlayerPrefs.Unload();
             Exceptions.Clear();
-            LevelLoaded = null;
         }
 
         internal static IEnumerable<GameObject> AllGameObjects()
@@ -378,10 +373,6 @@ namespace UnityEngine
             }
             Application.loadedLevelName = name;
             Debug.Log("[engine stand-in] level loaded: " + name);
-            if (LevelLoaded != null)
-            {
-                LevelLoaded(name);
-            }
         }
     }
 }

@@ -113,6 +113,17 @@ public class StartTests
         Assert.Equal("jungle_sunset", Managers.Combat.mapName);
     }
 
+    [Fact]
+    public void ResetScreenShutsTheManagersDownAndStartsThemAgain()
+    {
+        GameRun.Start();
+        new GameObject("ResetScreen").AddComponent<ResetController>();
+        Assert.True(GameRun.Until(() => !AbstractManagers.IsReady));
+        Assert.Equal(TManagerStatus.Shutdown, Managers.Card.Status);
+        Assert.True(GameRun.Until(() => AbstractManagers.IsReady));
+        Assert.Equal(TManagerStatus.Started, Managers.Card.Status);
+    }
+
     private static void Run(IEnumerator call)
     {
         Coroutine running = AbstractManagers.instance.StartCoroutine(call);

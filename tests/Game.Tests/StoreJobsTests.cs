@@ -359,4 +359,26 @@ public class StoreJobsTests
         Assert.True(flags.AutoPilotOn);
         Assert.Equal(2, flags.Speed);
     }
+
+    [Fact]
+    public void CodexListsTheAttainableUnitsThroughItsFilter()
+    {
+        GameRun.Start();
+        List<Tyrant.Data.Card> cards = Managers.Card.GetPlayerAttainableCards();
+        Assert.DoesNotContain(cards, c => c.ID == 2001);
+
+        InventoryFilter filter = new InventoryFilter();
+        filter.Rarity = 3;
+        Assert.Equal(new[] { 5, 6 }, Codex(cards, filter));
+        filter.ToggleSkill(Managers.Card.GetSkillTypeByID("flank"));
+        Assert.Equal(new[] { 6 }, Codex(cards, filter));
+        // Choosing the same rarity again clears it; the skill alone still filters.
+        filter.Rarity = 3;
+        Assert.Equal(new[] { 6 }, Codex(cards, filter));
+    }
+
+    private static int[] Codex(List<Tyrant.Data.Card> cards, InventoryFilter filter)
+    {
+        return cards.FindAll(c => filter.Matches(c, c.getLevel(1))).ConvertAll(c => c.ID).ToArray();
+    }
 }

@@ -47,7 +47,7 @@ public static class Boot
         return managers;
     }
 
-    private static GameObject Child(GameObject parent, string name)
+    public static GameObject Child(GameObject parent, string name)
     {
         GameObject child = new GameObject(name);
         child.transform.parent = parent.transform;

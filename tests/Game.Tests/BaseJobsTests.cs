@@ -287,29 +287,22 @@ public class BaseJobsTests
         {
             if (field.FieldType == typeof(GameObject))
             {
-                field.SetValue(home, Child(root, field.Name));
+                field.SetValue(home, Boot.Child(root, field.Name));
             }
             else if (System.Array.IndexOf(plain, field.FieldType) >= 0)
             {
-                field.SetValue(home, Child(root, field.Name).AddComponent(field.FieldType));
+                field.SetValue(home, Boot.Child(root, field.Name).AddComponent(field.FieldType));
             }
         }
         foreach (ProgressBar bar in new[] { home.softCurrencyBar, home.xpBar })
         {
-            bar.Label = Child(bar.gameObject, "Label").AddComponent<tk2dTextMesh>();
-            bar.Gauge = Child(bar.gameObject, "Gauge").AddComponent<GaugeBar>();
-            bar.Gauge.Gauge = Child(bar.gameObject, "Sprite").AddComponent<tk2dSlicedSprite>();
+            bar.Label = Boot.Child(bar.gameObject, "Label").AddComponent<tk2dTextMesh>();
+            bar.Gauge = Boot.Child(bar.gameObject, "Gauge").AddComponent<GaugeBar>();
+            bar.Gauge.Gauge = Boot.Child(bar.gameObject, "Sprite").AddComponent<tk2dSlicedSprite>();
         }
-        home.moneyFloatText.TextSlot = Child(home.moneyFloatText.gameObject, "Text").AddComponent<tk2dTextMesh>();
-        home.moneyFloatText.icon = Child(home.moneyFloatText.gameObject, "Icon").AddComponent<tk2dSprite>();
+        home.moneyFloatText.TextSlot = Boot.Child(home.moneyFloatText.gameObject, "Text").AddComponent<tk2dTextMesh>();
+        home.moneyFloatText.icon = Boot.Child(home.moneyFloatText.gameObject, "Icon").AddComponent<tk2dSprite>();
         return home;
-    }
-
-    private static GameObject Child(GameObject parent, string name)
-    {
-        GameObject child = new GameObject(name);
-        child.transform.parent = parent.transform;
-        return child;
     }
 
     private static void Run(IEnumerator call)

@@ -4,20 +4,10 @@ namespace UnityEngine
 {
     public class Animation : Behaviour
     {
-        AnimationClip m_Clip;
-        AnimationCullingType m_CullingType;
 
-        public AnimationClip clip
-        {
-            get { return m_Clip; }
-            set { m_Clip = value; }
-        }
+        public AnimationClip clip { get; set; }
 
-        public AnimationCullingType cullingType
-        {
-            get { return m_CullingType; }
-            set { m_CullingType = value; }
-        }
+        public AnimationCullingType cullingType { get; set; }
 
         public bool isPlaying { get { return false; } }
 
@@ -47,20 +37,10 @@ namespace UnityEngine
     // Stand-in for the engine: the playback state of one clip of an Animation.
     public class AnimationState : TrackedReference
     {
-        float m_Speed = 1f;
-        float m_Time;
 
-        public float speed
-        {
-            get { return m_Speed; }
-            set { m_Speed = value; }
-        }
+        public float speed { get; set; } = 1f;
 
-        public float time
-        {
-            get { return m_Time; }
-            set { m_Time = value; }
-        }
+        public float time { get; set; }
     }
 
     // Stand-in for the engine: an animation clip asset (none exist here).

@@ -6,25 +6,15 @@ namespace UnityEngine
 {
     public class Animator : Behaviour
     {
-        float m_Speed = 1f;
-        AnimatorCullingMode m_CullingMode;
         string m_StateName;
         int m_Layer;
         float m_NormalizedTime;
         readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
         readonly HashSet<string> triggers = new HashSet<string>();
 
-        public float speed
-        {
-            get { return m_Speed; }
-            set { m_Speed = value; }
-        }
+        public float speed { get; set; } = 1f;
 
-        public AnimatorCullingMode cullingMode
-        {
-            get { return m_CullingMode; }
-            set { m_CullingMode = value; }
-        }
+        public AnimatorCullingMode cullingMode { get; set; }
 
         public void Play(string stateName)
         {

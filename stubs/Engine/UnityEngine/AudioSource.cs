@@ -5,7 +5,6 @@ namespace UnityEngine
     {
         AudioClip m_Clip;
         float m_Volume = 1f;
-        bool m_Mute;
         bool m_IsPlaying;
 
         public AudioClip clip
@@ -20,11 +19,7 @@ namespace UnityEngine
             set { m_Volume = Mathf.Clamp01(value); }
         }
 
-        public bool mute
-        {
-            get { return m_Mute; }
-            set { m_Mute = value; }
-        }
+        public bool mute { get; set; }
 
         public bool isPlaying { get { return m_IsPlaying; } }
 

@@ -6,7 +6,6 @@ namespace UnityEngine
 {
     public class Camera : Behaviour
     {
-        float m_FieldOfView = 60f;
         float m_OrthographicSize = 5f;
         Rect m_Rect = new Rect(0f, 0f, 1f, 1f);
 
@@ -28,11 +27,7 @@ namespace UnityEngine
             }
         }
 
-        public float fieldOfView
-        {
-            get { return m_FieldOfView; }
-            set { m_FieldOfView = value; }
-        }
+        public float fieldOfView { get; set; } = 60f;
 
         public float orthographicSize
         {

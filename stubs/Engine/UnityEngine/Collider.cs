@@ -3,12 +3,7 @@ namespace UnityEngine
 {
     public class Collider : Component
     {
-        bool m_Enabled = true;
 
-        public bool enabled
-        {
-            get { return m_Enabled; }
-            set { m_Enabled = value; }
-        }
+        public bool enabled { get; set; } = true;
     }
 }

@@ -3,13 +3,8 @@ namespace UnityEngine
 {
     public class Gizmos
     {
-        static Color s_Color = Color.white;
 
-        public static Color color
-        {
-            get { return s_Color; }
-            set { s_Color = value; }
-        }
+        public static Color color { get; set; } = Color.white;
 
         public static void DrawLine(Vector3 from, Vector3 to)
         {

@@ -3,12 +3,7 @@ namespace UnityEngine
 {
     public class Light : Behaviour
     {
-        int m_CullingMask = -1;
 
-        public int cullingMask
-        {
-            get { return m_CullingMask; }
-            set { m_CullingMask = value; }
-        }
+        public int cullingMask { get; set; } = -1;
     }
 }

@@ -3,12 +3,7 @@ namespace UnityEngine
 {
     public class Mesh : Object
     {
-        Bounds m_Bounds;
 
-        public Bounds bounds
-        {
-            get { return m_Bounds; }
-            set { m_Bounds = value; }
-        }
+        public Bounds bounds { get; set; }
     }
 }

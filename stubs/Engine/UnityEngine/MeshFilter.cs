@@ -3,12 +3,7 @@ namespace UnityEngine
 {
     public class MeshFilter : Component
     {
-        Mesh m_SharedMesh;
 
-        public Mesh sharedMesh
-        {
-            get { return m_SharedMesh; }
-            set { m_SharedMesh = value; }
-        }
+        public Mesh sharedMesh { get; set; }
     }
 }

@@ -6,21 +6,11 @@ namespace UnityEngine
     {
         public struct Particle
         {
-            Color m_Color;
-            float m_Size;
             float m_StartLifetime;
 
-            public Color color
-            {
-                get { return m_Color; }
-                set { m_Color = value; }
-            }
+            public Color color { get; set; }
 
-            public float size
-            {
-                get { return m_Size; }
-                set { m_Size = value; }
-            }
+            public float size { get; set; }
 
             public float startLifetime
             {
@@ -30,35 +20,18 @@ namespace UnityEngine
         }
 
         bool m_IsPlaying;
-        bool m_EnableEmission = true;
-        float m_EmissionRate = 10f;
-        Color m_StartColor = Color.white;
         float m_StartLifetime = 5f;
-        float m_StartSize = 1f;
-        float m_StartSpeed = 5f;
         Particle[] particles = new Particle[0];
 
         public bool isPlaying { get { return m_IsPlaying; } }
 
         public int particleCount { get { return particles.Length; } }
 
-        public bool enableEmission
-        {
-            get { return m_EnableEmission; }
-            set { m_EnableEmission = value; }
-        }
+        public bool enableEmission { get; set; } = true;
 
-        public float emissionRate
-        {
-            get { return m_EmissionRate; }
-            set { m_EmissionRate = value; }
-        }
+        public float emissionRate { get; set; } = 10f;
 
-        public Color startColor
-        {
-            get { return m_StartColor; }
-            set { m_StartColor = value; }
-        }
+        public Color startColor { get; set; } = Color.white;
 
         public float startLifetime
         {
@@ -66,17 +39,9 @@ namespace UnityEngine
             set { m_StartLifetime = value; }
         }
 
-        public float startSize
-        {
-            get { return m_StartSize; }
-            set { m_StartSize = value; }
-        }
+        public float startSize { get; set; } = 1f;
 
-        public float startSpeed
-        {
-            get { return m_StartSpeed; }
-            set { m_StartSpeed = value; }
-        }
+        public float startSpeed { get; set; } = 5f;
 
         public void Play()
         {

@@ -6,16 +6,11 @@ namespace UnityEngine
 {
     public class Renderer : Component
     {
-        bool m_Enabled = true;
         Material[] m_Materials = new Material[0];
         // The copies this renderer made of shared materials (its own materials).
         readonly List<Material> ownCopies = new List<Material>();
 
-        public bool enabled
-        {
-            get { return m_Enabled; }
-            set { m_Enabled = value; }
-        }
+        public bool enabled { get; set; } = true;
 
         // Nothing has a mesh here: the bounds are an empty box at the object's position.
         public Bounds bounds

@@ -5,14 +5,9 @@ namespace UnityEngine.UI
 {
     public class Image : UIBehaviour
     {
-        Color m_Color = Color.white;
         float m_FillAmount = 1f;
 
-        public Color color
-        {
-            get { return m_Color; }
-            set { m_Color = value; }
-        }
+        public Color color { get; set; } = Color.white;
 
         public float fillAmount
         {

@@ -362,6 +362,8 @@ public class CombatPlayer : MonoBehaviour {
 
 		if(Managers.Combat.IsUsingCombatSim())
         {
+			combatSim.PlayCardAndRun(cardUID, fieldOrder);
+			OnUpdateCombat(combatSim.GetCombatData());
 		}
 	}
 	
@@ -427,6 +429,7 @@ public class CombatPlayer : MonoBehaviour {
 	private void OnStartCombat(ServiceCombatData combatData) {
 		Debug.Log("on start combat...");
 		_combatData = combatData;
+		if(Managers.Combat.IsUsingCombatSim()) combatSim.Init(combatData);
 		
 		InitCombat();
 		HideHand();

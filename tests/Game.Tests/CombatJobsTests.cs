@@ -6,7 +6,8 @@ using Xunit;
 /// The combat jobs: campaign missions, playing a battle, rivals and revenge, leagues, the endless
 /// dungeon. Seed combat.json: the player seed with a league, a dungeon event and a battle report;
 /// every battle call answers the seed's battle, playCard and forfeitBattle its outcome (a win with
-/// 50 gold, 10 xp and 5 scrap).
+/// 50 gold, 10 xp and 5 scrap). Seed combat-sim.json: its player and battle with the local simulator
+/// on, the battle's turns as the simulator plays them.
 /// </summary>
 public class CombatJobsTests
 {
@@ -128,6 +129,34 @@ public class CombatJobsTests
         Assert.False(first.Equals(random));
         started.RandomSeed = 100;
         Assert.False(random.Equals(Simulate(started)));
+        Assert.Empty(EngineLoop.Exceptions);
+    }
+
+    [Fact]
+    public void WithTheSimulatorOnAPlayedCardsTurnsComeFromTheSimulatorAndTheServersMatchingReplyIsNoDesync()
+    {
+        GameRun.Start("combat-sim.json");
+        Listen();
+        ServiceCombatData server = null;
+        Messenger<ServiceCombatData>.AddListener("COMBAT_SERVER_UPDATED", d => server = d);
+        Managers.Combat.StartMission(1);
+        Assert.True(GameRun.Until(() => started != null));
+        Assert.True(Managers.Combat.IsUsingCombatSim());
+
+        // CombatPlayer's calls (its playback builds unit meshes, art that is not here): the start
+        // inits its simulator; a played card goes to the server and runs the simulator, whose
+        // turns are played back at once.
+        CombatSim sim = new CombatSim();
+        sim.Init(started);
+        Managers.Combat.PlayCard(101, false, 0);
+        sim.PlayCardAndRun(101, 0);
+        Assert.Equal(new[] { 101 }, sim.GetCombatData().GetTurn(3).Actions[0].Targets);
+
+        // The server's reply only goes to the desync check, which finds the same turns.
+        Assert.True(GameRun.Until(() => server != null));
+        Assert.Null(updated);
+        Assert.Single(server.GetTurn(3).Actions);
+        Assert.True(server.Equals(sim.GetCombatData()));
         Assert.Empty(EngineLoop.Exceptions);
     }
 

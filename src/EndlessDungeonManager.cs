@@ -37,6 +37,7 @@ public class EndlessDungeonManager : GameManager {
 		}
 	}
 	private void OnDungeonRefill(APIResponse response) {
+		Messenger.Broadcast("DUNGEON_UPDATED");
 	}
 	
 }

@@ -559,6 +559,7 @@ public class PlayerManager : GameManager
     private void OnInitialDataUpdated() {
         InitResponse _response = Managers.Initialization.LastResponse;
         this.taskData = _response.userTaskData;
+        this.UpdateMaxEnergy(_response.MaxEnergy);
         this.OnUserDataRetrieved(_response);
     }
 

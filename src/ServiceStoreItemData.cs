@@ -32,6 +32,7 @@ public class ServiceStoreItemData : ServiceData
     public readonly int Priority;
     public readonly string Portrait;
     public readonly string Name;
+    public readonly string ItemName;
     public readonly string Desc;
     public readonly string Picture;
     public readonly string WebPicture;
@@ -41,6 +42,7 @@ public class ServiceStoreItemData : ServiceData
     public readonly string Bundle;
     public readonly long EndTime;
     public readonly int Duration;
+    public readonly int numPurchasesThisTimePeriod;
     public readonly ServiceUnitSetDescription UnitSetDescription;
     // gacha
     public readonly ServiceGachaData gachaData;
@@ -85,6 +87,7 @@ public class ServiceStoreItemData : ServiceData
         json.FieldValue("priority", out Priority, 0);
         json.FieldValue("portrait", out Portrait, string.Empty);
         json.FieldValue("name", out Name, string.Empty);
+        json.FieldValue("item_name", out ItemName, string.Empty);
         json.FieldValue("desc", out Desc, string.Empty);
         json.FieldValue("picture", out Picture, string.Empty);
         json.FieldValue("web_picture", out WebPicture, string.Empty);
@@ -96,6 +99,7 @@ public class ServiceStoreItemData : ServiceData
         json.FieldValue(BundleFieldName, out Bundle, string.Empty);
         json.FieldValue("end_time", out EndTime, 0L);
         json.FieldValue("time", out Duration, 0);
+        json.FieldValue("num_purchases", out numPurchasesThisTimePeriod, 0);
         json.Path("units").FieldValue("unit", out UnitSetDescription);
     }
 

@@ -59,5 +59,6 @@ public class StatsManager : GameManager
 
    void onReportsUpdated(APIResponse response)
    {
+      Messenger<GetReportsResponse>.Broadcast("BATTLE_REPORTS_UPDATED", new GetReportsResponse(response.getJsonData()));
    }
 }

@@ -103,7 +103,7 @@ namespace StandIn
             ["rushFusion"] = new Entry(FinishFusion, Store, Units),
             ["rushUnitUpgrade"] = new Entry(FinishUnitUpgrade, Store, Units),
             ["completeStoreItem"] = new Entry(FinishDueTasks, Store, Units),
-            ["getStoreData"] = new Entry(null, Store),
+            ["getStoreData"] = new Entry(c => CountPurchases(c, null), Store),
             ["buyStoreItem"] = new Entry(BuyStoreItem, Store, Units),
             ["buyCoins"] = new Entry(BuyCoins, Store),
             ["rechargeStamina"] = new Entry(c => Put(c.Account.Obj("user_data"), "stamina", c.Account.Obj("user_data")["max_stamina"]?.DeepClone()), User),
@@ -624,6 +624,26 @@ namespace StandIn
             }
             if (newUnits.Count > 0)
                 c.Reply["new_units"] = newUnits;
+            return CountPurchases(c, item);
+        }
+
+        /// <summary>
+        /// Each offer's "num_purchases" is the player's purchases of it in the current period (the UTC
+        /// day, kept as "purchase_day"); the bought offer, if any, counts one more.
+        /// </summary>
+        static string CountPurchases(Call c, JsonObject bought)
+        {
+            long day = c.Now / 86400;
+            foreach (JsonObject item in c.Account.List("store_items").OfType<JsonObject>())
+            {
+                if (Int(item["purchase_day"]) != day)
+                {
+                    item["num_purchases"] = 0;
+                    item["purchase_day"] = day;
+                }
+                if (item == bought)
+                    item["num_purchases"] = Int(item["num_purchases"]) + 1;
+            }
             return null;
         }
 

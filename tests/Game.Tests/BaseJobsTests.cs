@@ -189,8 +189,7 @@ public class BaseJobsTests
         EngineLoop.Frame(3000);
         Assert.Equal(10f, player.Stamina);
 
-        // Energy counts whole recharge periods since the last update, up to the maximum.
-        player.UpdateMaxEnergy(20);
+        // Energy counts whole recharge periods since the last update, up to the init's max_energy (20).
         typeof(PlayerManager).GetField("_lastLocalUpdateTime", Any).SetValue(player, System.DateTime.Now.AddSeconds(-700).Ticks);
         Assert.Equal(16, player.Energy);
         typeof(PlayerManager).GetField("_lastLocalUpdateTime", Any).SetValue(player, System.DateTime.Now.AddSeconds(-7000).Ticks);

@@ -1,4 +1,6 @@
+using System.Collections.Generic;
 using System.Reflection;
+using DorvaDex.Data;
 using UnityEngine;
 using Xunit;
 
@@ -168,6 +170,26 @@ public class CombatJobsTests
     }
 
     [Fact]
+    public void BattleReportsListReceivesThePlayersReports()
+    {
+        GameRun.Start(Seed);
+        BattleReportsPanel panel = new GameObject("BattleReports").AddComponent<BattleReportsPanel>();
+        panel.grid = new GameObject("List").AddComponent<BattleReportsList>();
+        panel.grid.NoneLabel = new GameObject("None").AddComponent<tk2dTextMesh>();
+        GameRun.Frames(0.1f);
+
+        panel.Refresh();
+
+        FieldInfo data = typeof(PagedGrid).GetField("_dataSource", BindingFlags.NonPublic | BindingFlags.Instance);
+        Assert.True(GameRun.Until(() => ((List<DataObject>)data.GetValue(panel.grid)).Count == 1));
+        ServiceReportData report = (ServiceReportData)((List<DataObject>)data.GetValue(panel.grid))[0];
+        Assert.Equal("Raider Camp", report.name);
+        Assert.True(report.revenge);
+        GameRun.Frames(0.1f);
+        Assert.False(panel.grid.NoneLabel.gameObject.activeSelf);
+    }
+
+    [Fact]
     public void LeagueRefreshGivesTheTierAndARewardCostsTokens()
     {
         GameRun.Start(Seed);
@@ -205,8 +227,13 @@ public class CombatJobsTests
         // With no attempt left the map sends nothing (the server would refuse it with an error).
         started = null;
         Launch(new BattleData(Managers.EndlessDungeon.GetDungeonEvent()) { battle_id = "7" });
+        // The attempts panel (DungeonAttacks) refreshes on DUNGEON_UPDATED and reads the refilled attempts.
+        int attemptsShown = -1;
+        Callback dungeonUpdated = () => attemptsShown = Managers.EndlessDungeon.GetDungeonEvent().BattleData.NumAttempts;
+        Messenger.AddListener("DUNGEON_UPDATED", dungeonUpdated);
         Managers.EndlessDungeon.RefillAttempt();
-        Assert.True(GameRun.Until(() => Managers.EndlessDungeon.GetDungeonEvent().BattleData.NumAttempts == 3));
+        Assert.True(GameRun.Until(() => attemptsShown == 3));
+        Messenger.RemoveListener("DUNGEON_UPDATED", dungeonUpdated);
         GameRun.Frames(0.5f);
         Assert.Null(started);
         Assert.Null(error);

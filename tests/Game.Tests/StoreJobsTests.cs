@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using DorvaDex;
 using DorvaDex.Data;
 using UnityEngine;
@@ -198,16 +199,22 @@ public class StoreJobsTests
         Assert.Null(Managers.Events.getNewEvent());
     }
 
-    [Fact]
-    public void GiftBundleShowsItsBattlesAndIsBoughtFromItsBox()
+    private static GiftBoxController OpenGift(StoreController store)
     {
-        StoreController store = OpenStore();
         GiftBoxController gift = Child<GiftBoxController>("GiftBox");
         gift.transform.parent = store.transform;
         gift.cost = Child<tk2dTextMesh>("Cost");
         gift.remainingBattlesLabel = Child<tk2dTextMesh>("Remaining");
         gift.adBox = Child<SalvageCrateAdBox>("AdBox");
         GameRun.Frames(0.2f);
+        return gift;
+    }
+
+    [Fact]
+    public void GiftBundleShowsItsBattlesAndIsBoughtFromItsBox()
+    {
+        StoreController store = OpenStore();
+        GiftBoxController gift = OpenGift(store);
         Assert.Equal("100", gift.cost.text);
         Assert.Equal("5/5", gift.remainingBattlesLabel.text);
         int soldiers = UnitsOf(1).Count;
@@ -216,6 +223,29 @@ public class StoreJobsTests
 
         Assert.True(GameRun.Until(() => Managers.Player.Gold == 400));
         Assert.Equal(soldiers + 1, UnitsOf(1).Count);
+        // The purchase counts for this period: the gift's flyout, made again, has one battle fewer.
+        Assert.Equal("4/5", OpenGift(store).remainingBattlesLabel.text);
+    }
+
+    [Fact]
+    public void BattleTicketOfferFillsTheSlotItsCostNames()
+    {
+        OpenStore();
+        BattleTicketsController tickets = Child<BattleTicketsController>("BattleTickets");
+        SalvageCrateAdBox[] boxes = new SalvageCrateAdBox[2];
+        for (int i = 0; i < boxes.Length; i++)
+        {
+            boxes[i] = Child<SalvageCrateAdBox>("Slot" + i);
+            boxes[i].gameObject.AddComponent<Slot>();
+            boxes[i].transform.parent = tickets.transform;
+            boxes[i].costLabel = Child<tk2dTextMesh>("Cost");
+        }
+
+        // Handed the store's offers by id, the flyout puts the ticket (Crate_Salvage, 2 volt coins) in slot 1.
+        tickets.updateButtons(Managers.Store.StoreItems.ToDictionary(item => item.ItemID.ToString()));
+
+        Assert.True(string.IsNullOrEmpty(boxes[0].costLabel.text));
+        Assert.Equal("2", boxes[1].costLabel.text);
     }
 
     [Fact]

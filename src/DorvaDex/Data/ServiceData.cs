@@ -43,10 +43,6 @@ namespace DorvaDex.Data
         /// </summary>
         public JSONObject RawData { get; private set; }
 
-        public string ItemName { get; set; }
-
-        public int numPurchasesThisTimePeriod { get; set; }
-
         public virtual void Map(JSONObject json)
         {
             RawData = json;

@@ -1,7 +1,8 @@
 // Stand-in for the game's server: the answer table. Each API name records the plain change its
 // request names in the account (a flag, a squad's units, an equipped item ...) and answers with the
-// account keys its caller reads. It applies no game rules: battles, draws and prices come from the
-// seed data as it stands.
+// account keys its caller reads. It applies no game rules: a battle is the active squad against the
+// defending units the seed gives its target and a play wins it; crates and prices come from the seed
+// data as it stands, and a speed-up costs what the client's formula shows.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -45,9 +46,9 @@ namespace StandIn
         public static readonly Dictionary<string, Entry> Table = new Dictionary<string, Entry>
         {
             // start-up and account
-            ["getUserAccount"] = new Entry(null, User, new[] { "user_achievements" }),
-            ["init"] = new Entry(FinishDueTasks, Init),
-            ["update"] = new Entry(FinishDueTasks, Init),
+            ["getUserAccount"] = new Entry(LinkedAccount, User, new[] { "user_achievements" }),
+            ["init"] = new Entry(FinishDueTasks, Init, GuildWar),
+            ["update"] = new Entry(FinishDueTasks, Init, GuildWar),
             ["getUserData"] = new Entry(null, User),
             ["getVersionNumber"] = new Entry(null, None),
             ["recordEvent"] = new Entry(null, None),
@@ -60,7 +61,7 @@ namespace StandIn
             ["setDeckUnits"] = new Entry(SetDeckUnits, Units),
             ["setActiveDeck"] = new Entry(c => Deck(c) == null ? "No such squad." : Put(c.Account.Obj("user_data"), "active_deck", Int(c.Arg("deck_id"))), Units),
             ["setCommanderEquipment"] = new Entry(c => PutIn(Deck(c), "commander_item_id", Int(c.Arg("item_id")), "No such squad."), Units),
-            ["rushRepairs"] = new Entry(c => PutIn(Deck(c), "squad_damage", 0, "No such squad."), Units),
+            ["rushRepairs"] = new Entry(c => Pay(c, SpeedUpCost(c, Int(Deck(c)?["repair_end_time"])), () => PutIn(Deck(c), "squad_damage", 0, "No such squad.")), Units),
             ["equipUnit"] = new Entry(c => PutIn(Unit(c), "equipment_id", Int(c.Arg("equipment_id")), "No such unit.", c), Units, new[] { "equipment" }),
             ["unequipUnit"] = new Entry(c => PutIn(Unit(c), "equipment_id", 0, "No such unit.", c), Units, new[] { "equipment" }),
             ["upgradeUnit"] = new Entry(UpgradeUnit, Units),
@@ -70,21 +71,21 @@ namespace StandIn
             ["acceptTrait"] = new Entry(c => EndTrait(c, true), Units),
             ["rejectTrait"] = new Entry(c => EndTrait(c, false), Units),
 
-            // battles: the seed's battle as it stands, then the seed's outcome
-            ["startMission"] = new Entry(c => SetBattle(c, "battle_data"), Battle),
-            ["startCampaign"] = new Entry(c => SetBattle(c, "battle_data"), Battle),
+            // battles: the active squad against the mission, rival, raid battle, war rival or event asked for
+            ["startMission"] = new Entry(c => StartBattle(c, Find(c.Account.List("current_campaigns"), "id", c.Arg("mission_id")), Int(c.Arg("mission_id"))), Battle),
+            ["startCampaign"] = new Entry(c => StartBattle(c, Find(c.Account.List("current_campaigns"), "id", c.Arg("campaign_id")), Int(c.Arg("campaign_id"))), Battle),
             ["startDungeonBattle"] = new Entry(StartDungeonBattle, Battle, new[] { "active_events" }),
-            ["startHuntingBattle"] = new Entry(c => SetBattle(c, "battle_data"), Battle),
-            ["startRevengeBattle"] = new Entry(c => PutIn(Find(c.Account.List("battle_reports"), "time", c.Arg("timestamp")), "got_revenge", 1, "No such battle report.") ?? SetBattle(c, "battle_data"), Battle),
-            ["fightRaidBattle"] = new Entry(c => SetBattle(c, "battle_data"), Battle),
-            ["fightGuildWar"] = new Entry(c => SetBattle(c, "battle_data"), Battle),
-            ["playCard"] = new Entry(c => EndBattle(c, true), Battle, new[] { "current_campaigns" }),
-            ["forfeitBattle"] = new Entry(c => EndBattle(c, false), Battle, new[] { "current_campaigns" }),
-            ["getBattleResults"] = new Entry(null, Battle),
+            ["startHuntingBattle"] = new Entry(c => StartBattle(c, Find(c.Account.List("hunting_targets"), "user_id", c.Arg("target_user_id"))), Battle),
+            ["startRevengeBattle"] = new Entry(StartRevengeBattle, Battle),
+            ["fightRaidBattle"] = new Entry(c => StartBattle(c, Find(c.Account.List("raid_battles"), "id", c.Arg("raid_battle_id"))), Battle),
+            ["fightGuildWar"] = new Entry(c => StartBattle(c, Find(c.Account.List("guild_war_battles"), "rival_id", c.Arg("rival_id"))), Battle),
+            ["playCard"] = new Entry(PlayCard, Battle, new[] { "current_campaigns" }),
+            ["forfeitBattle"] = new Entry(c => OpenBattle(c) == null ? "No such battle." : EndBattle(c, OpenBattle(c), false), Battle, new[] { "current_campaigns" }),
+            ["getBattleResults"] = new Entry(c => OpenBattle(c) == null ? "No such battle." : null, Battle),
             ["getBattleReports"] = new Entry(null, new[] { "latest_reports", "battle_reports" }),
 
             // map, rivals, events, raids
-            ["updateMapData"] = new Entry(null, Map, User),
+            ["updateMapData"] = new Entry(null, Map, User, GuildWar),
             ["scanTargets"] = new Entry(null, User, new[] { "hunting_targets" }),
             ["getHuntingTargets"] = new Entry(null, new[] { "hunting_targets", "new_rival" }),
             ["setRivalViewed"] = new Entry(c => PutIn(Find(c.Account.List("hunting_targets"), "user_id", c.Arg("rival_id")), "is_new", false, "No such rival."), new[] { "hunting_targets" }),
@@ -100,16 +101,16 @@ namespace StandIn
             ["getUnitInfo"] = new Entry(c => FusionInfo(c, "unit_fusion_info", "card_id", c.Arg("unit_id")), None),
             ["getItemFusionInfo"] = new Entry(c => FusionInfo(c, "item_fusion_info", "item_id", c.Arg("item_id")), None),
             ["startFusion"] = new Entry(StartFusion, Store, Units),
-            ["rushFusion"] = new Entry(FinishFusion, Store, Units),
-            ["rushUnitUpgrade"] = new Entry(FinishUnitUpgrade, Store, Units),
+            ["rushFusion"] = new Entry(c => Rush(c, "forging_end_time", FinishFusion), Store, Units),
+            ["rushUnitUpgrade"] = new Entry(c => Rush(c, "unit_upgrade_end_time", FinishUnitUpgrade), Store, Units),
             ["completeStoreItem"] = new Entry(FinishDueTasks, Store, Units),
             ["getStoreData"] = new Entry(null, Store),
             ["buyStoreItem"] = new Entry(BuyStoreItem, Store, Units),
             ["buyCoins"] = new Entry(BuyCoins, Store),
-            ["rechargeStamina"] = new Entry(c => Put(c.Account.Obj("user_data"), "stamina", c.Account.Obj("user_data")["max_stamina"]?.DeepClone()), User),
+            ["rechargeStamina"] = new Entry(RechargeStamina, User),
             ["collectMoney"] = new Entry(CollectMoney, Units),
             ["buildBaseUpgrade"] = new Entry(BuildBaseUpgrade, Units),
-            ["rushUpgrade"] = new Entry(RushUpgrade, Units),
+            ["rushUpgrade"] = new Entry(c => Rush(c, "upgrade_end_time", FinishUpgrade), Units),
             ["verifyPurchase"] = new Entry(c => "The purchase could not be verified.", None),
             ["getPurchaseIdentifiers"] = new Entry(null, new[] { "identifiers" }),
 
@@ -201,7 +202,60 @@ namespace StandIn
             }
         }
 
+        /// <summary>Makes the change for the hard-currency cost, which is taken once it is made; refused when the account is short.</summary>
+        static string Pay(Call c, int cost, Func<string> change)
+        {
+            JsonObject userData = c.Account.Obj("user_data");
+            if (Int(userData["tokens"]) < cost)
+                return "Not enough Volt Coins.";
+            string error = change();
+            if (error == null)
+                userData["tokens"] = Int(userData["tokens"]) - cost;
+            return error;
+        }
+
+        /// <summary>
+        /// The speed-up price of the time left until the end time, as the client shows it:
+        /// ceil(((left - hc_f) / 3600)^hc_e × hc_ph), with the account's hc_f, hc_ph, hc_e or the client's
+        /// defaults 0, 80 and 1.
+        /// </summary>
+        static int SpeedUpCost(Call c, long endTime)
+        {
+            float hours = Math.Max(0f, ((int)(endTime - c.Now) - (int)Float(c, "hc_f", 0f)) / 3600f);
+            return (int)Math.Ceiling(Math.Pow(hours, Float(c, "hc_e", 1f)) * Float(c, "hc_ph", 80f));
+        }
+
+        static float Float(Call c, string key, float fallback)
+        {
+            JsonNode value = c.Account.State[key];
+            return value == null ? fallback : float.Parse(value.ToString(), System.Globalization.CultureInfo.InvariantCulture);
+        }
+
+        /// <summary>Ends the task whose end time is under the key for its speed-up price.</summary>
+        static string Rush(Call c, string endKey, Func<Call, string> finish)
+        {
+            return Pay(c, SpeedUpCost(c, Int(c.Account.Obj("user_tasks")[endKey])), () => finish(c));
+        }
+
         // ---- changes ----
+
+        /// <summary>
+        /// A stored account is reported as linked to the account the seed's linked_account names (made
+        /// from the seed when it is not there yet): its credentials and user data, and the seed's platform_link.
+        /// </summary>
+        static string LinkedAccount(Call c)
+        {
+            JsonObject link = c.Server.Seed("linked_account") as JsonObject;
+            string linkedID = link?["user_id"]?.ToString();
+            if (link == null || c.Reply.ContainsKey("new_user") || linkedID == c.Account.UserID)
+                return null;
+            Account linked = c.Server.FindAccount(linkedID) ?? c.Server.CreateAccount(linkedID, Guid.NewGuid().ToString("N"));
+            c.Reply["new_user"] = linked.UserID;
+            c.Reply["new_password"] = linked.Password;
+            c.Reply["platform_link"] = link["platform_link"]?.DeepClone();
+            c.Reply["new_user_data"] = linked.Obj("user_data").DeepClone();
+            return null;
+        }
 
         static string SetUserFlag(Call c)
         {
@@ -373,10 +427,12 @@ namespace StandIn
             return null;
         }
 
-        /// <summary>The unit upgrade and forge tasks whose end time has passed end as a rush ends them.</summary>
+        /// <summary>The research, unit upgrade and forge tasks whose end time has passed end as a rush ends them.</summary>
         static string FinishDueTasks(Call c)
         {
             JsonObject tasks = c.Account.Obj("user_tasks");
+            if (Int(tasks["upgrading_id"]) > 0 && Int(tasks["upgrade_end_time"]) <= c.Now)
+                FinishUpgrade(c);
             if (Int(tasks["unit_upgrade_index"]) > 0 && Int(tasks["unit_upgrade_end_time"]) <= c.Now)
                 FinishUnitUpgrade(c);
             if (Int(tasks["forging_item_id"]) > 0 && Int(tasks["forging_end_time"]) <= c.Now)
@@ -409,56 +465,129 @@ namespace StandIn
             return null;
         }
 
-        static string SetBattle(Call c, string seedKey)
+        /// <summary>
+        /// Opens a battle against the source (a campaign, rival, raid battle, war rival or event battle):
+        /// the attack deck is the active squad's units as they stand (uids from 1), the defending deck the
+        /// source's defend_deck (uids from 101), on the seed's battle_base (commanders, their health); the
+        /// player hosts and attacks, and turn 1 draws three cards as the client's simulator does. A win pays
+        /// the source's gold, xp and sp; a won mission moves its campaign on.
+        /// </summary>
+        static string StartBattle(Call c, JsonObject source, int missionID = 0)
         {
-            JsonNode battle = c.Server.Seed(seedKey);
-            if (battle == null)
+            JsonObject battle = c.Server.Seed("battle_base") as JsonObject;
+            JsonArray enemies = source?["defend_deck"] as JsonArray;
+            if (battle == null || enemies == null)
                 return "No battle available.";
-            // The seed's rewards name no player; they are this player's.
-            foreach (JsonObject reward in (battle["rewards"] as JsonArray ?? new JsonArray()).OfType<JsonObject>())
-                if (string.IsNullOrEmpty(reward["user_id"]?.ToString()))
-                    reward["user_id"] = c.Account.UserID;
+            JsonObject userData = c.Account.Obj("user_data");
+            string active = userData["active_deck"]?.ToString();
+            JsonObject attack = new JsonObject(), defend = new JsonObject(), cards = new JsonObject();
+            int uid = 0;
+            foreach (JsonObject unit in c.Account.List("user_units").OfType<JsonObject>().Where(u => u["deck_id"]?.ToString() == active).OrderBy(u => Int(u["slot_id"])))
+            {
+                attack[(++uid).ToString()] = unit.DeepClone();
+                cards[uid.ToString()] = unit.DeepClone();
+            }
+            for (int i = 0; i < enemies.Count; i++)
+            {
+                defend[(101 + i).ToString()] = enemies[i]?.DeepClone();
+                cards[(101 + i).ToString()] = enemies[i]?.DeepClone();
+            }
+            long id = c.Server.NextID();
+            battle["battle_id"] = id;
+            battle["host_id"] = Int(c.Account.UserID);
+            battle["host_is_attacker"] = true;
+            battle["random_seed"] = id;
+            battle["enemy_name"] = (source["enemy_name"] ?? source["name"])?.DeepClone();
+            battle["enemy_size"] = enemies.Count;
+            battle["player_equipment_id"] = Int(Find(c.Account.List("user_decks"), "deck_id", active)?["commander_item_id"]);
+            battle["mission_id"] = missionID;
+            battle["attack_deck"] = attack;
+            battle["defend_deck"] = defend;
+            battle["card_map"] = cards;
+            battle["turn"] = new JsonObject { ["1"] = Turn(new JsonArray(attack.Take(3).Select(p => (JsonNode)Int(p.Key)).ToArray()), new JsonArray()) };
             c.Account.State["battle_data"] = battle;
-            // The campaign a battle start names (startCampaign only) is the one its win moves on.
-            if (seedKey == "battle_data")
-                c.Account.State["battle_campaign"] = Int(c.Arg("campaign_id"));
+            c.Account.State["battle_to_resume"] = id;
+            c.Account.State["battle_reward"] = new JsonObject
+            {
+                ["user_id"] = c.Account.UserID, ["gold"] = Int(source["gold"]), ["xp"] = Int(source["xp"]), ["sp"] = Int(source["sp"]),
+            };
             return null;
         }
 
-        /// <summary>
-        /// Answers the seed's outcome (a forfeit as a loss), adds this player's rewards (gold, xp,
-        /// scrap) to the account and, after a won campaign battle, moves that campaign on one part;
-        /// its last part completes it (level up).
-        /// </summary>
-        static string EndBattle(Call c, bool played)
+        static JsonObject Turn(JsonArray draws, JsonArray plays)
         {
-            string error = SetBattle(c, "battle_outcome");
-            JsonObject battle = c.Account.State["battle_data"] as JsonObject;
-            if (error != null || battle["winner"] == null)
-                return error;
-            if (!played)
-                battle["winner"] = false;
-            JsonObject userData = c.Account.Obj("user_data");
-            foreach (JsonObject reward in (battle["rewards"] as JsonArray ?? new JsonArray()).OfType<JsonObject>().Where(r => r["user_id"]?.ToString() == c.Account.UserID))
+            return new JsonObject
             {
-                userData["money"] = Int(userData["money"]) + Int(reward["gold"]);
-                userData["xp"] = Int(userData["xp"]) + Int(reward["xp"]);
-                userData["salvage"] = Int(userData["salvage"]) + Int(reward["sp"]);
-            }
-            JsonObject campaign = Find(c.Account.List("current_campaigns"), "id", c.Account.State["battle_campaign"]?.ToString());
-            if (campaign != null && battle["winner"].ToString() == "true")
+                ["begin"] = new JsonArray(), ["draws"] = draws, ["plays"] = plays, ["upkeep"] = new JsonArray(), ["actions"] = new JsonArray(),
+                ["end"] = new JsonArray(), ["removal"] = new JsonObject { ["attack_kill"] = new JsonArray(), ["defend_kill"] = new JsonArray() },
+            };
+        }
+
+        /// <summary>Revenge on the rival of a battle report not yet avenged.</summary>
+        static string StartRevengeBattle(Call c)
+        {
+            JsonObject report = Find(c.Account.List("battle_reports"), "time", c.Arg("timestamp"));
+            if (report == null)
+                return "No such battle report.";
+            return StartBattle(c, Find(c.Account.List("hunting_targets"), "user_id", c.Arg("target_user_id"))) ?? Put(report, "got_revenge", 1);
+        }
+
+        /// <summary>
+        /// The account's battle still being fought, when the request names it by its ids, or by the ids 0
+        /// that a resume after a restart sends; else null.
+        /// </summary>
+        static JsonObject OpenBattle(Call c)
+        {
+            JsonObject battle = c.Account.State["battle_data"] as JsonObject;
+            if (battle == null || battle["winner"] != null)
+                return null;
+            bool resume = c.Long("battle_id") == 0 && c.Long("host_id") == 0;
+            return resume || (c.Arg("battle_id") == battle["battle_id"]?.ToString() && c.Arg("host_id") == battle["host_id"]?.ToString()) ? battle : null;
+        }
+
+        /// <summary>The card of the attack deck the client played, at the slot it sent, is the next turn's play; it wins the battle.</summary>
+        static string PlayCard(Call c)
+        {
+            JsonObject battle = OpenBattle(c);
+            if (battle == null)
+                return "No such battle.";
+            if (battle["attack_deck"][c.Arg("card_uid")] == null)
+                return "No such card.";
+            JsonObject turns = battle["turn"].AsObject();
+            JsonObject play = new JsonObject { ["card_uid"] = Int(c.Arg("card_uid")), ["field_order"] = Int(c.Arg("field_order")), ["status"] = new JsonArray() };
+            turns[(turns.Count + 1).ToString()] = Turn(new JsonArray(), new JsonArray(play));
+            return EndBattle(c, battle, true);
+        }
+
+        /// <summary>
+        /// Ends the battle: won, it pays its reward (gold, xp, scrap) to the account and a won mission
+        /// moves its campaign on one part, its last part completing it (level up); lost, it pays nothing.
+        /// </summary>
+        static string EndBattle(Call c, JsonObject battle, bool won)
+        {
+            battle["winner"] = won;
+            c.Account.State["battle_to_resume"] = 0;
+            if (!won)
+                return null;
+            JsonObject reward = c.Account.Obj("battle_reward");
+            battle["rewards"] = new JsonArray(reward.DeepClone());
+            JsonObject userData = c.Account.Obj("user_data");
+            userData["money"] = Int(userData["money"]) + Int(reward["gold"]);
+            userData["xp"] = Int(userData["xp"]) + Int(reward["xp"]);
+            userData["salvage"] = Int(userData["salvage"]) + Int(reward["sp"]);
+            JsonObject campaign = Find(c.Account.List("current_campaigns"), "id", battle["mission_id"]?.ToString());
+            if (campaign != null)
             {
                 campaign["progress"] = Int(campaign["progress"]) + 1;
                 if (Int(campaign["progress"]) >= Int(campaign["max_progress"]))
                     campaign["level"] = Int(campaign["level"]) + 1;
             }
-            c.Account.State["battle_campaign"] = 0;
             return null;
         }
 
         /// <summary>
         /// Spends one of the event's attempts, counting those recharged since the last count (one per
-        /// recharge duration, up to the most), then answers the seed's battle.
+        /// recharge duration, up to the most), on a battle against the event's defending units.
         /// </summary>
         static string StartDungeonBattle(Call c)
         {
@@ -472,11 +601,12 @@ namespace StandIn
             long recharged = duration > 0 ? (c.Now - updated) / duration : 0;
             if (recharged > 0)
                 attempts = (int)Math.Min(attempts + recharged, Int(battle["max_attempts"]));
-            if (attempts <= 0)
-                return "No attempts left.";
+            string error = attempts <= 0 ? "No attempts left." : StartBattle(c, battle);
+            if (error != null)
+                return error;
             battle["num_attempts"] = attempts - 1;
             battle["attempt_update_time"] = c.Now;
-            return SetBattle(c, "battle_data");
+            return null;
         }
 
         /// <summary>
@@ -503,10 +633,11 @@ namespace StandIn
             return null;
         }
 
+        /// <summary>The event's attempts back to the most, for its refill cost.</summary>
         static string RefillDungeonBattle(Call c)
         {
             JsonObject battle = Find(c.Account.List("active_events"), "id", c.Arg("event_id"))?["battle_data"] as JsonObject;
-            return PutIn(battle, "num_attempts", battle?["max_attempts"]?.DeepClone(), "No such event.");
+            return Pay(c, Int(battle?["refill_cost"]), () => PutIn(battle, "num_attempts", battle?["max_attempts"]?.DeepClone(), "No such event."));
         }
 
         /// <summary>
@@ -552,6 +683,17 @@ namespace StandIn
             userData["tokens"] = Int(userData["tokens"]) - cost;
             userData["money"] = Int(userData["money"]) + amount;
             return null;
+        }
+
+        /// <summary>
+        /// Stamina back to its most, for the speed-up price of the time until it would be full (a point per
+        /// stamina_recharge_time from last_stam_update_time, as the client counts it).
+        /// </summary>
+        static string RechargeStamina(Call c)
+        {
+            JsonObject userData = c.Account.Obj("user_data");
+            long full = Int(userData["last_stam_update_time"]) + (long)(Int(userData["max_stamina"]) - Int(userData["stamina"])) * Int(userData["stamina_recharge_time"]);
+            return Pay(c, SpeedUpCost(c, full), () => Put(userData, "stamina", userData["max_stamina"]?.DeepClone()));
         }
 
         static string GetRankings(Call c)
@@ -670,7 +812,7 @@ namespace StandIn
         }
 
         /// <summary>Ends the base's upgrade task: the upgrade is one level up.</summary>
-        static string RushUpgrade(Call c)
+        static string FinishUpgrade(Call c)
         {
             JsonObject tasks = c.Account.Obj("user_tasks");
             string upgradeID = tasks["upgrading_id"]?.ToString();

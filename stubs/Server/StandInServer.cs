@@ -170,7 +170,7 @@ namespace StandIn
             return call.Reply;
         }
 
-        private Account CreateAccount(string userID, string password)
+        internal Account CreateAccount(string userID, string password)
         {
             Account account = new Account(userID, password, (JsonObject)_seed.DeepClone());
             JsonObject userData = account.Obj("user_data");

@@ -5,10 +5,15 @@ using DorvaDex.Data;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Base jobs: sign-in and profile choice, the home base HUD, generator, research, stamina, background refreshes.</summary>
+/// <summary>
+/// Base jobs: sign-in and profile choice, the home base HUD, generator, research, stamina, background
+/// refreshes. Seed base.json: the player seed with a one-second generator research and a stored
+/// account linked to the account 2002.
+/// </summary>
 public class BaseJobsTests
 {
     private const BindingFlags Any = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
+    private const string Seed = "base.json";
 
     [Fact]
     public void J1_FirstLaunchCreatesAnAccountThatTheNextLaunchSignsInWith()
@@ -71,6 +76,31 @@ public class BaseJobsTests
     }
 
     [Fact]
+    public void J1_TheNextStartOffersTheLinkedProfileAndGoesOnAsTheChosenOne()
+    {
+        GameRun.Start(Seed);
+        string localID = Managers.Authentication.UserID;
+        string prefs = EngineLoop.PlayerPrefsPath;
+
+        // The next start sends the stored credentials; the server reports the profile linked to them.
+        GameRun.CreateScene(Seed);
+        EngineLoop.PlayerPrefsPath = prefs;
+        AuthenticationManager auth = Managers.Authentication;
+        UserProfilePanel oldPanel = Panel(auth.confPopup, "oldProfile");
+        UserProfilePanel newPanel = Panel(auth.confPopup, "newProfile");
+        Assert.True(GameRun.Until(() => auth.confPopup.gameObject.activeSelf));
+        Assert.Equal("Player" + localID, Label(oldPanel, "nameLabel"));
+        Assert.Equal("Player2002", Label(newPanel, "nameLabel"));
+        Assert.Equal(TScreen.None, Managers.ScreenMgr.CurrentScreen);
+
+        // Choosing the linked profile signs in as it, and the start goes on to the first screen.
+        newPanel.SendMessage("onTapProfile");
+        Assert.True(Boot.RunUntilFirstScreen(20));
+        Assert.Equal("2002", auth.UserID);
+        Assert.Equal("2002", Managers.Player.UserData.UserID);
+    }
+
+    [Fact]
     public void J2_TheBaseHudShowsThePlayersValuesAndTheGuildPointLeadsToTheGuild()
     {
         GameRun.Start();
@@ -121,10 +151,7 @@ public class BaseJobsTests
     public void J3_WhatIsOverTheGoldCapStaysInTheBank()
     {
         GameRun.Start();
-        Hashtable money = new Hashtable();
-        money.Add("money", 9700);
-        // The debug screen's cheat call, through the game's service client.
-        Run(((TyrantMobileService)typeof(GameManager).GetField("_service", Any).GetValue(null)).callAPI("setCurrency", money));
+        SetCurrency("money", 9700);
         Assert.Equal(9700, Managers.Player.Gold);
 
         Home().onTapBank();
@@ -171,6 +198,51 @@ public class BaseJobsTests
         finally
         {
             Messenger<int>.RemoveListener("SOFT_CURRENCY_REQUESTED", onAsked);
+        }
+    }
+
+    [Fact]
+    public void J4_ResearchLeftToRunItsTimeCompletes()
+    {
+        GameRun.Start(Seed);
+        Managers.Upgrade.startUpgrade(1);
+        Assert.True(GameRun.Until(() => Managers.Upgrade.isUpgrading()));
+        Assert.Equal(1, Managers.Upgrade.getUpgradeEndTime() - Managers.Upgrade.getUpgradeStartTime());
+
+        // Past its end time the player manager asks for a refresh, whose reply has it done.
+        Assert.True(GameRun.Until(() => Managers.Upgrade.getUpgradeLevel(1) == 2));
+        Assert.False(Managers.Upgrade.isUpgrading());
+        Assert.Equal(50, Managers.Player.WarBonds);
+    }
+
+    [Fact]
+    public void J4_ARushTheVoltCoinsDoNotCoverIsRefused()
+    {
+        GameRun.Start();
+        bool replied = false;
+        Callback onReply = () => replied = true;
+        Messenger.AddListener("UPGRADES_UPDATED", onReply);
+        try
+        {
+            // The ten minutes left of the generator research cost 14 Volt Coins to speed up.
+            Managers.Upgrade.startUpgrade(1);
+            Assert.True(GameRun.Until(() => Managers.Upgrade.isUpgrading()));
+            SetCurrency("tokens", 13);
+            replied = false;
+            Managers.Upgrade.rushUpgrade();
+            Assert.True(GameRun.Until(() => replied));
+            Assert.True(Managers.Upgrade.isUpgrading());
+            Assert.Equal(1, Managers.Upgrade.getUpgradeLevel(1));
+            Assert.Equal(13, Managers.Player.WarBonds);
+
+            SetCurrency("tokens", 14);
+            Managers.Upgrade.rushUpgrade();
+            Assert.True(GameRun.Until(() => Managers.Upgrade.getUpgradeLevel(1) == 2));
+            Assert.Equal(0, Managers.Player.WarBonds);
+        }
+        finally
+        {
+            Messenger.RemoveListener("UPGRADES_UPDATED", onReply);
         }
     }
 
@@ -303,6 +375,14 @@ public class BaseJobsTests
         home.moneyFloatText.TextSlot = Boot.Child(home.moneyFloatText.gameObject, "Text").AddComponent<tk2dTextMesh>();
         home.moneyFloatText.icon = Boot.Child(home.moneyFloatText.gameObject, "Icon").AddComponent<tk2dSprite>();
         return home;
+    }
+
+    /// <summary>The debug screen's cheat call, through the game's service client.</summary>
+    private static void SetCurrency(string key, int amount)
+    {
+        Hashtable currency = new Hashtable();
+        currency.Add(key, amount);
+        Run(((TyrantMobileService)typeof(GameManager).GetField("_service", Any).GetValue(null)).callAPI("setCurrency", currency));
     }
 
     private static void Run(IEnumerator call)

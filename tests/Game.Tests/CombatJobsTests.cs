@@ -5,8 +5,8 @@ using Xunit;
 /// <summary>
 /// The combat jobs: campaign missions, playing a battle, rivals and revenge, leagues, the endless
 /// dungeon. Seed combat.json: the player seed with a league, a dungeon event and a battle report;
-/// every battle call answers the seed's battle, playCard and forfeitBattle its outcome (a win with
-/// 50 gold, 10 xp and 5 scrap).
+/// a battle is the active squad against the mission's or rival's defending units, and a play wins
+/// it (a mission pays 50 gold, 10 xp and 5 scrap).
 /// </summary>
 public class CombatJobsTests
 {
@@ -72,30 +72,72 @@ public class CombatJobsTests
     }
 
     [Fact]
-    public void BattleResultsAndAForfeitEndInTheServersOutcome()
+    public void MissionBattleIsTheActiveSquadAgainstTheMissionAndItsPlayPaysOnce()
+    {
+        GameRun.Start(Seed);
+        Listen();
+        // The reserve unit 5 joins squad 1 in slot 5 before the battle.
+        Managers.Deck.AddCardToDeck(1, 5, 5);
+        Assert.True(GameRun.Until(() => Managers.Deck.getNumDeckCards(1) == 5));
+
+        Managers.Combat.StartMission(1);
+        Assert.True(GameRun.Until(() => started != null));
+        Assert.Equal(new[] { 1, 2, 3, 4, 5 }, started.AttackDeck.ConvertAll(c => c.UnitIndex));
+        Assert.Equal(new[] { 1, 2, 4 }, started.DefendDeck.ConvertAll(c => c.CardID));
+        Assert.Equal("First Contact", started.EnemyName);
+        Assert.Equal(1, started.MissionID);
+        Assert.Equal(new[] { 1, 2, 3 }, started.Turns[0].Draws.ConvertAll(d => d.CardUID));
+
+        // The played card and its slot are the next turn's play, and the play wins the battle.
+        Managers.Combat.PlayCard(5, false, 2);
+        Assert.True(GameRun.Until(() => updated != null));
+        ServiceCombatPlayData play = updated.Turns[updated.Turns.Count - 1].Plays[0];
+        Assert.Equal(5, play.CardUID);
+        Assert.Equal(2, play.FieldOrder);
+        Assert.True(updated.IsWinner);
+        Assert.Equal(50, updated.Rewards[0].Gold);
+        Assert.True(GameRun.Until(() => Managers.Player.Gold == 550));
+
+        // The battle is over: another play is refused and pays nothing more.
+        Managers.Combat.PlayCard(4, false, 3);
+        Assert.True(GameRun.Until(() => error != null));
+        Assert.Equal("No such battle.", error);
+        Assert.Equal(550, Managers.Player.Gold);
+        Assert.Equal(5, Managers.Player.SalvagePoints);
+        Assert.Empty(EngineLoop.Exceptions);
+    }
+
+    [Fact]
+    public void AResumedBattleIsTheOpenOneAndAForfeitLosesItForNothing()
     {
         GameRun.Start(Seed);
         Listen();
         Managers.Combat.StartMission(1);
         Assert.True(GameRun.Until(() => started != null));
-        Assert.Equal(1L, Managers.Combat.BattleID);
-        Assert.Equal(3, started.Turns[0].Draws.Count);
+        long battleID = Managers.Combat.BattleID;
+        Assert.True(battleID > 0);
         Assert.False(started.HasOutcome);
 
-        // Resuming asks for the same battle's results, which have no outcome yet.
-        Managers.Combat.GetBattleResults();
-        Assert.True(GameRun.Until(() => updated != null));
-        Assert.False(updated.HasOutcome);
+        // After a restart the ids are gone; the resume's ids of 0 get the open battle.
+        started = null;
+        Managers.Combat.setCombatActive(false);
+        Managers.Combat.ResumeCombat();
+        Assert.True(GameRun.Until(() => started != null));
+        Assert.Equal(battleID, Managers.Combat.BattleID);
+        Assert.False(started.HasOutcome);
 
-        updated = null;
         Managers.Combat.ForfeitBattle();
         Assert.True(GameRun.Until(() => updated != null));
         Assert.True(updated.IsLoser);
+        Assert.False(updated.HasRewards);
         Assert.Same(updated, Managers.Combat.LastCombatData);
-        Assert.Equal(50, updated.Rewards[0].Gold);
-        Assert.True(GameRun.Until(() => Managers.Player.Gold == 550));
-        Assert.Equal(5, Managers.Player.SalvagePoints);
-        Assert.Null(error);
+
+        // The forfeited battle is no longer open: its results are refused, and nothing was paid.
+        Managers.Combat.GetBattleResults();
+        Assert.True(GameRun.Until(() => error != null));
+        Assert.Equal(500, Managers.Player.Gold);
+        Assert.Equal(0, Managers.Player.SalvagePoints);
+        Assert.Equal(1, Managers.Mission.getCampaignProgress(1));
         Assert.Empty(EngineLoop.Exceptions);
     }
 
@@ -107,25 +149,28 @@ public class CombatJobsTests
         Managers.Combat.StartMission(1);
         Assert.True(GameRun.Until(() => started != null));
 
-        ServiceCombatData first = Simulate(started);
-        // The enemy (attack deck) opens: three draws and a play at the unit's slot; the player
-        // draws on turn 2, plays, and on turn 3 the enemy unit hits it with its attack.
-        Assert.Equal(new[] { 1, 2, 3 }, first.GetTurn(1).Draws.ConvertAll(d => d.CardUID));
-        Assert.Equal(0, first.GetTurn(1).Plays[0].FieldOrder);
-        ServiceCombatActionData hit = first.GetTurn(3).Actions[0];
-        Assert.Equal(1, hit.CardUID);
-        Assert.Equal(new[] { 101 }, hit.Targets);
-        Assert.Equal(2, hit.Value);
-
-        // Units without a set slot take a free slot drawn from the battle's seed: lane 2 here, with
-        // no unit in front, so the hit goes to the player's commander. The same seed gives the same
-        // turns; another seed places the unit elsewhere, which the equality finds as a desync.
-        started.AttackDeck.ForEach(c => c.ForcedLocation = -1);
+        // The squad's units have no set slot, so the simulator's attack deck (its enemy) takes a
+        // free slot drawn from the battle's seed: with seed 12345 it opens with three draws and a
+        // play in lane 2, with no unit in front, so on turn 3 its hit goes to the player's commander.
+        // The same seed gives the same turns.
+        started.RandomSeed = 12345;
         ServiceCombatData random = Simulate(started);
+        Assert.Equal(new[] { 1, 2, 3 }, random.GetTurn(1).Draws.ConvertAll(d => d.CardUID));
         Assert.Equal(2, random.GetTurn(1).Plays[0].FieldOrder);
         Assert.Equal(new[] { -2 }, random.GetTurn(3).Actions[0].Targets);
         Assert.True(random.Equals(Simulate(started)));
-        Assert.False(first.Equals(random));
+
+        // A unit set in lane 0 is played there and hits the player's unit in front of it with its
+        // attack; the equality finds the other placement, and another seed's, as a desync.
+        started.AttackDeck.ForEach(c => c.ForcedLocation = c.CardUID - 1);
+        ServiceCombatData placed = Simulate(started);
+        Assert.Equal(0, placed.GetTurn(1).Plays[0].FieldOrder);
+        ServiceCombatActionData hit = placed.GetTurn(3).Actions[0];
+        Assert.Equal(1, hit.CardUID);
+        Assert.Equal(new[] { 101 }, hit.Targets);
+        Assert.Equal(2, hit.Value);
+        Assert.False(placed.Equals(random));
+        started.AttackDeck.ForEach(c => c.ForcedLocation = -1);
         started.RandomSeed = 100;
         Assert.False(random.Equals(Simulate(started)));
         Assert.Empty(EngineLoop.Exceptions);

@@ -36,6 +36,23 @@ public class ArmyJobsTests
     }
 
     [Fact]
+    public void SquadKeepsItsLastUnitAndSaysWhy()
+    {
+        GameRun.Start();
+        DeckManager deck = Managers.Deck;
+        deck.AddCardToDeck(2, 5, 1);
+        Assert.True(GameRun.Until(() => deck.GetDeckByID(2).cards.Any(c => c.UnitIndex == 5)));
+
+        Assert.Null(deck.RemoveCardFromDeck(5));
+
+        Assert.Equal(2, deck.getCard(5).DeckID);
+        DialogPopup dialog = Managers.ScreenMgr.DialogPopup;
+        Assert.True(dialog.gameObject.activeSelf);
+        Assert.Equal("You must have at least one unit in your squad.", dialog.allyText.text);
+        Assert.Empty(EngineLoop.Exceptions);
+    }
+
+    [Fact]
     public void UnitUpgradeSpendsScrapAndTheRushLevelsTheUnit()
     {
         GameRun.Start();

@@ -3,6 +3,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Reflection;
 using System.Threading;
+using DorvaDex;
 using StandIn;
 using UnityEngine;
 using Xunit;
@@ -36,6 +37,11 @@ public static class GameRun
             _seed = seed;
         }
         Environment.SetEnvironmentVariable("GAME_SERVER_URL", _server.Url);
+        // A new process would start without the event listeners of the managers before.
+        if (AbstractManagers.IsReady)
+        {
+            AbstractManagers.ForceShutdown();
+        }
         EngineLoop.Reset();
         EngineLoop.PlayerPrefsPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N") + ".json");
         // A new process would start without the service client of the one before.

@@ -2,9 +2,10 @@ using System.Collections.Generic;
 using DorvaDex;
 using DorvaDex.Data;
 using UnityEngine;
+using UnityEngine.SocialPlatforms;
 using Xunit;
 
-/// <summary>Store jobs (quartermaster, crates, volt coins, gift, events, objectives, news, tutorial,
+/// <summary>Store jobs (quartermaster, crates and new units, volt coins, gift, events, objectives, news, tutorial,
 /// settings) and the popup stack, on the seed store.json.</summary>
 public class StoreJobsTests
 {
@@ -84,6 +85,75 @@ public class StoreJobsTests
         Assert.Equal(artillery + 1, UnitsOf(6).Count);
     }
 
+    /// <summary>A social platform with a signed-in player, keeping the achievement progress reported.</summary>
+    private sealed class SignedIn : ISocialPlatform, ILocalUser
+    {
+        public readonly List<string> Progress = new List<string>();
+
+        public ILocalUser localUser { get { return this; } }
+        public bool authenticated { get { return true; } }
+        public string id { get { return "1"; } }
+        public void Authenticate(System.Action<bool> callback) { callback(true); }
+        public void ReportProgress(string achievementID, double progress, System.Action<bool> callback) { Progress.Add(achievementID); }
+        public void ReportScore(long score, string board, System.Action<bool> callback) { }
+        public void ShowAchievementsUI() { }
+    }
+
+    /// <summary>Buys the item as the store's buy button does, until the purchase's callback has run.</summary>
+    private static void Buy(StoreController store, int itemID)
+    {
+        // The callback takes the reply's banner, which these replies do not hold.
+        Managers.Store.BannerItem = Managers.Store.GetStoreItem(itemID);
+        store.BuyStoreItem(Managers.Store.GetStoreItem(itemID), false);
+        Assert.True(GameRun.Until(() => Managers.Store.BannerItem == null));
+    }
+
+    [Fact]
+    public void PurchaseBringingOneUnitRevealsItAndCountsItForAchievements()
+    {
+        StoreController store = OpenStore();
+        SignedIn player = new SignedIn();
+        ISocialPlatform before = Social.Active;
+        Social.Active = player;
+        try
+        {
+            int artillery = UnitsOf(5).Count;
+
+            Buy(store, 2);
+
+            Assert.Equal(artillery + 1, UnitsOf(5).Count);
+            Assert.True(Managers.ScreenMgr.NewUnitPopup.gameObject.activeSelf);
+            // An artillery is of rarity 3.
+            Assert.Equal(new[] { "YOUR_ACHIEVEMENT_ID_GET_T3" }, player.Progress);
+            Assert.Empty(EngineLoop.Exceptions);
+        }
+        finally
+        {
+            Social.Active = before;
+        }
+    }
+
+    [Fact]
+    public void CrateBringingSeveralUnitsShowsThemTogether()
+    {
+        StoreController store = OpenStore();
+        int medics = UnitsOf(3).Count;
+        int gunships = UnitsOf(6).Count;
+
+        Buy(store, 6);
+
+        Assert.Equal(medics + 1, UnitsOf(3).Count);
+        Assert.Equal(gunships + 2, UnitsOf(6).Count);
+        Assert.Equal(40, Managers.Player.WarBonds);
+        // The popup for several units lists them in its grid while their crates drop.
+        ReceiveMultipleUnits shown = Object.FindObjectOfType<ReceiveMultipleUnits>();
+        GameRun.Frames(1f);
+        int[] listed = System.Array.ConvertAll(shown.GetComponentsInChildren<UnitInfoThumbnail>(), t => t.card.CardID);
+        System.Array.Sort(listed);
+        Assert.Equal(new[] { 3, 6, 6 }, listed);
+        Assert.Empty(EngineLoop.Exceptions);
+    }
+
     [Fact]
     public void BuyingVoltCoinsForMoneyEndsUnpaid()
     {
@@ -120,6 +190,22 @@ public class StoreJobsTests
             Messenger<string>.RemoveListener("IAP_PURCHASE_FAILED", failed);
             Messenger.RemoveListener("IAP_PURCHASE_SUCCESS", succeeded);
         }
+    }
+
+    [Fact]
+    public void BackOnTheBaseQuitsOnlyOnceConfirmed()
+    {
+        GameRun.Start("store.json");
+        ConfirmPopup confirm = Managers.ScreenMgr.ConfirmPopup;
+
+        Managers.ScreenMgr.NavigateBack();
+
+        Assert.True(confirm.gameObject.activeSelf);
+        Assert.False(EngineLoop.QuitRequested);
+        confirm.OKTapped();
+        Assert.False(confirm.gameObject.activeSelf);
+        Assert.True(EngineLoop.QuitRequested);
+        Assert.Empty(EngineLoop.Exceptions);
     }
 
     [Fact]

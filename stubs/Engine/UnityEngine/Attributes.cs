@@ -1,5 +1,6 @@
 // Stand-in for the engine: the attributes scripts carry for the editor and the serializer. They mark
-// only; SerializeField also tells Instantiate which private fields to copy.
+// only; SerializeField also tells Instantiate which private fields to copy, and AddComponent adds the
+// component a RequireComponent names.
 using System;
 
 namespace UnityEngine
@@ -25,8 +26,11 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public sealed class RequireComponent : Attribute
     {
+        public Type m_Type0;
+
         public RequireComponent(Type requiredComponent)
         {
+            m_Type0 = requiredComponent;
         }
     }
 

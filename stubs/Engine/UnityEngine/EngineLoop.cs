@@ -100,6 +100,19 @@ namespace UnityEngine
             _objects.Add(go);
         }
 
+        // Takes the inactive tree out of the scene and marks its root active: a prefab asset, which
+        // nothing runs on or finds, and whose copies are active.
+        internal static void MakeAsset(GameObject root)
+        {
+            List<GameObject> tree = new List<GameObject>();
+            CollectTree(root, tree);
+            foreach (GameObject go in tree)
+            {
+                _objects.Remove(go);
+            }
+            root.SetActiveSilently(true);
+        }
+
         private static List<MonoBehaviour> RunningBehaviours()
         {
             List<MonoBehaviour> list = new List<MonoBehaviour>();

@@ -100,8 +100,16 @@ namespace UnityEngine
             return (T)AddComponent(typeof(T));
         }
 
+        // The components it requires come first, when the object lacks them.
         public Component AddComponent(Type componentType)
         {
+            foreach (RequireComponent required in componentType.GetCustomAttributes(typeof(RequireComponent), true))
+            {
+                if (GetComponent(required.m_Type0) == null)
+                {
+                    AddComponent(required.m_Type0);
+                }
+            }
             Component c = (Component)Activator.CreateInstance(componentType, true);
             FillSerializedFields(c);
             c.Attach(this);

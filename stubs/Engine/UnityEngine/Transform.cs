@@ -55,7 +55,7 @@ namespace UnityEngine
             }
         }
 
-        internal Transform root
+        public Transform root
         {
             get { return _parent == null ? this : _parent.root; }
         }

@@ -1,7 +1,8 @@
 // Stand-in for 2D Toolkit's sprite base: holds the collection, sprite id, colour, scale and flips set on it.
-// It builds no mesh and draws nothing.
+// It builds no mesh and draws nothing; as the toolkit's, it requires a MeshRenderer.
 using UnityEngine;
 
+[RequireComponent(typeof(MeshRenderer))]
 public class tk2dBaseSprite : MonoBehaviour
 {
     public enum Anchor

@@ -1,7 +1,8 @@
 // Stand-in for 2D Toolkit's camera: one unit is one pixel, the origin is the screen's centre. The native
-// resolution holds what is set on it (the screen size unless set).
+// resolution holds what is set on it (the screen size unless set). It requires the engine's Camera.
 using UnityEngine;
 
+[RequireComponent(typeof(Camera))]
 public class tk2dCamera : MonoBehaviour
 {
     public float nativeResolutionWidth = Screen.width;

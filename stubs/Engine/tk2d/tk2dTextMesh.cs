@@ -1,7 +1,8 @@
 // Stand-in for 2D Toolkit's text mesh: holds its text, colour, scale, anchor, font and settings; Commit
-// builds no mesh.
+// gives its MeshFilter a mesh holding only the text's estimated bounds.
 using UnityEngine;
 
+[RequireComponent(typeof(MeshFilter))]
 public class tk2dTextMesh : MonoBehaviour
 {
     public string text = "";
@@ -13,10 +14,13 @@ public class tk2dTextMesh : MonoBehaviour
     public int maxChars;
 
     /// <summary>
-    /// Applies the set values to the mesh; the stand-in has no mesh, so there is nothing to do.
+    /// Applies the set values to the mesh: a new mesh with the estimated bounds of the text.
     /// </summary>
     public void Commit()
     {
+        Mesh mesh = new Mesh();
+        mesh.bounds = GetEstimatedMeshBoundsForString(text);
+        GetComponent<MeshFilter>().sharedMesh = mesh;
     }
 
     /// <summary>

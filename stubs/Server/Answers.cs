@@ -467,10 +467,11 @@ namespace StandIn
 
         /// <summary>
         /// Opens a battle against the source (a campaign, rival, raid battle, war rival or event battle):
-        /// the attack deck is the active squad's units as they stand (uids from 1), the defending deck the
+        /// the player's deck is the active squad's units as they stand (uids from 1), the enemy's the
         /// source's defend_deck (uids from 101), on the seed's battle_base (commanders, their health); the
-        /// player hosts and attacks, and turn 1 draws three cards as the client's simulator does. A win pays
-        /// the source's gold, xp and sp; a won mission moves its campaign on.
+        /// player hosts and attacks, or defends when the client's simulator is on (it plays the defending
+        /// deck), and turn 1 draws three of the player's cards as the simulator does. A win pays the
+        /// source's gold, xp and sp; a won mission moves its campaign on.
         /// </summary>
         static string StartBattle(Call c, JsonObject source, int missionID = 0)
         {
@@ -480,31 +481,32 @@ namespace StandIn
                 return "No battle available.";
             JsonObject userData = c.Account.Obj("user_data");
             string active = userData["active_deck"]?.ToString();
-            JsonObject attack = new JsonObject(), defend = new JsonObject(), cards = new JsonObject();
+            JsonObject squad = new JsonObject(), enemy = new JsonObject(), cards = new JsonObject();
             int uid = 0;
             foreach (JsonObject unit in c.Account.List("user_units").OfType<JsonObject>().Where(u => u["deck_id"]?.ToString() == active).OrderBy(u => Int(u["slot_id"])))
             {
-                attack[(++uid).ToString()] = unit.DeepClone();
+                squad[(++uid).ToString()] = unit.DeepClone();
                 cards[uid.ToString()] = unit.DeepClone();
             }
             for (int i = 0; i < enemies.Count; i++)
             {
-                defend[(101 + i).ToString()] = enemies[i]?.DeepClone();
+                enemy[(101 + i).ToString()] = enemies[i]?.DeepClone();
                 cards[(101 + i).ToString()] = enemies[i]?.DeepClone();
             }
             long id = c.Server.NextID();
             battle["battle_id"] = id;
             battle["host_id"] = Int(c.Account.UserID);
-            battle["host_is_attacker"] = true;
+            bool attacks = c.Account.State["use_combat_sim"]?.ToString() != "true";
+            battle["host_is_attacker"] = attacks;
             battle["random_seed"] = id;
             battle["enemy_name"] = (source["enemy_name"] ?? source["name"])?.DeepClone();
             battle["enemy_size"] = enemies.Count;
             battle["player_equipment_id"] = Int(Find(c.Account.List("user_decks"), "deck_id", active)?["commander_item_id"]);
             battle["mission_id"] = missionID;
-            battle["attack_deck"] = attack;
-            battle["defend_deck"] = defend;
+            battle["attack_deck"] = attacks ? squad : enemy;
+            battle["defend_deck"] = attacks ? enemy : squad;
             battle["card_map"] = cards;
-            battle["turn"] = new JsonObject { ["1"] = Turn(new JsonArray(attack.Take(3).Select(p => (JsonNode)Int(p.Key)).ToArray()), new JsonArray()) };
+            battle["turn"] = new JsonObject { ["1"] = Turn(new JsonArray(squad.Take(3).Select(p => (JsonNode)Int(p.Key)).ToArray()), new JsonArray()) };
             c.Account.State["battle_data"] = battle;
             c.Account.State["battle_to_resume"] = id;
             c.Account.State["battle_reward"] = new JsonObject
@@ -545,13 +547,13 @@ namespace StandIn
             return resume || (c.Arg("battle_id") == battle["battle_id"]?.ToString() && c.Arg("host_id") == battle["host_id"]?.ToString()) ? battle : null;
         }
 
-        /// <summary>The card of the attack deck the client played, at the slot it sent, is the next turn's play; it wins the battle.</summary>
+        /// <summary>The card of the player's deck the client played, at the slot it sent, is the next turn's play; it wins the battle.</summary>
         static string PlayCard(Call c)
         {
             JsonObject battle = OpenBattle(c);
             if (battle == null)
                 return "No such battle.";
-            if (battle["attack_deck"][c.Arg("card_uid")] == null)
+            if (battle[battle["host_is_attacker"].GetValue<bool>() ? "attack_deck" : "defend_deck"][c.Arg("card_uid")] == null)
                 return "No such card.";
             JsonObject turns = battle["turn"].AsObject();
             JsonObject play = new JsonObject { ["card_uid"] = Int(c.Arg("card_uid")), ["field_order"] = Int(c.Arg("field_order")), ["status"] = new JsonArray() };

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.IO;
 using System.Reflection;
 using DorvaDex.Data;
 using UnityEngine;
@@ -8,8 +9,8 @@ using Xunit;
 /// The combat jobs: campaign missions, playing a battle, rivals and revenge, leagues, the endless
 /// dungeon. Seed combat.json: the player seed with a league, a dungeon event and a battle report;
 /// a battle is the active squad against the mission's or rival's defending units, and a play wins
-/// it (a mission pays 50 gold, 10 xp and 5 scrap). Seed combat-sim.json: its player and battle with
-/// the local simulator on.
+/// it (a mission pays 50 gold, 10 xp and 5 scrap). Seed combat-sim.json: its player and first mission
+/// with the local simulator on.
 /// </summary>
 public class CombatJobsTests
 {
@@ -190,29 +191,62 @@ public class CombatJobsTests
         Assert.True(GameRun.Until(() => started != null));
         Assert.True(Managers.Combat.IsUsingCombatSim());
 
-        // CombatPlayer's calls (its playback builds unit meshes, art that is not here): the start
-        // inits its simulator; a played card goes to the server and runs the simulator, whose
-        // turns are played back at once.
-        CombatSim sim = new CombatSim();
-        sim.Init(started);
-        Managers.Combat.PlayCard(101, false, 0);
-        sim.PlayCardAndRun(101, 0);
-        Assert.Equal(new[] { 101 }, sim.GetCombatData().GetTurn(3).Actions[0].Targets);
+        // The combat screen's player with blank parts, its controller linked back to it as in the
+        // scene (the fill leaves that cycle out); its start inits its simulator from the battle.
+        GameObject screen = new GameObject("CombatPlayer");
+        screen.SetActive(false);
+        CombatPlayer player = screen.AddComponent<CombatPlayer>();
+        Boot.Fill(player);
+        player.combatController.player = player;
+        screen.SetActive(true);
+        GameRun.Frames(0.1f);
 
-        // The server's reply only goes to the desync check, which finds the same turns.
-        Assert.True(GameRun.Until(() => server != null));
+        // A played card goes to the server and runs the simulator, whose turns are played back: the
+        // player holds the defending deck, as the stand-in builds a battle with the simulator on, and
+        // the enemy's unit hits the player's commander. The stand-in's reply, a won battle with no
+        // actions (the check compares only the actions a reply holds), is no desync.
+        Assert.DoesNotContain("Combat Sim has desynced", Logged(() =>
+        {
+            player.OnCardSelected(1, 0);
+            Assert.Equal(1, player.CombatData.GetTurn(2).Plays[0].CardUID);
+            Assert.Equal(new[] { -2 }, player.CombatData.GetTurn(3).Actions[0].Targets);
+            Assert.True(GameRun.Until(() => server != null));
+        }));
+
+        // A server with the same rules answers with the same turns: no desync; other damage is one.
+        ServiceCombatData same = Simulate(started, 1);
+        Assert.DoesNotContain("Combat Sim has desynced", Logged(() => Messenger<ServiceCombatData>.Broadcast("COMBAT_SERVER_UPDATED", same)));
+        ServiceCombatData other = Simulate(started, 1);
+        other.GetTurn(3).Actions[0].Value++;
+        Assert.Contains("Combat Sim has desynced", Logged(() => Messenger<ServiceCombatData>.Broadcast("COMBAT_SERVER_UPDATED", other)));
         Assert.Null(updated);
-        Assert.Single(server.GetTurn(3).Actions);
-        Assert.True(server.Equals(sim.GetCombatData()));
+        Assert.True(player.CombatData.IsWinner);
         Assert.Empty(EngineLoop.Exceptions);
     }
 
-    private static ServiceCombatData Simulate(ServiceCombatData battle)
+    private static ServiceCombatData Simulate(ServiceCombatData battle, int card = 101)
     {
         CombatSim sim = new CombatSim();
         sim.Init(battle);
-        sim.PlayCardAndRun(101, 0);
+        sim.PlayCardAndRun(card, 0);
         return sim.GetCombatData();
+    }
+
+    /// <summary>What the game logs while the action runs.</summary>
+    private static string Logged(System.Action action)
+    {
+        TextWriter console = System.Console.Out;
+        StringWriter log = new StringWriter();
+        System.Console.SetOut(log);
+        try
+        {
+            action();
+        }
+        finally
+        {
+            System.Console.SetOut(console);
+        }
+        return log.ToString();
     }
 
     [Fact]

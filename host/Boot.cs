@@ -95,7 +95,7 @@ public static class Boot
                 {
                     field.SetValue(target, Held(root, field.Name, fieldType) ?? Part(root, field.Name, fieldType));
                 }
-                else if (fieldType.Assembly == type.Assembly && fieldType.IsSerializable && !fieldType.IsEnum && !typeof(Delegate).IsAssignableFrom(fieldType))
+                else if (fieldType.Assembly == type.Assembly && fieldType.IsDefined(typeof(SerializableAttribute), false) && !fieldType.IsEnum && !typeof(Delegate).IsAssignableFrom(fieldType))
                 {
                     value = value ?? Activator.CreateInstance(fieldType);
                     Fill(value, root);

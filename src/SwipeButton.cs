@@ -3,7 +3,6 @@ using UnityEngine;
 public class SwipeButton : tk2dButton
 {
 	protected GameObject storedTarget;
-	public float targetScale = 1f;
 
 
 	public SwipeButton()

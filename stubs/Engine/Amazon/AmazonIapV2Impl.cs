@@ -1,6 +1,5 @@
 // Stand-in for Amazon In-App Purchasing v2: there is no Amazon store, so it answers unpaid. A product data
-// request fails with every sku unavailable and a purchase fails, with no receipt. Only a test's own call to
-// RaisePurchaseSucceededForTest gives the purchase listeners a successful purchase.
+// request fails with every sku unavailable and a purchase fails, with no receipt.
 using System;
 using System.Collections.Generic;
 
@@ -24,26 +23,6 @@ namespace com.amazon.device.iap.cpt
                     instance = new AmazonIapV2Impl();
                 }
                 return instance;
-            }
-        }
-
-        /// <summary>
-        /// For tests only: gives the purchase listeners a successful purchase of the sku with the given
-        /// receipt id and Amazon user id. Nothing in the game or the start calls it.
-        /// </summary>
-        public static void RaisePurchaseSucceededForTest(string sku, string receiptId, string userId)
-        {
-            PurchaseResponse response = new PurchaseResponse();
-            response.Status = "SUCCESSFUL";
-            response.PurchaseReceipt = new PurchaseReceipt();
-            response.PurchaseReceipt.Sku = sku;
-            response.PurchaseReceipt.ReceiptId = receiptId;
-            response.AmazonUserData = new AmazonUserData();
-            response.AmazonUserData.UserId = userId;
-            AmazonIapV2Impl iap = (AmazonIapV2Impl)Instance;
-            if (iap.purchaseListeners != null)
-            {
-                iap.purchaseListeners(response);
             }
         }
 

@@ -19,11 +19,6 @@ namespace UnityEngine
 
         public static string loadedLevelName { get; internal set; } = "";
 
-        public static string persistentDataPath
-        {
-            get { return EngineLoop.DataPath; }
-        }
-
         // The desktop player of the machine it runs on.
         public static RuntimePlatform platform
         {

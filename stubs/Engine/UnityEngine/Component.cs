@@ -103,15 +103,5 @@ namespace UnityEngine
         {
             _gameObject.SendMessage(methodName, value, options);
         }
-
-        public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            _gameObject.BroadcastMessage(methodName, parameter, options);
-        }
-
-        public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            _gameObject.SendMessageUpwards(methodName, value, options);
-        }
     }
 }

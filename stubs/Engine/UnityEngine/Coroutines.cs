@@ -15,7 +15,6 @@ namespace UnityEngine
             public MonoBehaviour owner;
             public string methodName;
             public float due;
-            public float repeatRate;
         }
 
         private static readonly List<Coroutine> _running = new List<Coroutine>();
@@ -149,25 +148,6 @@ namespace UnityEngine
             }
         }
 
-        internal static void Stop(Coroutine co)
-        {
-            if (co != null)
-            {
-                Finish(co);
-            }
-        }
-
-        internal static void Stop(MonoBehaviour owner, IEnumerator routine)
-        {
-            foreach (Coroutine co in _running.ToArray())
-            {
-                if (co.owner == owner && co.routine == routine)
-                {
-                    Finish(co);
-                }
-            }
-        }
-
         internal static void StopAll(MonoBehaviour owner)
         {
             foreach (Coroutine co in _running.ToArray())
@@ -179,17 +159,12 @@ namespace UnityEngine
             }
         }
 
-        internal static void AddTimer(MonoBehaviour owner, string methodName, float time, float repeatRate)
+        internal static void AddTimer(MonoBehaviour owner, string methodName, float time)
         {
-            _timers.Add(new Timer { owner = owner, methodName = methodName, due = Time.time + time, repeatRate = repeatRate });
+            _timers.Add(new Timer { owner = owner, methodName = methodName, due = Time.time + time });
         }
 
-        internal static void CancelTimers(MonoBehaviour owner, string methodName)
-        {
-            _timers.RemoveAll(t => ReferenceEquals(t.owner, owner) && (methodName == null || t.methodName == methodName));
-        }
-
-        // Invoke/InvokeRepeating calls that are due (after the coroutines).
+        // Invoke calls that are due (after the coroutines).
         internal static void RunTimers()
         {
             foreach (Timer t in _timers.ToArray())
@@ -198,18 +173,10 @@ namespace UnityEngine
                 {
                     continue;
                 }
+                _timers.Remove(t);
                 if (t.owner.destroyed)
                 {
-                    _timers.Remove(t);
                     continue;
-                }
-                if (t.repeatRate < 0f)
-                {
-                    _timers.Remove(t);
-                }
-                else
-                {
-                    t.due += t.repeatRate;
                 }
                 if (!Messages.Call(t.owner, t.methodName))
                 {

@@ -15,7 +15,7 @@ namespace UnityEngine
         private static string _pendingLevel;
         private static string _playerPrefsPath;
 
-        // Folder holding the Resources folder; Application.persistentDataPath too.
+        // Folder holding the Resources folder.
         public static string DataPath { get; set; } = AppContext.BaseDirectory;
 
         // File that keeps PlayerPrefs between starts.
@@ -303,7 +303,6 @@ namespace UnityEngine
                     Messages.Call(b, "OnDestroy");
                 }
                 Coroutines.StopAll(b);
-                Coroutines.CancelTimers(b, null);
             }
             c.gameObject.components.Remove(c);
             c.destroyed = true;
@@ -344,7 +343,6 @@ namespace UnityEngine
                     if (b != null)
                     {
                         Coroutines.StopAll(b);
-                        Coroutines.CancelTimers(b, null);
                     }
                     c.destroyed = true;
                 }

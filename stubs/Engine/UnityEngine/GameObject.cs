@@ -1,6 +1,6 @@
 // Stand-in for the engine: a game object. Holds its components (the Transform first), its active
 // flag and layer; AddComponent runs Awake/OnEnable, SetActive runs OnEnable/OnDisable down the tree,
-// GetComponent(s)(InChildren/InParent) search the components, SendMessage/BroadcastMessage call
+// GetComponent(s)(InChildren/InParent) search the components, SendMessage calls
 // methods by name, and GameObject.Find looks an active object up by name or path.
 using System;
 using System.Collections.Generic;
@@ -305,44 +305,6 @@ namespace UnityEngine
             if (!received && options == SendMessageOptions.RequireReceiver)
             {
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");
-            }
-        }
-
-        // Calls the method on every component of this object and of its active descendants.
-        public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            bool received = Broadcast(this, methodName, parameter);
-            if (!received && options == SendMessageOptions.RequireReceiver)
-            {
-                Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
-            }
-        }
-
-        private static bool Broadcast(GameObject go, string methodName, object parameter)
-        {
-            if (!go.activeInHierarchy)
-            {
-                return false;
-            }
-            bool received = Messages.SendToObject(go, methodName, parameter);
-            foreach (Transform child in go.transform.children.ToArray())
-            {
-                received |= Broadcast(child.gameObject, methodName, parameter);
-            }
-            return received;
-        }
-
-        // Calls the method on this object and each of its parents.
-        public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            bool received = false;
-            for (Transform t = transform; t != null; t = t.parent)
-            {
-                received |= Messages.SendToObject(t.gameObject, methodName, value);
-            }
-            if (!received && options == SendMessageOptions.RequireReceiver)
-            {
-                Debug.LogError("SendMessageUpwards " + methodName + " has no receiver!");
             }
         }
 

@@ -1,5 +1,5 @@
 // Stand-in for the engine: the base of the game's scripts. Starts and stops coroutines and
-// schedules Invoke/InvokeRepeating calls; the runtime (EngineLoop) calls the script's Awake, OnEnable,
+// schedules Invoke calls; the runtime (EngineLoop) calls the script's Awake, OnEnable,
 // Start, Update, LateUpdate, OnDisable and OnDestroy by name.
 using System.Collections;
 
@@ -24,16 +24,6 @@ namespace UnityEngine
             return Coroutines.Start(this, routine);
         }
 
-        public void StopCoroutine(IEnumerator routine)
-        {
-            Coroutines.Stop(this, routine);
-        }
-
-        public void StopCoroutine(Coroutine routine)
-        {
-            Coroutines.Stop(routine);
-        }
-
         public void StopAllCoroutines()
         {
             Coroutines.StopAll(this);
@@ -42,22 +32,7 @@ namespace UnityEngine
         // Calls the method by name after time seconds of game time.
         public void Invoke(string methodName, float time)
         {
-            Coroutines.AddTimer(this, methodName, time, -1f);
-        }
-
-        public void InvokeRepeating(string methodName, float time, float repeatRate)
-        {
-            Coroutines.AddTimer(this, methodName, time, repeatRate);
-        }
-
-        public void CancelInvoke()
-        {
-            Coroutines.CancelTimers(this, null);
-        }
-
-        public void CancelInvoke(string methodName)
-        {
-            Coroutines.CancelTimers(this, methodName);
+            Coroutines.AddTimer(this, methodName, time);
         }
     }
 }

@@ -17,10 +17,5 @@ namespace UnityEngine
         {
             get { return new UTF8Encoding(false).GetString(_bytes).TrimStart('\uFEFF'); }
         }
-
-        public byte[] bytes
-        {
-            get { return _bytes; }
-        }
     }
 }

@@ -76,11 +76,6 @@ namespace UnityEngine
             get { return _isDone ? _error : null; }
         }
 
-        public byte[] bytes
-        {
-            get { return _isDone ? _bytes : new byte[0]; }
-        }
-
         public string text
         {
             get { return _isDone ? new UTF8Encoding(false).GetString(_bytes) : ""; }
@@ -90,7 +85,7 @@ namespace UnityEngine
         {
             get
             {
-                byte[] b = bytes;
+                byte[] b = _isDone ? _bytes : new byte[0];
                 // PNG: 8-byte signature, then the IHDR chunk with width and height (big-endian).
                 if (b.Length >= 24 && b[0] == 0x89 && b[1] == (byte)'P' && b[2] == (byte)'N' && b[3] == (byte)'G')
                 {

@@ -6,6 +6,7 @@ public class tk2dButton : MonoBehaviour
 {
     public GameObject targetObject;
     public string messageName = "";
+    public float targetScale = 1f;
 
     /// <summary>
     /// The click path: sends messageName to targetObject. Without a target or a message nothing happens.

@@ -1,10 +1,7 @@
 // Stand-in for the engine: facts about the machine it runs on. Nothing renders, so the graphics device
 // is the null device.
 using System;
-using System.IO;
 using System.Runtime.InteropServices;
-using System.Security.Cryptography;
-using System.Text;
 
 namespace UnityEngine
 {
@@ -23,16 +20,6 @@ namespace UnityEngine
         public static string graphicsDeviceName
         {
             get { return "Null Device"; }
-        }
-
-        // A stable hash of the machine's id (or its name).
-        public static string deviceUniqueIdentifier
-        {
-            get
-            {
-                string id = File.Exists("/etc/machine-id") ? File.ReadAllText("/etc/machine-id").Trim() : Environment.MachineName;
-                return Convert.ToHexString(SHA1.HashData(Encoding.UTF8.GetBytes(id))).ToLowerInvariant();
-            }
         }
     }
 }

@@ -22,7 +22,7 @@ public class RaidManager : GameManager {
     public List<ServiceRaidBattleData> raidBattles;
     public List<ServiceRaidBattleData> RaidBattles { get { return raidBattles; } }
 
-    public List<ServiceRaidRewardData> RaidRewards { get; private set; }
+    public List<ServiceRaidRewardData> RaidRewards { get; private set; } = new List<ServiceRaidRewardData>();
 
     public List<ServiceBattlegroundEffectData> BattlegroundEffects { get; private set; }
 

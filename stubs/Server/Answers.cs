@@ -33,7 +33,8 @@ namespace StandIn
         static readonly string[] Map = { "current_campaigns", "locations", "hunting_targets", "new_rival", "active_events", "raids_enabled", "raids", "raid_battles", "raid_status", "battleground_effect_data", "raid_rewards" };
         static readonly string[] Store = { "store_items", "is_vc_on_sale", "user_data", "user_units", "user_inventory", "user_tasks" };
         static readonly string[] Guild = { "faction", "faction_invites", "guild_bonus", "character_token", "user_data", "faction_info" };
-        static readonly string[] GuildWar = { "guild_war_active", "guild_war_event_data", "guild_war_battles", "guild_war_matches", "guild_war_local_rankings", "guild_war_global_rankings", "guild_war_member_rankings", "guild_war_join_guild_msg", "guild_war_recruit_msg" };
+        static readonly string[] GuildWar = { "guild_war_active", "guild_war_event_data", "guild_war_battles", "guild_war_matches", "guild_war_join_guild_msg", "guild_war_recruit_msg" };
+        static readonly string[] GuildWarRankings = { "guild_war_local_rankings", "guild_war_global_rankings", "guild_war_member_rankings" };
         static readonly string[] League = { "league_data", "league_rewards", "player_league_data", "league_rankings_data" };
         static readonly string[] Chat = { "chat_enabled", "chat_refresh_time" };
         static readonly string[] Init = Units.Concat(Map).Concat(Store).Concat(Chat).Concat(new[] {
@@ -135,7 +136,7 @@ namespace StandIn
             ["getRecruitingFactions"] = new Entry(null, new[] { "recruiting_guilds" }),
             ["getGuildWarStatus"] = new Entry(null, GuildWar),
             ["refreshGuildRivals"] = new Entry(null, GuildWar),
-            ["getGuildWarRankings"] = new Entry(null, GuildWar),
+            ["getGuildWarRankings"] = new Entry(null, GuildWar, GuildWarRankings),
             ["claimGuildWarReward"] = new Entry(c => Put(c.Account.Obj("guild_war_event_data"), "has_rewards", 0), GuildWar),
 
             // chat

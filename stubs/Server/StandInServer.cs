@@ -1,6 +1,7 @@
 // Stand-in for the game's server: a plain HTTP listener on 127.0.0.1 that speaks the client's
 // protocol (form POST with the API name in "message" and the credentials in "user_id"/"password";
 // one JSON object per reply with "result" and "time") and keeps the accounts of one run in memory.
+// A GET under images/ (web pictures) answers one blank picture.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -18,6 +19,9 @@ namespace StandIn
         private readonly JsonObject _seed;
         private readonly Dictionary<string, Account> _accounts = new Dictionary<string, Account>();
         private int _nextID = 1000;
+
+        // A 1x1 transparent PNG.
+        private static readonly byte[] BlankPicture = Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAAC0lEQVR4nGNgAAIAAAUAAXpeqz8AAAAASUVORK5CYII=");
 
         /// <summary>The URL the game's GAME_SERVER_URL takes; the client posts every call to it.</summary>
         public string Url { get; private set; }
@@ -77,6 +81,13 @@ namespace StandIn
 
         private void Handle(HttpListenerContext context)
         {
+            // Web pictures (GET images/<name>): missing art, so every one is the same blank picture.
+            if (context.Request.HttpMethod == "GET" && context.Request.Url.AbsolutePath.StartsWith("/images/"))
+            {
+                context.Response.ContentType = "image/png";
+                context.Response.Close(BlankPicture, false);
+                return;
+            }
             if (context.Request.HttpMethod != "POST")
             {
                 context.Response.StatusCode = 404;

@@ -117,6 +117,16 @@ public class ArmyJobsTests
 
         Managers.Deck.SetCommanderEquipment(1);
         Assert.True(GameRun.Until(() => Managers.Deck.CurrentDeck.EquipmentID == 1));
+
+        // Its thumbnail's sprite is in no collection, so the picture comes from the web.
+        GameObject thumbnailObject = new GameObject("Thumbnail");
+        thumbnailObject.SetActive(false);
+        EquipmentThumbnail thumbnail = thumbnailObject.AddComponent<EquipmentThumbnail>();
+        Boot.Fill(thumbnail);
+        thumbnailObject.SetActive(true);
+        thumbnail.Load(3);
+        Assert.True(GameRun.Until(() => thumbnail.image.Collection != null));
+        Assert.Empty(EngineLoop.Exceptions);
     }
 
     [Fact]

@@ -21,6 +21,14 @@ public class SocialJobsTests
         Assert.True(Managers.Raid.GetBattleData(12).IsDead);
         Assert.Single(Managers.Raid.GetRaidRewards());
 
+        // The boss's marker, as the raid view spawns it, runs its frames.
+        BattleData bossBattle = new BattleData(boss) { raid_id = 1 };
+        BattleButton marker = BattleButton.Instantiate(new GameObject("Nodes").transform, "battle11", bossBattle.IconName);
+        marker.battleData = bossBattle;
+        marker.SetTagSprite("command");
+        GameRun.Frames(0.2f);
+        Assert.Empty(EngineLoop.Exceptions);
+
         // A guild leader's order comes back in the raid status.
         Managers.Raid.SetRaidCommand(11, 2);
         Assert.True(GameRun.Until(() => Managers.Raid.GetBattleData(11).CommandID == 2));
@@ -105,8 +113,11 @@ public class SocialJobsTests
         Assert.Equal("Members", Managers.GuildWar.MemberRankings.Name);
 
         Assert.True(Managers.GuildWar.CurrentEvent.HasRewardsToClaim);
-        Managers.GuildWar.ClaimRewards();
+        // The war popup claims as it opens, and stays open while the reply arrives.
+        GuildWarPopup.Instantiate();
         Assert.True(GameRun.Until(() => !Managers.GuildWar.CurrentEvent.HasRewardsToClaim));
+        GameRun.Frames(0.2f);
+        Assert.Empty(EngineLoop.Exceptions);
     }
 
     [Fact]

@@ -283,6 +283,9 @@ public class StoreJobsTests
         Assert.True(GameRun.Until(() => Managers.Events.FindEvent(7).HasClaimedRewards));
         // The same event in the reply is not new again.
         Assert.Null(Managers.Events.getNewEvent());
+        // The rewards popup read the raid rewards, with raids disabled since the start.
+        GameRun.Frames(0.2f);
+        Assert.Empty(EngineLoop.Exceptions);
     }
 
     private static GiftBoxController OpenGift(StoreController store)

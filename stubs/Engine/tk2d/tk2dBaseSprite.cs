@@ -1,5 +1,6 @@
 // Stand-in for 2D Toolkit's sprite base: holds the collection, sprite id, colour, scale and flips set on it.
-// It builds no mesh and draws nothing; as the toolkit's, it requires a MeshRenderer.
+// It builds no mesh and draws nothing; as the toolkit's, it requires a MeshRenderer, which carries a material (the
+// collection's in the toolkit; a blank one here, as there is no art).
 using UnityEngine;
 
 [RequireComponent(typeof(MeshRenderer))]
@@ -48,6 +49,14 @@ public class tk2dBaseSprite : MonoBehaviour
                 return null;
             }
             return definitions[_spriteId];
+        }
+    }
+
+    private void Awake()
+    {
+        if (renderer.sharedMaterial == null)
+        {
+            renderer.sharedMaterial = new Material((Shader)null);
         }
     }
 

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System;
+using System.Globalization;
 using DorvaDex;
 using DorvaDex.Data;
 using Tyrant.Data;
@@ -210,21 +211,21 @@ public class APIResponse : GameServiceResponse
 		}
 
 		if(json.HasField("sc_b")){
-			// float.Parse follows the current culture, so a decimal point may fail where commas
-			// are used.
-			Managers.Store.SC_BASE = float.Parse(json.ToJSONString("sc_b", "0"));
+			// float.Parse uses the invariant culture, so the server's decimal point is read the
+			// same on every device.
+			Managers.Store.SC_BASE = float.Parse(json.ToJSONString("sc_b", "0"), CultureInfo.InvariantCulture);
 		}
 		if(json.HasField("sc_e")){
-			Managers.Store.SC_EXP = float.Parse(json.ToJSONString("sc_e", "0"));
+			Managers.Store.SC_EXP = float.Parse(json.ToJSONString("sc_e", "0"), CultureInfo.InvariantCulture);
 		}	
 		if(json.HasField("hc_f")){
-			Managers.Store.HC_FREE = float.Parse(json.ToJSONString("hc_f", "0"));
+			Managers.Store.HC_FREE = float.Parse(json.ToJSONString("hc_f", "0"), CultureInfo.InvariantCulture);
 		}		
 		if(json.HasField("hc_ph")){
-			Managers.Store.HC_PER_HOUR = float.Parse(json.ToJSONString("hc_ph", "0"));
+			Managers.Store.HC_PER_HOUR = float.Parse(json.ToJSONString("hc_ph", "0"), CultureInfo.InvariantCulture);
 		}		
 		if(json.HasField("hc_e")){
-			Managers.Store.HC_EXP = float.Parse(json.ToJSONString("hc_e", "0"));
+			Managers.Store.HC_EXP = float.Parse(json.ToJSONString("hc_e", "0"), CultureInfo.InvariantCulture);
 		}
 
 		// only push the data to the managers once they are ready.

@@ -78,8 +78,12 @@ public class AchievementCompletePopup : Popup {
             ServiceAchievementData data = dataList[0] as ServiceAchievementData;
             if (data.gold > 0 || data.wb > 0) {
                 LoadAchievement(data);
+                dataList.Remove(data);
             }
-            dataList.Remove(data);
+            else {
+                dataList.Remove(data);
+                onDataUpdated(dataList);
+            }
         }
     }
 }

@@ -35,6 +35,9 @@ public class AchievementList : SwipeGrid {
 	//-----------------------------------------------------------------
 	private void onDataUpdated() {
         _dataSource = Managers.Achievement.getAchievements();
+        if (_dataSource == null) {
+            return;
+        }
         // Sorts the manager's list in place: completed first, then larger endTime first, then
         // ascending achievement_id. A complete entry always precedes an incomplete one regardless
         // of endTime.

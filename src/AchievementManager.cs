@@ -210,9 +210,9 @@ public class AchievementManager : GameManager
 
 	public void recordPvpRating(int rating)
 	{
-		recordProgress(ACHIEVEMENT_PVP_1000, rating / 1000f);
-		recordProgress(ACHIEVEMENT_PVP_2000, rating / 2000f);
-		recordProgress(ACHIEVEMENT_PVP_4000, rating / 4000f);
+		recordProgress(ACHIEVEMENT_PVP_1000, rating * 100f / 1000f);
+		recordProgress(ACHIEVEMENT_PVP_2000, rating * 100f / 2000f);
+		recordProgress(ACHIEVEMENT_PVP_4000, rating * 100f / 4000f);
 
 		if(AppInfo.IsAmazonBuild && AGSClient.IsServiceReady())
 		{
@@ -296,7 +296,7 @@ public class AchievementManager : GameManager
 				}
 			};
 			Debug.Log("GameCircleAchievemnt sent (" + id + ")...");
-			AGSAchievementsClient.UpdateAchievementProgress(id, progress*100);
+			AGSAchievementsClient.UpdateAchievementProgress(id, progress);
 #endif
 		}
 		else if(Social.localUser != null && Social.localUser.authenticated && !string.IsNullOrEmpty(id))

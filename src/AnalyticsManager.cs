@@ -215,12 +215,12 @@ public class AnalyticsManager : GameManager
 	}
 
 	/// <summary>
-	/// Unlike the sale methods, these do not check GetAPI() for null before calling IsReady().
+	/// Like the sale methods, these check GetAPI() for null before calling IsReady().
 	/// </summary>
 	public void SendKongAPIStat(string statName, int statValue)
 	{
 		KongregateAPI kapi = KongregateAPI.GetAPI();
-		if(kapi.IsReady())
+		if(kapi != null && kapi.IsReady())
 		{
 			kapi.Stats.Submit(statName, statValue);
 		}
@@ -229,7 +229,7 @@ public class AnalyticsManager : GameManager
 	public void SendKongAPIStats(List<KeyValuePair<string, int>> stats)
 	{
 		KongregateAPI kapi = KongregateAPI.GetAPI();
-		if(kapi.IsReady())
+		if(kapi != null && kapi.IsReady())
 		{
 			foreach(KeyValuePair<string, int> stat in stats)
 			{

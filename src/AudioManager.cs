@@ -80,6 +80,11 @@ public class AudioManager : GameManager
 	/// </summary>
 	protected bool _appResuming = false;
 
+	/// <summary>
+	/// True while a crossfade tween between the music sources is running.
+	/// </summary>
+	private bool _crossFading = false;
+
     public bool MusicMuted
     {
         get
@@ -252,6 +257,12 @@ public class AudioManager : GameManager
 
 		// The new track always starts on the inactive source; FadeComplete then swaps roles so it
 		// becomes active.
+		if(_crossFading)
+		{
+			iTween.StopByName(gameObject, "MusicCrossFade");
+			FadeCallBack(1.0f);
+			FadeComplete();
+		}
 		_inactiveMusicSource.clip = clip;
 		_inactiveMusicSource.Play();
 
@@ -281,6 +292,8 @@ public class AudioManager : GameManager
 		parameters.Add("time" , MusicCrossFadeTime);
 		parameters.Add("onupdate", "FadeCallBack");
 		parameters.Add("oncomplete", "FadeComplete");
+		parameters.Add("name", "MusicCrossFade");
+		_crossFading = true;
 		iTween.ValueTo(gameObject, parameters);
 	}
 
@@ -294,6 +307,7 @@ public class AudioManager : GameManager
 	{
 		// The old track is stopped before the swap, so after this _activeMusicSource is always the
 		// one just faded in.
+		_crossFading = false;
 		_activeMusicSource.Stop();
 		AudioSource temp = _inactiveMusicSource;
 		_inactiveMusicSource = _activeMusicSource;

@@ -127,6 +127,9 @@ public class AuthenticationManager : GameManager {
   }
 
   public void OnConfirmYes() {
+    UserID = _response.NewUser;
+    Password = _response.NewPassword;
+    ResetSync();
     FinishAuthentication();
   }
   

@@ -94,9 +94,9 @@ public class BattleCamera : MonoBehaviour
 			// Offsets are absolute localPosition values each frame, so the shake is centred on the
 			// parent, not on startPos.
 			transform.localPosition = new Vector3(UnityEngine.Random.Range(-shakeAmount, shakeAmount), UnityEngine.Random.Range(-shakeAmount, shakeAmount), 0);
-			// Decays by shakeTotal/duration per second, so the shake lasts duration squared
-			// seconds in total; e.g. amount 25, duration 2 gives 12.5/s from 25, ending after 4s.
-			shakeAmount -= ((shakeTotal / duration) * UnityEngine.Time.deltaTime);
+			// Decays by shakeTotal per second, so the shake lasts duration seconds in total;
+			// e.g. amount 25, duration 2 gives 12.5/s from 25, ending after 2s.
+			shakeAmount -= (shakeTotal * UnityEngine.Time.deltaTime);
 
 			if (shakeAmount <= 0)
 				shaking = false;
@@ -215,6 +215,7 @@ public class BattleCamera : MonoBehaviour
 		param.Add("from", UnityEngine.Time.timeScale);
 		param.Add("to", amount);
 		param.Add("onupdate", "updateTimewarp");
+		param.Add("ignoretimescale", true);
 		param.Add("onupdatetarget", gameObject);
 		param.Add("oncomplete", "finishTimewarp");
 		param.Add("oncompletetarget", gameObject);

@@ -9,13 +9,28 @@ public class BattleReportsList : SwipeGrid
 {
     public tk2dTextMesh NoneLabel;
 
+    private bool _listening;
+
     public void LoadReports()
     {
         // Reset Grid
         EmptyData();
 
         // Reports arrive asynchronously through the "BATTLE_REPORTS_UPDATED" message.
-        Messenger<GetReportsResponse>.AddListener("BATTLE_REPORTS_UPDATED", OnReportsRetrieved);
+        if (!_listening)
+        {
+            Messenger<GetReportsResponse>.AddListener("BATTLE_REPORTS_UPDATED", OnReportsRetrieved);
+            _listening = true;
+        }
+    }
+
+    private void OnDestroy()
+    {
+        if (_listening)
+        {
+            Messenger<GetReportsResponse>.RemoveListener("BATTLE_REPORTS_UPDATED", OnReportsRetrieved);
+            _listening = false;
+        }
     }
 
     public void OnReportsRetrieved(GetReportsResponse responce)

@@ -51,7 +51,7 @@ public class BattlegroundEffectElement : GridElement
 				{
 					// Past the first trigger, turns until the next one on the C-turn cycle, made
 					// non-negative; e.g. C 3, value -4 gives 2.
-					int afterC0 = (skill.C + nextTriggerTurns) % skill.C;
+					int afterC0 = skill.C > 0 ? (skill.C + nextTriggerTurns) % skill.C : 0;
 					if (afterC0 < 0) afterC0 += skill.C;
 					label.text = afterC0.ToString();
 				}

@@ -481,8 +481,16 @@ public class CardManager : GameManager {
 		var card = GetCardByID (cardID);
 		ServiceTraitData trait = GetTraitData (traitID);
 
+		if (trait == null) {
+			return false;
+		}
+
 		if (trait.Skill == null) {
 			return true;
+		}
+
+		if (card == null) {
+			return false;
 		}
 
 		// Only the skills at the card's maximum level are checked, compared without regard to

@@ -224,6 +224,11 @@ public class ChatRoom {
 			timerOffset = DorvaDex.AbstractManagers.GameTime.seconds - messages[0].gametime;
 			if (timerOffset > 15) { timerOffset = 15; }
 			queuedMessages.AddRange(messages);
+			foreach (ServiceChatData chat in messages) {
+				if (chat.time > latestTimeIndex) {
+					latestTimeIndex = chat.time + 1;
+				}
+			}
 
 		}
 	}

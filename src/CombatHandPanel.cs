@@ -100,9 +100,9 @@ public class CombatHandPanel : MonoBehaviour
 			uids.Add(card.Key.ToInt());
 		} //end foreach
 		
-		// Throws when the hand is empty: uids is then empty, Random.Range(0, 0) returns 0 and
-		// indexing uids[0] is out of range. Keys are parsed back to ints because the dictionary
-		// stores card UIDs as strings.
+		// Does nothing when the hand is empty, as there is no card to pick. Keys are parsed back
+		// to ints because the dictionary stores card UIDs as strings.
+		if (uids.Count == 0) return;
 		OnChooseHandCard(uids[Random.Range(0,uids.Count)]);		
 	}
 	

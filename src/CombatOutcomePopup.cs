@@ -73,7 +73,7 @@ public class CombatOutcomePopup : Popup
         Managers.Audio.PlaySound("defeat");
         Managers.Audio.PlayDefeatMusic();
 
-		// Reads rewards.Damage without a null check, although display allows null rewards.
+		// Reads rewards.Damage; leaves the label empty when rewards is null, as display allows.
 		DisplayDamage();
 		
 		StartCoroutine(ShowPVPLeagueMeter(false));
@@ -102,6 +102,12 @@ public class CombatOutcomePopup : Popup
 
 	private void DisplayDamage()
 	{
+		if (rewards == null)
+		{
+			damageLabel.text = string.Empty;
+			return;
+		}
+		
 		if (Managers.Combat.CombatType == TCombatType.Hunting &&
 		    rewards.Damage == 0)
 		{
@@ -148,7 +154,8 @@ public class CombatOutcomePopup : Popup
 		}
 		
 		// Runs after the delay in both branches, so the meter fills only once it is on screen.
-		leagueStatusMeter.Set(rewards.LeaguePoints, Managers.Data.GetJSONData("player_league_data\\league_progress").FloatValue, false);
+		if (rewards != null)
+			leagueStatusMeter.Set(rewards.LeaguePoints, Managers.Data.GetJSONData("player_league_data\\league_progress").FloatValue, false);
 	}
 	
 	private void updateMessage()

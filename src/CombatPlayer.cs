@@ -200,13 +200,13 @@ public class CombatPlayer : MonoBehaviour {
 		PlayerPanel.setDeckCount(_combatData.AttackDeck.Count);
 		PlayerPanel.setPlayerName(Managers.Player.PlayerName);
 		PlayerPanel.setHealth(_combatData.PlayerMaxHealth, _combatData.PlayerMaxHealth);
-		createCommander(_combatData.DefendCommanderID, true, Managers.Player.PlayerName, _combatData.PlayerMaxHealth, _combatData.PlayerEquipmentID);
+		createCommander(PlayerIsAttacker ? _combatData.AttackCommanderID : _combatData.DefendCommanderID, true, Managers.Player.PlayerName, _combatData.PlayerMaxHealth, _combatData.PlayerEquipmentID);
 				
 		// enemy commander
 		EnemyPanel.setDeckCount(_combatData.EnemySize);
 		EnemyPanel.setPlayerName(_combatData.EnemyName);
 		EnemyPanel.setHealth(_combatData.EnemyMaxHealth, _combatData.EnemyMaxHealth);
-		createCommander(_combatData.AttackCommanderID, false, _combatData.EnemyName, _combatData.EnemyMaxHealth, _combatData.EnemyEquipmentID);
+		createCommander(PlayerIsAttacker ? _combatData.DefendCommanderID : _combatData.AttackCommanderID, false, _combatData.EnemyName, _combatData.EnemyMaxHealth, _combatData.EnemyEquipmentID);
 		
 		Managers.Tutorial.SendEvent("inCombat", "1");
 	}

@@ -221,6 +221,11 @@ public class CombatSimDeck
 			else
 			{
 				position = GetRandomOpenPosition();
+				if(position < 0)
+				{
+					hand.Insert(0, cardUID);
+					return;
+				}
 			}
 			PlayCard(cardUID, position);
 		}
@@ -256,8 +261,8 @@ public class CombatSimDeck
 		{
 			return availablePositions[0];
 		}
-		// When no position is free this falls back to position 0 even though it is occupied.
-		return 0;
+		// When no position is free this returns -1.
+		return -1;
 	}
 
 	private int GetLaneFromPosition(int position)

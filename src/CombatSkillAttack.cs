@@ -50,6 +50,9 @@ public class CombatSkillAttack : CombatSkill
 	{
 		if(target == null)
 			return;
+		// DoSkill sets the target field only when it finds the actor.
+		if(this.target == null)
+			this.target = target;
 
 		// Without animations the effects fire at once instead of after the turret has turned.
 		if(_controller.SkipAnimations)
@@ -121,7 +124,10 @@ public class CombatSkillAttack : CombatSkill
 		// Finishing goes through the base after the projectile is created, so damage depends on
 		// the same value rule as other skills.
 		base.DoActionOnCard(target, 0);
-		actor.doAttackAnimation (3f);
+		if(actor != null)
+		{
+			actor.doAttackAnimation (3f);
+		}
 		doAttackEffect ();
 	}
 	

@@ -18,9 +18,9 @@ public class CommanderEntity : CombatEntity {
 
         cardInfo = Managers.Card.GetCardByID(cardID); //Equipment info
         mesh.loadMesh(cardInfo.MeshName, cardInfo.BundleID, root.transform);
-        // Runs before the null check below, so a failed mesh load throws here rather than skipping
-        // setup.
-        mesh.getGameObject().transform.localScale = 2.0f * Vector3.one;
+        // Runs before the null check below, and is skipped when the mesh load fails.
+        if (mesh.getGameObject() != null)
+            mesh.getGameObject().transform.localScale = 2.0f * Vector3.one;
         maxTurns = 0;
         speed = 60f;
         isDead = false;
@@ -72,8 +72,10 @@ public class CommanderEntity : CombatEntity {
         // Every child, including inactive ones, is moved to the root's layer so the whole mesh
         // renders with the main camera.
         root.layer = LayerMask.NameToLayer("GameMain");
-        foreach (Transform t in mesh.getGameObject().GetComponentsInChildren<Transform>(true)) {
-            t.gameObject.layer = root.layer;
+        if (mesh.getGameObject() != null) {
+            foreach (Transform t in mesh.getGameObject().GetComponentsInChildren<Transform>(true)) {
+                t.gameObject.layer = root.layer;
+            }
         }
 
         isInBattle = true;

@@ -73,6 +73,7 @@ public class DeckManager : GameManager {
 		_InventoryCards = new List<ServiceCardData>();
 		_Decks = new List<ServiceDeckData>();
 		_neverOwnedCards = new List<ServiceCardData>();
+		_InventoryByUnitIndex = new Dictionary<int, ServiceCardData>();
 		
 		OnInitialDataUpdated();
 		Messenger.AddListener(MessengerEvents.INITIAL_DATA_UPDATED, OnInitialDataUpdated);
@@ -140,7 +141,7 @@ public class DeckManager : GameManager {
 	private void OnInitialDataUpdated() {
 		var response = Managers.Initialization.LastResponse;
 
-		// Runs from Startup before _InventoryByUnitIndex has been created by any API response;
+		// Runs from Startup, which creates _InventoryByUnitIndex before any API response may have;
 		// UpdateInventory calls Clear on it.
 		UpdateInventory(response.Cards);
 		UpdateDecks(response.Decks);
@@ -444,9 +445,9 @@ public class DeckManager : GameManager {
 		if(!response.Response.Result)
 			Managers.ScreenMgr.Say("Set Deck", response.Response.ResultMessage);
 
-		// Clearing the timer when any deck reply arrives, including from repairs or equipment,
-		// lets the next save go out at once.
-		deckUpdateTime = 0;
+		// Clearing the timer when any deck reply arrives with nothing queued, including from repairs
+		// or equipment, lets the next save go out at once.
+		if (dirtyDecks.Count == 0) deckUpdateTime = 0;
 
 		response.updateData();
 

@@ -25,6 +25,8 @@ public class EditSettingsPopup : Popup
 	
 	public string InvalidMessage;
 
+	private string pendingMessage;
+
 	protected override void Awake()
 	{
 		base.Awake();
@@ -61,7 +63,7 @@ public class EditSettingsPopup : Popup
                 break;
         }
         minRatingLabel.text = "" + Managers.Guild.myGuildData.minRating;
-        messageLabel.text = Managers.Guild.myGuildData.message;
+        messageLabel.text = pendingMessage ?? Managers.Guild.myGuildData.message;
     }
 
 	public void OKTapped()
@@ -125,6 +127,7 @@ public class EditSettingsPopup : Popup
         message = message.Replace("[", "");
         message = message.Replace("]", "");
         message = message.Replace("^", "^^");
+        pendingMessage = message;
         messageLabel.text = message;
     }
 

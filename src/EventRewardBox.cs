@@ -71,13 +71,14 @@ public class EventRewardBox : SwipeElement
 		item.gameObject.SetActive(false);
 		unit.gameObject.SetActive(false);
 		crate.gameObject.SetActive(false);
+		onTapCallback = null;
 		
 		if (rewardData.Item != null)
 		{
 			item.Load(rewardData.Item.itemID);
 			item.gameObject.SetActive(true);
-			// The callback is only replaced for item or card rewards, so otherwise it keeps the
-			// previous tap target.
+			// The callback is only set for item or card rewards, so otherwise a tap does
+			// nothing.
 			onTapCallback = () => {
 				Managers.ScreenMgr.InfopediaPopup.OpenItem(rewardData.Item.itemID);};
 		}

@@ -70,7 +70,7 @@ public class FusionSlot : MonoBehaviour
 
         nameLabel.gameObject.SetActive(false);
 
-		thumbnail.setUnit(card_id);
+		thumbnail.setUnit(card_id, card);
 		lockSprite.SetActive(true);
 
 		gameObject.SetActive(true);

@@ -15,6 +15,7 @@ public class GaugeBar : MonoBehaviour {
 
     protected float _value = 100.0f;
     protected Vector3 _initialScale = Vector3.one;
+    protected bool _initialScaleCached = false;
     protected float _oldWidth = -1;
 
     protected virtual void Start() 
@@ -93,6 +94,12 @@ public class GaugeBar : MonoBehaviour {
 
     protected void DisplayValue(float value)
     {
+        // The designed scale is cached before the first change, which may come before Start.
+        if (!_initialScaleCached)
+        {
+            _initialScale = this.Gauge.scale;
+            _initialScaleCached = true;
+        }
         // Scales from the cached initial scale by the fill fraction; 25 of 100 gives a quarter
         // width.
         float widthAdjustment = ScaleX ? value / Capacity : 1f;

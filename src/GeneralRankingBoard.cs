@@ -88,9 +88,9 @@ public class GeneralRankingBoard : MonoBehaviour
                 }                
             }
 
-            // The pinned row only shows when there are at least two rankings; a board with exactly
-            // one ranking shows no rows.
-            if(boardData.Rankings.Count > 1)
+            // The pinned row shows whenever there is at least one ranking; an empty board shows no
+            // rows.
+            if(boardData.Rankings.Count > 0)
             {
                 first.gameObject.SetActive(true);
                 first.UpdateElement(0, boardData.Rankings[0]);
@@ -123,8 +123,10 @@ public class GeneralRankingBoard : MonoBehaviour
 
         // Resets the scroll to 0 first so the element's local y is measured from a known position.
         rankingsGrid.setToPoint(0);
-        // SelectedIndex is used as a grid index as-is, with no bounds check against the grid's
+        // SelectedIndex is used as a grid index as-is, once it is known to lie within the grid's
         // element count.
+        if (rankingsGrid.getElements() == null || rankingsGrid.getElements().Count <= boardData.SelectedIndex)
+            return;
         GeneralRankingElement el = rankingsGrid.getElements()[boardData.SelectedIndex] as GeneralRankingElement;
         var dest = -(int)(el.transform.localPosition.y + rankingsGrid.maxScroll/2);
         rankingsGrid.slideToPoint(dest, 2f);

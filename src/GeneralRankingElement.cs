@@ -32,7 +32,8 @@ public class GeneralRankingElement : SwipeElement
     public void SetActive()
     {
         // Switch to the active coloration.
-        Managers.Sprite.SwapSprite(Gauge.Gauge, TSprite.UI, activeFill);
+        if (Gauge != null)
+            Managers.Sprite.SwapSprite(Gauge.Gauge, TSprite.UI, activeFill);
         Managers.Sprite.SwapSprite(Background, TSprite.UI, activeBG);
     }
 
@@ -91,7 +92,8 @@ public class GeneralRankingElement : SwipeElement
         }
 
         // Change styling to inactive initially
-        Managers.Sprite.SwapSprite(Gauge.Gauge, TSprite.UI, inactiveFill);
+        if (Gauge != null)
+            Managers.Sprite.SwapSprite(Gauge.Gauge, TSprite.UI, inactiveFill);
         Managers.Sprite.SwapSprite(Background, TSprite.UI, inactiveBG);
     }
 

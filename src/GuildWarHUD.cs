@@ -124,7 +124,7 @@ public class GuildWarHUD : MonoBehaviour {
 	}
 	
 	void OnGuildWarStatusUpdated() {
-		if (Managers.GuildWar.CurrentMatch == null) {
+		if (Managers.GuildWar.CurrentMatch == null || Managers.GuildWar.CurrentEvent == null) {
 			return;
 		}
 		
@@ -293,7 +293,7 @@ public class GuildWarHUD : MonoBehaviour {
 			// results popup instead.
 			if (Managers.GuildWar.CurrentEvent.WarTimeRemaining > 0) {
 				StartCoroutine(RunTransitions(expandTransitions));
-				if (Managers.GuildWar.CurrentMatch.IsInProgress) {
+				if (Managers.GuildWar.CurrentMatch != null && Managers.GuildWar.CurrentMatch.IsInProgress) {
 					StartCoroutine(RunTransitions(showScoreBar));
 				}
 				

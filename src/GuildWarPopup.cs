@@ -158,6 +158,7 @@ public class GuildWarPopup : Popup
 	/// methods has run.
 	/// </summary>
 	void UpdateRankings() {
+		if(LoadRankingsBoard == null || rankings == null) return;
 		overviewContents.SetActive(false);
 		rankings.gameObject.SetActive(true);
 		LoadRankingsBoard();

@@ -29,6 +29,7 @@ public class InfopediaPopup : Popup
 	private GameObject Navigation;
 	
 	private InfopediaPanel currentPanel;
+	private bool headerButtonsShifted = false;
     
 	//Strings for button sprites
 	private string activeButtonSprite = "generic_button_amber";
@@ -45,8 +46,9 @@ public class InfopediaPopup : Popup
 
 	private void UpdateRaidDisplay()
 	{
-		if (!Managers.Raid.IsDisplayed)
+		if (!Managers.Raid.IsDisplayed && !headerButtonsShifted)
 		{
+			headerButtonsShifted = true;
 			EventInfoPair.ButtonSprite.gameObject.SetActive(false);
 			
 			// With raids hidden, the other three header buttons move 120 units right to take up

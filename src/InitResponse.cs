@@ -71,7 +71,7 @@ public class InitResponse : APIResponse
 			}
 		}
 
-		// May be null when absent, which ToString would fail on.
+		// May be null when absent.
 		MissionCompletions = json.ToJSONList<ServiceMissionCompletionData> ("mission_completions");
 		MaxEnergy = json.ToJSONInt ("max_energy", 0);
 		MaxStamina = json.ToJSONInt ("max_stamina", 0);
@@ -133,6 +133,6 @@ public class InitResponse : APIResponse
 		// Cards may be null, since only the base fills it, from user_units.
 		return string.Format ("[InitResponse: UserData={0}, Cards={1}, Decks={2}, MissionCompletions={3}]", 
 		                      this.UserData.ToString (),
-	                      Cards.Count , Decks.Count, MissionCompletions.Count);
+	                      (Cards != null ? Cards.Count : 0), Decks.Count, (MissionCompletions != null ? MissionCompletions.Count : 0));
 	}
 }

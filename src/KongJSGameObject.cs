@@ -143,7 +143,7 @@ public class KongJSGameObject : MonoBehaviour
     public static void queryInventory(string[] skus)
     {
         string message = String.Join("|", skus);
-        CallJSFunction("queryInventory(" + message + ")", "InventoryUpdated");
+        CallJSFunction("queryInventory('" + message + "')", "InventoryUpdated");
     }
 
     public static void PurchaseItem(string itemName)

@@ -107,7 +107,7 @@ public partial class MapCameraController : MonoBehaviour {
         initialZoomRatio = diff / camera.pixelWidth;
 
         // Puts the camera at a fixed depth between farZoomLimit and nearZoomLimit.
-        transform.position = new Vector3(transform.position.x, transform.position.y, -2600f);
+        transform.position = new Vector3(transform.position.x, transform.position.y, farZoomLimit);
 	}
 
     private void onFingerDown(int fingerIndex, Vector2 fingerPos)

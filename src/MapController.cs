@@ -121,6 +121,7 @@ public class MapController : MapInputInterface
 		Managers.Tutorial.SendEvent("nav", "map");
 
 		battleButtons = new List<BattleButton>();
+		Messenger.AddListener("RAID_STATUS_UPDATED", OnRaidStatusUpdated);
 		// Buttons wait for a cue until the data is loaded and the markers are built. The cue is
 		// released further down, together with the region fade.
 		BattleButton.waitForCue = true;
@@ -192,7 +193,7 @@ public class MapController : MapInputInterface
 				navigationBar.NavBarPopout.ManualTrigger.SetActive(true);
 				guildWarHUD.Expand();
 				if (Managers.GuildWar.CurrentMatch.IsInProgress) {
-					if (Managers.GuildWar.CurrentMatch.MyDefeats < Managers.GuildWar.CurrentEvent.MaxDefeats) {
+					if (Managers.GuildWar.CurrentEvent == null || Managers.GuildWar.CurrentMatch.MyDefeats < Managers.GuildWar.CurrentEvent.MaxDefeats) {
 						navigationBar.NavBarPopout.Default();
 					} else {
 						navigationBar.NavBarPopout.Expand();
@@ -251,7 +252,7 @@ public class MapController : MapInputInterface
 			HideInfoPanelAndReticle();
 
 			yield return StartCoroutine(Managers.GuildWar.GetGuildWarStatus());
-			if (Managers.GuildWar.CurrentMatch.IsInProgress) {
+			if (Managers.GuildWar.CurrentMatch != null && Managers.GuildWar.CurrentMatch.IsInProgress) {
 				CreateGuildWarButtons();
 				navigationBar.SquadRepairPanel.enabled = false;
 				navigationBar.GuildWarStrikes.Show();

@@ -69,7 +69,7 @@ public class MapInputController : MapInputInterface
         BattleButton battleButton = ScreenUtil.PickComponent<BattleButton>(fingerPos, mapCamera.camera);
         if (battleButton != null) {
             //Multi state battle select
-            if(battleButton.transform.parent.childCount > 1) {
+            if(battleButton.transform.parent.GetComponentsInChildren<BattleButton>().Length > 1) {
                 List<BattleButton> others = new List<BattleButton>(battleButton.transform.parent.GetComponentsInChildren<BattleButton>());
                 int subIndex = (others.IndexOf(battleButton) + 1) % others.Count;
                 others[subIndex].collider.enabled = true;

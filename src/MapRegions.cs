@@ -47,7 +47,7 @@ public class MapRegions : MonoBehaviour
             // The region ID is read from the renderer object's name after its first character, so
             // each name must be one prefix character and then an integer, or int.Parse throws.
             rb.regionID = int.Parse(rb.name.Remove(0, 1));
-            rb.regionName = name;
+            rb.regionName = rb.name;
             regionButtons.Add(rb);
         }
 

@@ -113,6 +113,16 @@ public class NavigationBar : MonoBehaviour
 	float actionButtonEaseDuration = 0.1f;
 
 	/// <summary>
+	/// Whether an action button transition is in progress.
+	/// </summary>
+	bool actionButtonTransitionRunning;
+
+	/// <summary>
+	/// The action button icon scale captured before the current transition.
+	/// </summary>
+	Vector3 actionButtonRestScale;
+
+	/// <summary>
 	/// Gets the squad repair panel.
 	/// </summary>
 	/// <value>The squad repair panel.</value>
@@ -336,9 +346,14 @@ public class NavigationBar : MonoBehaviour
 	/// <param name="iconIndex">Icon index.</param>
 	public void SetActionButtonIcon(int iconIndex)
 	{
-		// Calling this again before a transition ends starts a second coroutine. Both coroutines
-		// then write the scale, and the second one captures a shrunken scale as its start.
-		StartCoroutine(ActionButtonTransition(iconIndex));
+		// Calling this again before a transition ends stops the running transition and restores
+		// its start scale before the new one begins.
+		if(actionButtonTransitionRunning)
+		{
+			StopCoroutine("ActionButtonTransition");
+			actionButtonIcon.scale = actionButtonRestScale;
+		}
+		StartCoroutine("ActionButtonTransition", iconIndex);
 	}
 
 	/// <summary>
@@ -351,6 +366,8 @@ public class NavigationBar : MonoBehaviour
 		// This start scale is captured once and restored at the end, so a scale set during the
 		// transition is overwritten.
 		Vector3 startScale = actionButtonIcon.scale;
+		actionButtonRestScale = startScale;
+		actionButtonTransitionRunning = true;
 
 		// scale down
 		for(float time = 0; time < actionButtonEaseDuration; time += Time.deltaTime)
@@ -380,6 +397,7 @@ public class NavigationBar : MonoBehaviour
 		// This restores the exact start scale, because the loop's last frame stops short of 1.0
 		// progress.
 		actionButtonIcon.scale = startScale;
+		actionButtonTransitionRunning = false;
 	}
 
 	/// <summary>

@@ -13,6 +13,8 @@ namespace UnityEngine
         internal readonly MonoBehaviour owner;
         internal readonly IEnumerator routine;
         internal bool done;
+        // The method's name when started by name.
+        internal string methodName;
 
         // What the routine waits for before its next step.
         internal int waitFrame = -1;

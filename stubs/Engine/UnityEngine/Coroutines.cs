@@ -148,11 +148,12 @@ namespace UnityEngine
             }
         }
 
-        internal static void StopAll(MonoBehaviour owner)
+        // Every coroutine of the owner, or only those started by that method name.
+        internal static void StopAll(MonoBehaviour owner, string methodName = null)
         {
             foreach (Coroutine co in _running.ToArray())
             {
-                if (ReferenceEquals(co.owner, owner))
+                if (ReferenceEquals(co.owner, owner) && (methodName == null || co.methodName == methodName))
                 {
                     Finish(co);
                 }

@@ -2,6 +2,7 @@
 // schedules Invoke calls; the runtime (EngineLoop) calls the script's Awake, OnEnable,
 // Start, Update, LateUpdate, OnDisable and OnDestroy by name.
 using System.Collections;
+using System.Reflection;
 
 namespace UnityEngine
 {
@@ -22,6 +23,23 @@ namespace UnityEngine
                 return null;
             }
             return Coroutines.Start(this, routine);
+        }
+
+        // Runs the script's method of that name as a coroutine, which StopCoroutine(methodName) stops.
+        public Coroutine StartCoroutine(string methodName, object value)
+        {
+            MethodInfo method = GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+            Coroutine co = StartCoroutine((IEnumerator)method.Invoke(this, new object[] { value }));
+            if (co != null)
+            {
+                co.methodName = methodName;
+            }
+            return co;
+        }
+
+        public void StopCoroutine(string methodName)
+        {
+            Coroutines.StopAll(this, methodName);
         }
 
         public void StopAllCoroutines()

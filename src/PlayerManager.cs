@@ -576,7 +576,7 @@ public class PlayerManager : GameManager
     //change a feature's unlock status
     public void setFeatureLock(string feature, bool locked) {
         // Throws if no feature_locks response has arrived yet, since the dictionary is still null.
-        featureLocks[feature] = locked;
+        featureLocks[feature] = !locked;
     }
 
     public bool isFeatureLocked(string feature)

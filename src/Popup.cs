@@ -148,11 +148,13 @@ public class Popup : MonoBehaviour
 	{
 		Managers.ScreenMgr.Close( this );
 
-		if(_closeCallback != null)
+		System.Action callback = _closeCallback;
+		_closeCallback = null;
+		if(callback != null)
 		{
-			// The callback runs after ScreenMgr has closed this popup. It stays stored, so a later
-			// close with no arguments calls it again.
-			_closeCallback();
+			// The callback runs after ScreenMgr has closed this popup. It is cleared first, so it
+			// runs only for the open that set it.
+			callback();
 		}
 	}
 

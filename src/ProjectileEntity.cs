@@ -150,7 +150,7 @@ public class ProjectileEntity : Entity {
                 gap.Normalize();
                 gap *= distance;
             }
-            effect.Translate(gap);
+            effect.Translate(gap, Space.World);
             break;
         case TrajectoryType.MISSILE:
             // Turns towards the target at a rate that grows by angleVelocity each second, then

@@ -237,10 +237,14 @@ public class RaidDetailsPanel : MonoBehaviour
 
                 // The pool is indexed by node index i, not by offset, so it grows to the highest
                 // shown node index.
-                if (i >= bossIcons.Count)
+                while (i >= bossIcons.Count)
                 {
                     var clone = (Transform)Instantiate(bossIconTemplate.transform);
                     clone.parent = bossIconTemplate.transform.parent;
+                    // A clone in a skipped node's place stays hidden and matches no node.
+                    clone.gameObject.SetActive(false);
+                    if (clone.GetComponent<RaidBossButtons>() != null)
+                        clone.GetComponent<RaidBossButtons>().SetCallback(OnBossSelected, -1);
                     bossIcons.Add(clone.GetComponent<tk2dBaseSprite>());
                 }
 
@@ -431,7 +435,10 @@ public class RaidDetailsPanel : MonoBehaviour
             return button != null && button.Data == ndx;
         });
 
-        bossIconSelection.transform.localPosition = bossIcons[spriteIndex].transform.localPosition + Vector3.back;
+        if (spriteIndex >= 0)
+        {
+            bossIconSelection.transform.localPosition = bossIcons[spriteIndex].transform.localPosition + Vector3.back;
+        }
         
         // Picking a boss from the overview jumps to the Strategy tab; on Loot the tab stays put.
         if (currentPair == Overview)

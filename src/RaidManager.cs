@@ -106,6 +106,9 @@ public class RaidManager : GameManager {
     /// Returns null when no effect has this ID.
     /// </summary>
     public ServiceBattlegroundEffectData GetBattleGroundEffect(int id) {
+        if (BattlegroundEffects == null) {
+            return null;
+        }
         return BattlegroundEffects.Find(
             delegate(ServiceBattlegroundEffectData fx) {
                 return fx.ID == id;
@@ -117,7 +120,7 @@ public class RaidManager : GameManager {
     /// Linear scan that returns the first battle with a matching ID, or null.
     /// </summary>
     public ServiceRaidBattleData GetBattleData(int battleID) {
-        for (int i = 0; i < RaidBattles.Count; i++) {
+        for (int i = 0; RaidBattles != null && i < RaidBattles.Count; i++) {
             if (RaidBattles[i].BattleID == battleID) {
                 return RaidBattles[i];
             }
@@ -203,7 +206,7 @@ public class RaidManager : GameManager {
         while(true) {
             yield return new WaitForSeconds(1f);
 
-            for (int i = 0; i < CurrentRaids.Count; i++) {
+            for (int i = 0; CurrentRaids != null && i < CurrentRaids.Count; i++) {
                 if (CurrentRaids[i].NeedsUpdate()) {
                     needsDataRefresh = true;
                 }

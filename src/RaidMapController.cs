@@ -306,7 +306,10 @@ public class RaidMapController : MapInputInterface
 		}
 
 		this.selectedButton = this.FindInitialSelectedButton();
-		this.OnSelectBattle(this.selectedButton);
+		if (this.selectedButton != null)
+		{
+			this.OnSelectBattle(this.selectedButton);
+		}
 	}
 
 	/// <summary>
@@ -553,6 +556,7 @@ public class RaidMapController : MapInputInterface
 	{
 		Managers.Audio.PlaySound("map_click");
 		this.selectedButton = button;
+		this.selectedGuildOrder = null;
 		this.infoBox.PopulateWith(button);
 		this.guildOrderSelectionIndicator.SetActive(button.battleData.CommandID > 0);
 

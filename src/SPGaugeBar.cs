@@ -62,7 +62,9 @@ public class SPGaugeBar : GaugeBar
     {
         if(CallOnComplete != null)
         {
-            CallOnComplete();
+            Action callback = CallOnComplete;
+            CallOnComplete = null;
+            callback();
         }
     }
 }

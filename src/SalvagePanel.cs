@@ -88,9 +88,9 @@ public class SalvagePanel : MonoBehaviour
             return;
         }
 
-        // cardData is not cleared here, so another tap before a new unit is added salvages the
-        // same index again.
+        // cardData is cleared here, so another tap before a new unit is added does nothing.
         Managers.Store.SalvageCard(cardData.UnitIndex);
+        cardData = null;
 
 		Managers.Audio.PlaySound("salvage");
 
@@ -146,6 +146,7 @@ public class SalvagePanel : MonoBehaviour
 
     public void onUnitTapped()
     {
+        cardData = null;
         this.Clear();
         squadPopup.Refresh();
     }

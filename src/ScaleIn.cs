@@ -61,7 +61,7 @@ public class ScaleIn : MonoBehaviour
         Vector3 currentPosition = transform.position;
         transform.position = new Vector3(currentPosition.x, currentPosition.y - 768, currentPosition.z);
 
-        iTween.MoveTo(gameObject, currentPosition, 0.1f);
+        iTween.MoveTo(gameObject, iTween.Hash("position", currentPosition, "time", 0.1f, "oncomplete", "ShowComplete"));
     }
 
     protected virtual void ShowComplete()
@@ -74,8 +74,8 @@ public class ScaleIn : MonoBehaviour
         Vector3 currentPosition = transform.position;
         Vector3 nextPosition = new Vector3(currentPosition.x, currentPosition.y - 768, currentPosition.z);
 
-        // No oncomplete is set, so the callback given to Disappear is not called here.
-        iTween.MoveTo(gameObject, nextPosition, 0.1f);
+        // The callback given to Disappear is passed on to HideComplete when the slide ends.
+        iTween.MoveTo(gameObject, iTween.Hash("position", nextPosition, "time", 0.1f, "oncomplete", "HideComplete", "oncompleteparams", callback));
     }
 
     protected virtual void HideComplete(CallbackPopup callback)

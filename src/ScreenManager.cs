@@ -50,6 +50,7 @@ public partial class ScreenManager : GameManager {
 
 	//private properties
 	private bool _isLoading;
+	private bool _isScreenLoading;
     private ArrayList _queuedNavigate;
 	private Stack _popupQueue = new Stack();
 	private Stack _popupModalQueue = new Stack();
@@ -113,6 +114,7 @@ public partial class ScreenManager : GameManager {
 		Messenger.RemoveListener("NEW_REPORTS_AVAILABLE", OnReportsAvailable);
 
 		_isLoading = false;
+		_isScreenLoading = false;
 		isFading = false;
 		_curScreen = TScreen.None;
 		_nextScreen = TScreen.None;
@@ -158,6 +160,11 @@ public partial class ScreenManager : GameManager {
 	/// </summary>
 	public bool NavigateTo(TScreen screen, bool force = false, string param = "") {
 		Debug.Log("current level: " + Application.loadedLevelName + ", loading level: " + screen.ToString());
+
+		if (_isScreenLoading) {
+			Debug.Log("waiting for screen load...");
+			return false;
+		}
 
 		_nextScreen = screen;
 		_queuedNavigate = null;
@@ -297,6 +304,7 @@ public partial class ScreenManager : GameManager {
 	/// first so none survive the load.
 	/// </summary>
 	IEnumerator LoadScreen(string screenName) {
+		_isScreenLoading = true;
 		float startTime = Time.time;
 		while(isFading)
 			yield return 0;
@@ -334,6 +342,7 @@ public partial class ScreenManager : GameManager {
 		Resources.UnloadUnusedAssets();
 		_curScreen = _nextScreen;
 		_nextScreen = TScreen.None;
+		_isScreenLoading = false;
 
 		Messenger.Broadcast("SCREEN_LOADED");
 		DialogPopup.onScreenLoaded();

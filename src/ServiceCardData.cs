@@ -2,6 +2,7 @@ using Tyrant;
 using DorvaDex.Data;
 using UnityEngine;
 using Tyrant.Data;
+using System.Globalization;
 
 public class ServiceCardData : ServiceData
 {
@@ -88,12 +89,14 @@ public class ServiceCardData : ServiceData
 		SalvageValue = JSONUtils.ToJSONInt(json, "salvage_value", 1);
 		CurrentSP = JSONUtils.ToJSONInt(json, "sp", 0);
         TraitID = JSONUtils.ToJSONInt(json, "trait_id", 0);
-        // A value that fails to parse becomes 0, not 1, because TryParse sets its out argument to
-        // 0 on failure.
+        // Values are parsed with the invariant culture; a value that fails to parse falls back
+        // to 1.
         float multiplier = 1f;
-        float.TryParse(JSONUtils.ToJSONString(json, "power_multiplier", "1"), out multiplier);
+        if (!float.TryParse(JSONUtils.ToJSONString(json, "power_multiplier", "1"), NumberStyles.Float, CultureInfo.InvariantCulture, out multiplier))
+            multiplier = 1f;
         PowerMultiplier = multiplier;
-        float.TryParse(JSONUtils.ToJSONString(json, "next_power_multiplier", "1"), out multiplier);
+        if (!float.TryParse(JSONUtils.ToJSONString(json, "next_power_multiplier", "1"), NumberStyles.Float, CultureInfo.InvariantCulture, out multiplier))
+            multiplier = 1f;
         NextPowerMultiplier = multiplier;
 	}
 }

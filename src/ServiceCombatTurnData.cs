@@ -17,7 +17,7 @@ public class ServiceCombatTurnData : ServiceData
         AttackRemovals = new List<int>();
         DefendRemovals = new List<int>();
     }
-    public ServiceCombatTurnData(JSONObject json) { this.Map(json); }
+    public ServiceCombatTurnData(JSONObject json) : this() { this.Map(json); }
 
     public int Turn { get; set; }
     public List<ServiceCombatStatusData> BeginData { get; set; }

@@ -43,13 +43,12 @@ public class ServiceFusionData : ServiceData
 
 		FuseTime = json.ToJSONInt("time");
 
-		// With no "resource" field both lists stay null, and HasComponent reads
-		// CardRequirements.Count.
+		// With no "resource" field both lists stay empty.
+		CardRequirements = new List<int>();
+		ItemRequirements = new List<ServiceItemData>();
 		if (json.HasField("resource"))
 		{
 			JSONObject resourceObj = json.GetField("resource");
-			CardRequirements = new List<int>();
-			ItemRequirements = new List<ServiceItemData>();
 			foreach (JSONObject item in resourceObj.list)
 			{
 				if (item.HasField("card_id"))

@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Globalization;
 using Json = DorvaDex.Data.JSONObject;
 using JSONUtils = DorvaDex.Data.JSONUtils;
 using DorvaDex.Data;
@@ -70,15 +71,15 @@ public class ServiceGuildBonusData : DorvaDex.Data.ServiceData
         if ( data.HasField( "gold_bonus" ) )
         {
             // The value is read as a string and parsed, with "0" as the fallback text.
-            goldBonus = float.Parse( JSONUtils.ToJSONString( json , "gold_bonus" , "0" ) );
+            goldBonus = float.Parse( JSONUtils.ToJSONString( json , "gold_bonus" , "0" ) , CultureInfo.InvariantCulture );
         }
         if ( data.HasField( "upgrade_time" ) )
         {
-            upgradeTime = float.Parse( JSONUtils.ToJSONString( json , "upgrade_time" , "0" ) );
+            upgradeTime = float.Parse( JSONUtils.ToJSONString( json , "upgrade_time" , "0" ) , CultureInfo.InvariantCulture );
         }
         if ( data.HasField( "research_time" ) )
         {
-            researchTime = float.Parse( JSONUtils.ToJSONString( json , "research_time" , "0" ) );
+            researchTime = float.Parse( JSONUtils.ToJSONString( json , "research_time" , "0" ) , CultureInfo.InvariantCulture );
         }
     }
 }

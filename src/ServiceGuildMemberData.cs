@@ -35,6 +35,6 @@ public class ServiceGuildMemberData : DorvaDex.Data.ServiceData
 
         // Level defaults to 1, and power level defaults to 1 through the "1" fallback string.
         level = JSONUtils.ToJSONInt( data , "level" , 1 );
-        powerLevel = float.Parse( JSONUtils.ToJSONString( json , "power_level", "1" ) );
+        powerLevel = float.Parse( JSONUtils.ToJSONString( json , "power_level", "1" ) , System.Globalization.CultureInfo.InvariantCulture );
     }
 }

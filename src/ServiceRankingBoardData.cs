@@ -38,7 +38,7 @@ public class ServiceRankingBoardData : ServiceData
         JSONObject rankingList = json.GetField("data");
 
         Rankings = new List<DataObject>();
-        if (rankingList != null && rankingList.list.Count > 1)
+        if (rankingList != null && rankingList.list.Count > 0)
         {
             for (int i = 0; i < rankingList.list.Count; i++)
             {

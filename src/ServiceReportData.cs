@@ -89,7 +89,7 @@ public class ServiceReportData : ServiceData
             rating = JSONUtils.ToJSONInt(jsonrewards, "rating_change", 0);
             sp = JSONUtils.ToJSONInt(jsonrewards, "sp", 0);
             gold = JSONUtils.ToJSONInt(jsonrewards, "gold", 0);
-            if (jsonrewards.GetField("item").list.Count > 0)
+            if (jsonrewards.HasField("item") && jsonrewards.GetField("item").list.Count > 0)
             {
                 // Only the key of the first reward item entry is kept, converted to an int. Any
                 // further entries are ignored.

@@ -54,9 +54,11 @@ public class ServiceUpgradeDefinition : ServiceData
         EquipmentID = json.ToJSONInt("equipment_id");
         Card = json.ToJSONInt("card");
         if (json.HasField("stats")) {
-            // Levels stays null when "stats" is absent, so getMaxLevel and getLevel then throw on
-            // the foreach.
+            // Levels is an empty list when "stats" is absent, so getMaxLevel returns 0 and getLevel
+            // returns null.
             Levels = json.ToJSONList<ServiceUpgradeLevelDefinition>("stats");
+        } else {
+            Levels = new List<ServiceUpgradeLevelDefinition>();
         }
     }
 

@@ -67,8 +67,8 @@ public class ServiceUpgradeLevelDefinition : ServiceData
 
         // Upgrades
         CommanderHealth = json.ToJSONInt("commander_health");
-        // The value comes back as a string and is parsed with the current culture; "0" is the
+        // The value comes back as a string and is parsed with the invariant culture; "0" is the
         // default when the field is missing, and a non-numeric value throws FormatException.
-        RepairBoost = float.Parse(json.ToJSONString("repair_boost", "0"));
+        RepairBoost = float.Parse(json.ToJSONString("repair_boost", "0"), System.Globalization.CultureInfo.InvariantCulture);
     }
 }

@@ -363,8 +363,8 @@ public class StoreController : MonoBehaviour
 
 
     /// <summary>
-    /// Sorts ascending by Priority, so lower numbers come first. On a tie it returns -1 so equal
-    /// items are not treated as equal, though List.Sort does not guarantee stable order.
+    /// Sorts ascending by Priority, so lower numbers come first. On a tie it returns 0, so equal
+    /// items are treated as equal, and List.Sort does not guarantee stable order.
     /// </summary>
     private int StablePriority(DataObject a, DataObject b)
     {
@@ -373,10 +373,6 @@ public class StoreController : MonoBehaviour
             return 0;
         }
         int order = ((StoreData)a).Priority - ((StoreData)b).Priority;
-        if (order == 0)
-        {
-            order = -1;
-        }
         return order;
     }
     #endregion

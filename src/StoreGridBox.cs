@@ -43,6 +43,8 @@ public class StoreGridBox : SwipeElement
 	private WarBondData wbData;
 	
 	private float updateTimer;
+	private Transform animImage;
+	private int webImageRequest;
 	[SerializeField]
 	private bool disableBuyOptionOnPopups;
 	
@@ -73,6 +75,11 @@ public class StoreGridBox : SwipeElement
 		foreach(Transform child in image.transform){
 			GameObject.Destroy(child.gameObject);
 		}
+		if(animImage != null){
+			GameObject.Destroy(animImage.gameObject);
+			animImage = null;
+		}
+		webImageRequest++;
 		
 		string specialIconName;
 		
@@ -84,6 +91,8 @@ public class StoreGridBox : SwipeElement
 			wbIcon.gameObject.SetActive(true);
 			image.gameObject.SetActive(true);
 			meshTransform.gameObject.SetActive(false);
+			if(description != null) description.text = "";
+			if(portrait != null) portrait.gameObject.SetActive(false);
 			
 			titleLabel.text = "" + wbData.WarBondAmount;
 			if(costLabel != null){
@@ -168,9 +177,17 @@ public class StoreGridBox : SwipeElement
 				Transform img = (Transform)Instantiate(Resources.Load("Game Objects/Store/" + storeData.AnimImage, typeof(Transform)));
 				img.parent = transform;
 				img.localPosition = Vector3.zero;
+				animImage = img;
 			}else if(!String.IsNullOrEmpty(storeData.WebImage)){
 				Managers.Sprite.SwapSprite(image, TSprite.UI, "black_pixel");
-				Managers.Sprite.LoadCachedSprite(storeData.WebImage, new SpriteManager.CallbackSprite(ImageLoaded), true);
+				int request = webImageRequest;
+				Managers.Sprite.LoadCachedSprite(storeData.WebImage, new SpriteManager.CallbackSprite(delegate(GameObject sprite){
+					if(request == webImageRequest){
+						ImageLoaded(sprite);
+					}else if(sprite != null){
+						GameObject.Destroy(sprite);
+					}
+				}), true);
 				image.gameObject.SetActive(true);
 			}else if(!String.IsNullOrEmpty(storeData.MeshName)){
 				meshTransform.gameObject.SetActive(true);

@@ -27,6 +27,8 @@ public class StoreInfoPanel : MonoBehaviour
 	protected ServiceStoreItemData item;
 	public StoreController _controller;
 	protected ServiceCardData unit;
+	private GameObject webSprite;
+	private int webRequest;
 	
 	public void Refresh(ServiceStoreItemData item){
 		this.item = item;
@@ -69,6 +71,11 @@ public class StoreInfoPanel : MonoBehaviour
 		itemUnit.gameObject.SetActive(false);
 		itemThumbnail.gameObject.SetActive(false);
 		itemImage.gameObject.SetActive(true);
+		webRequest++;
+		if(webSprite != null){
+			Destroy(webSprite);
+			webSprite = null;
+		}
 		if(item.UnitID > 0){
 			itemUnit.gameObject.SetActive(true);
 			itemImage.gameObject.SetActive(false);
@@ -100,7 +107,14 @@ public class StoreInfoPanel : MonoBehaviour
 			
 			if(!String.IsNullOrEmpty(item.WebPicture)){
 				Managers.Sprite.SwapSprite(itemImage, TSprite.UI, "black_pixel");
-				Managers.Sprite.LoadCachedSprite(item.WebPicture, new SpriteManager.CallbackSprite(ImageLoaded), true);
+				int request = webRequest;
+				Managers.Sprite.LoadCachedSprite(item.WebPicture, new SpriteManager.CallbackSprite(delegate(GameObject sprite){
+					if(request == webRequest){
+						ImageLoaded(sprite);
+					}else if(sprite != null){
+						Destroy(sprite);
+					}
+				}), true);
 			}
 		}
 	}
@@ -114,6 +128,10 @@ public class StoreInfoPanel : MonoBehaviour
 	/// Unlike the grid and the popup, the downloaded sprite is not rescaled here.
 	/// </summary>
 	private void ImageLoaded(GameObject sprite){
+		if(webSprite != null){
+			Destroy(webSprite);
+		}
+		webSprite = sprite;
 		sprite.transform.parent = itemImage.transform;
 		sprite.transform.localPosition = Vector3.zero;
 		tk2dSprite s = sprite.GetComponent<tk2dSprite>();

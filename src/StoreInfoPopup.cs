@@ -26,6 +26,7 @@ public class StoreInfoPopup : Popup
 	protected ServiceCardData unit;
 	
 	private GameObject mesh;
+	private GameObject webSprite;
 	
 	// Use this for initialization
 	void Start () {
@@ -95,6 +96,10 @@ public class StoreInfoPopup : Popup
 			Managers.meshPool.releaseMesh(mesh);
 			mesh = null;
 		}
+		if(webSprite != null){
+			Destroy(webSprite);
+			webSprite = null;
+		}
 		
 		if(bones == 2){
 			setBonusParent(itemUnit.gameObject, leftSlot);
@@ -136,6 +141,10 @@ public class StoreInfoPopup : Popup
 	}
 	
 	private void ImageLoaded(GameObject sprite){
+		if(webSprite != null){
+			Destroy(webSprite);
+		}
+		webSprite = sprite;
 		sprite.transform.parent = itemImage.transform;
 		sprite.transform.localPosition = Vector3.zero;
 		tk2dSprite s = sprite.GetComponent<tk2dSprite>();

@@ -71,7 +71,10 @@ public class SynapsePlugin
         Debug.Log("SET ANDROID NOTIFICATION");
         // Skipped in the editor, and skipped once the class lookup has failed.
         if (!Application.isEditor && _pluginError == null) {
-            GetPluginClass().CallStatic("setLocalNotification", GetUnityActivity(), title, message, icon);
+            AndroidJavaClass pluginClass = GetPluginClass();
+            if (pluginClass != null) {
+                pluginClass.CallStatic("setLocalNotification", GetUnityActivity(), title, message, icon);
+            }
         }
     }
     #endregion

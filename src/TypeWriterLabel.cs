@@ -87,9 +87,10 @@ public class TypeWriterLabel : TextLabel
 	
 	public void SetTextNow (string text)
 	{
-		// This cancels typing only as seen by isTyping; _IsTyping stays set, so a later Update can
-		// overwrite the text with the partial typed string.
+		// This cancels typing, so a later Update does not overwrite the text with the partial
+		// typed string.
 		_CancelTyping = true;
+		_IsTyping = false;
 		base.SetText (text);
 	}
 	

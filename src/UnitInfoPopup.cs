@@ -304,7 +304,7 @@ public class UnitInfoPopup : Popup
     /// </summary>
     protected void updateAnimation()
     {
-        if (this.upgradeAnimation == null || this.card == null)
+        if (this.upgradeAnimation == null || this.card == null || this.unitFrame == null)
         {
             return;
         }

@@ -79,9 +79,9 @@ public class WebLoadingSprite : MonoBehaviour
 		// The collection is reparented here so it lives on after the loaded object is destroyed.
 		sprite.Collection.transform.parent = transform;
 		
-		// This keeps a reference to the destroyed object; ClearWebSprite uses it to find the
+		// This keeps a reference to the collection's object; ClearWebSprite uses it to find the
 		// collection.
-		_webSprite = spriteObject;
+		_webSprite = sprite.Collection.gameObject;
 	}
 	
 	/// <summary>
@@ -91,7 +91,7 @@ public class WebLoadingSprite : MonoBehaviour
 	{
 		if (_webSprite != null)
 		{
-			tk2dSpriteCollectionData collection = _webSprite.GetComponent<tk2dSprite> ().Collection;
+			tk2dSpriteCollectionData collection = _webSprite.GetComponent<tk2dSpriteCollectionData> ();
 			
 			// Destroy extra sprite collection, if loaded from web
 			if (collection != null)

@@ -34,7 +34,8 @@ public class GuildWarStrikes : MonoBehaviour {
 		guildWarStrikes.SetActive(true);
 		resetDefeatsWidget.SetActive(true);
 		resetDefeatsText.text = "Try Again";
-		spendVCWidget.SetCost(Managers.GuildWar.CurrentEvent.RetryCost);
+		if (Managers.GuildWar.CurrentEvent != null)
+			spendVCWidget.SetCost(Managers.GuildWar.CurrentEvent.RetryCost);
 		
 		for (int i = 0; i < hiddenElements.Length; i++) {
 			hiddenElements[i].SetActive(false);

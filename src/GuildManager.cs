@@ -48,7 +48,8 @@ public class GuildManager : GameManager
         {
             // The character token is forwarded only when the field is present, and it is reset to
             // empty when the field is absent.
-            KongregateAPI.GetAPI().Services.SetCharacterToken(characterToken);
+            if (KongregateAPI.GetAPI() != null)
+                KongregateAPI.GetAPI().Services.SetCharacterToken(characterToken);
         }
 
         if (response.HasField("faction"))

@@ -1,6 +1,7 @@
 using System;
 using System.Xml;
 using System.Collections.Generic;
+using System.Globalization;
 using DorvaDex.Data;
 using Tyrant.Utils;
 
@@ -45,10 +46,11 @@ namespace Tyrant.Data
             card.AttackType = element.NodeToInt("attack_type");
             // Zero, negative or missing attack types fall back to 1.
             if (card.AttackType <= 0) { card.AttackType = 1; }
-            // A value that fails to parse makes TryParse leave 0 in the field, even when the
-            // default text would have been "1".
-            float.TryParse(element.NodeToString("angle", "0"),out card.angle);
-            float.TryParse(element.NodeToString("scale", "1"), out card.scale);
+            // Values are parsed with the invariant culture; a scale that fails to parse falls back
+            // to 1.
+            float.TryParse(element.NodeToString("angle", "0"), NumberStyles.Float, CultureInfo.InvariantCulture, out card.angle);
+            if (!float.TryParse(element.NodeToString("scale", "1"), NumberStyles.Float, CultureInfo.InvariantCulture, out card.scale))
+                card.scale = 1f;
             card.CardTypes = new List<int>();
             foreach (XmlNode node in element.SelectAllNodes("type"))
                 card.CardTypes.Add(node.OwnNodeToInt(0));           

@@ -244,6 +244,22 @@ public class BaseJobsTests
         {
             Messenger.RemoveListener("UPGRADES_UPDATED", onReply);
         }
+
+        // A device whose decimal separator is the comma reads the server's rush price as sent.
+        System.Globalization.CultureInfo device = (System.Globalization.CultureInfo)System.Globalization.CultureInfo.InvariantCulture.Clone();
+        device.NumberFormat.NumberDecimalSeparator = ",";
+        device.NumberFormat.NumberGroupSeparator = ".";
+        System.Globalization.CultureInfo before = System.Globalization.CultureInfo.CurrentCulture;
+        System.Globalization.CultureInfo.CurrentCulture = device;
+        try
+        {
+            new APIResponse(new JSONObject(@"{""result"":true,""time"":1700000000,""hc_ph"":80.5}"));
+        }
+        finally
+        {
+            System.Globalization.CultureInfo.CurrentCulture = before;
+        }
+        Assert.Equal(80.5f, Managers.Store.HC_PER_HOUR);
     }
 
     [Fact]

@@ -295,6 +295,11 @@ public class CombatJobsTests
         Assert.True(report.revenge);
         GameRun.Frames(0.1f);
         Assert.False(panel.grid.NoneLabel.gameObject.activeSelf);
+
+        // A lost battle's report whose rewards name no item is read too.
+        report = new ServiceReportData(new JSONObject(@"{""data"":""{\""victory\"":false,\""rewards\"":{\""rating_change\"":-5,\""gold\"":0}}"",""time"":""1700000000""}"));
+        Assert.Equal(-5, report.rating);
+        Assert.Equal(0, report.item);
     }
 
     [Fact]

@@ -162,6 +162,10 @@ public class SocialJobsTests
         Assert.True(GameRun.Until(() => board != null));
         Assert.Equal("Titan Damage", board.Name);
         Assert.Equal(2, board.Rankings.Count);
+
+        // A board of one ranking holds it.
+        board = new ServiceRankingBoardData(new JSONObject(@"{""name"":""Solo"",""data"":[{""user_id"":901,""rank"":1,""stat"":""900""}]}"));
+        Assert.Equal("900", board.GetRankingForUser(901).Stat);
     }
 
     [Fact]
@@ -191,14 +195,15 @@ public class SocialJobsTests
         Assert.True(Managers.Guild.isGuildLeader());
         Assert.Equal("Credits from battles +25%", Managers.Guild.getActivePerksString());
 
-        // The settings popup sends the message and the settings; the rating wraps below 0 to 15000.
+        // The settings popup sends the message typed, whole, and the settings changed after it; the
+        // rating wraps below 0 to 15000.
         EditSettingsPopup settings = new GameObject("EditSettingsPopup").AddComponent<EditSettingsPopup>();
         settings.messageLabel = Label();
         settings.recruitmentStatusLabel = Label();
         settings.minRatingLabel = Label();
+        settings.onGuildMessageConfirmed("Hold the line through the weekend war");
         settings.onMinRatingDown();
         settings.onRecruitmentUp();
-        settings.messageLabel.text = "Hold the line";
         int replies = 0;
         Callback onGuild = () => replies++;
         Messenger.AddListener("MY_GUILD_UPDATED", onGuild);
@@ -215,7 +220,7 @@ public class SocialJobsTests
         {
             Messenger.RemoveListener("MY_GUILD_UPDATED", onGuild);
         }
-        Assert.Equal("Hold the line", Managers.Guild.myGuildData.message);
+        Assert.Equal("Hold the line through the weekend war", Managers.Guild.myGuildData.message);
         Assert.Equal(15000, Managers.Guild.myGuildData.minRating);
         Assert.Equal(1, Managers.Guild.myGuildData.recruitmentStatus);
 

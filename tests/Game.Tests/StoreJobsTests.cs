@@ -376,6 +376,16 @@ public class StoreJobsTests
         Assert.Equal(TScreen.Base, Managers.ScreenMgr.CurrentScreen);
         popup.ClosePopup();
         Assert.True(GameRun.Until(() => Managers.ScreenMgr.CurrentScreen == TScreen.Map));
+
+        // One with no reward is passed over for the next; once that is closed the screen changes.
+        reply = new JSONObject(@"{""result"":true,""time"":1700000000,""completed_achievements"":[
+            {""achievement_id"":4,""name"":""Scout"",""progress"":1,""max_progress"":1},
+            {""achievement_id"":1,""name"":""Squad Leader"",""progress"":1,""max_progress"":1,""reward"":{""sc"":100}}]}");
+        AbstractManagers.DispatchAPIResponse(reply);
+        new APIResponse(reply);
+        Assert.Equal("Squad Leader", popup.NameLabel.text);
+        popup.ClosePopup();
+        Assert.True(Managers.ScreenMgr.NavigateTo(TScreen.Base));
     }
 
     [Fact]

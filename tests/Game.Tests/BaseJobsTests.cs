@@ -16,7 +16,7 @@ public class BaseJobsTests
     private const string Seed = "base.json";
 
     [Fact]
-    public void J1_FirstLaunchCreatesAnAccountThatTheNextLaunchSignsInWith()
+    public void FirstLaunchCreatesAnAccountThatTheNextLaunchSignsInWith()
     {
         GameRun.Start();
         string userID = Managers.Authentication.UserID;
@@ -37,7 +37,7 @@ public class BaseJobsTests
     }
 
     [Fact]
-    public void J1_ALinkedProfileWaitsForThePlayersChoice()
+    public void ALinkedProfileWaitsForThePlayersChoice()
     {
         GameRun.Start();
         AuthenticationManager auth = Managers.Authentication;
@@ -76,7 +76,7 @@ public class BaseJobsTests
     }
 
     [Fact]
-    public void J1_TheNextStartOffersTheLinkedProfileAndGoesOnAsTheChosenOne()
+    public void TheNextStartOffersTheLinkedProfileAndGoesOnAsTheChosenOne()
     {
         GameRun.Start(Seed);
         string localID = Managers.Authentication.UserID;
@@ -101,7 +101,7 @@ public class BaseJobsTests
     }
 
     [Fact]
-    public void J2_TheBaseHudShowsThePlayersValuesAndTheGuildPointLeadsToTheGuild()
+    public void TheBaseHudShowsThePlayersValuesAndTheGuildPointLeadsToTheGuild()
     {
         GameRun.Start();
         HomeBaseController home = Home();
@@ -119,7 +119,7 @@ public class BaseJobsTests
     }
 
     [Fact]
-    public void J3_TappingTheGeneratorCollectsTheBank()
+    public void TappingTheGeneratorCollectsTheBank()
     {
         GameRun.Start();
         HomeBaseController home = Home();
@@ -148,7 +148,7 @@ public class BaseJobsTests
     }
 
     [Fact]
-    public void J3_WhatIsOverTheGoldCapStaysInTheBank()
+    public void WhatIsOverTheGoldCapStaysInTheBank()
     {
         GameRun.Start();
         SetCurrency("money", 9700);
@@ -162,7 +162,7 @@ public class BaseJobsTests
     }
 
     [Fact]
-    public void J4_ResearchStartsOnTheServerAndARushFinishesIt()
+    public void ResearchStartsOnTheServerAndARushFinishesIt()
     {
         GameRun.Start();
         HeliUpgradePopup popup = Research(1);
@@ -181,7 +181,7 @@ public class BaseJobsTests
     }
 
     [Fact]
-    public void J4_ResearchTheGoldDoesNotCoverAsksForTheShortfall()
+    public void ResearchTheGoldDoesNotCoverAsksForTheShortfall()
     {
         GameRun.Start();
         int asked = 0;
@@ -202,7 +202,7 @@ public class BaseJobsTests
     }
 
     [Fact]
-    public void J4_ResearchLeftToRunItsTimeCompletes()
+    public void ResearchLeftToRunItsTimeCompletes()
     {
         GameRun.Start(Seed);
         Managers.Upgrade.startUpgrade(1);
@@ -216,7 +216,7 @@ public class BaseJobsTests
     }
 
     [Fact]
-    public void J4_ARushTheVoltCoinsDoNotCoverIsRefused()
+    public void ARushTheVoltCoinsDoNotCoverIsRefused()
     {
         GameRun.Start();
         bool replied = false;
@@ -263,7 +263,7 @@ public class BaseJobsTests
     }
 
     [Fact]
-    public void J32_StaminaAndEnergyRefillWithTimeAndTheScannerRefillsStamina()
+    public void StaminaAndEnergyRefillWithTimeAndTheScannerRefillsStamina()
     {
         GameRun.Start();
         PlayerManager player = Managers.Player;
@@ -292,7 +292,7 @@ public class BaseJobsTests
     }
 
     [Fact]
-    public void J33_AScreenLoadAfterAnHourRefreshesTheData()
+    public void AScreenLoadAfterAnHourRefreshesTheData()
     {
         GameRun.Start();
         int refreshes = 0;
@@ -320,7 +320,7 @@ public class BaseJobsTests
     }
 
     [Fact]
-    public void J33_RunningResearchIsNotifiedAndItsEndAsksForARefresh()
+    public void RunningResearchIsNotifiedAndItsEndAsksForARefresh()
     {
         GameRun.Start();
         int refreshes = 0;

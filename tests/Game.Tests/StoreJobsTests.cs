@@ -43,7 +43,7 @@ public class StoreJobsTests
     public void StoreAsksForTheCurrencyAPurchaseLacks()
     {
         StoreController store = OpenStore();
-        int artillery = UnitsOf(6).Count;
+        int gunships = UnitsOf(6).Count;
 
         // 1,200 gold with 500: no purchase; the buy-gold popup offers the 700 missing for 28 volt coins.
         store.BuyStoreItem(3);
@@ -57,7 +57,7 @@ public class StoreJobsTests
         // Now affordable; the price goes out as shown ("1,200") and the server takes it.
         store.BuyStoreItem(3);
         Assert.True(GameRun.Until(() => Managers.Player.Gold == 0));
-        Assert.Equal(artillery + 1, UnitsOf(6).Count);
+        Assert.Equal(gunships + 1, UnitsOf(6).Count);
 
         // A volt coin item, bought after its confirmation, takes volt coins.
         store.BuyStoreItem(Managers.Store.GetStoreItem(2), false);
@@ -77,13 +77,13 @@ public class StoreJobsTests
         ServiceStoreItemData crate = Managers.Store.GetStoreItem(4);
         Assert.Equal("unit", crate.gachaData.GetGachaType());
         Assert.True(crate.gachaData.IsChancePack());
-        int artillery = UnitsOf(6).Count;
+        int gunships = UnitsOf(6).Count;
 
         // What the crate popup's open button does.
         store.BuyStoreItem(crate, false, false);
 
         Assert.True(GameRun.Until(() => Managers.Player.WarBonds == 20));
-        Assert.Equal(artillery + 1, UnitsOf(6).Count);
+        Assert.Equal(gunships + 1, UnitsOf(6).Count);
     }
 
     /// <summary>A social platform with a signed-in player, keeping the achievement progress reported.</summary>

@@ -140,7 +140,7 @@ namespace StandIn
             ["claimGuildWarReward"] = new Entry(c => Put(c.Account.Obj("guild_war_event_data"), "has_rewards", 0), GuildWar),
 
             // chat
-            ["getChat"] = new Entry(c => ChatMessages(c), Chat),
+            ["getChat"] = new Entry(ChatMessages, Chat),
             ["sendChat"] = new Entry(SendChat, Chat),
         };
 

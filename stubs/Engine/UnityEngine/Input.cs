@@ -20,7 +20,7 @@ namespace UnityEngine
 
         public static Vector3 mousePosition
         {
-            get { return new Vector3(0f, 0f, 0f); }
+            get { return Vector3.zero; }
         }
 
         public static int touchCount

@@ -13,8 +13,8 @@ namespace UnityEngine
         private Transform _parent;
 
         public Vector3 localPosition { get; set; }
-        public Quaternion localRotation { get; set; } = new Quaternion(0f, 0f, 0f, 1f);
-        public Vector3 localScale { get; set; } = new Vector3(1f, 1f, 1f);
+        public Quaternion localRotation { get; set; } = Quaternion.identity;
+        public Vector3 localScale { get; set; } = Vector3.one;
 
         internal Transform()
         {
@@ -45,7 +45,7 @@ namespace UnityEngine
                 }
                 position = worldPosition;
                 rotation = worldRotation;
-                Vector3 parentScale = value != null ? value.lossyScale : new Vector3(1f, 1f, 1f);
+                Vector3 parentScale = value != null ? value.lossyScale : Vector3.one;
                 localScale = new Vector3(Div(worldScale.x, parentScale.x), Div(worldScale.y, parentScale.y), Div(worldScale.z, parentScale.z));
                 bool isActive = gameObject.activeInHierarchy;
                 if (wasActive != isActive)
@@ -119,9 +119,9 @@ namespace UnityEngine
         // Resets the local transform: no offset, no rotation, unit scale.
         public void Identity()
         {
-            localPosition = new Vector3(0f, 0f, 0f);
-            localRotation = new Quaternion(0f, 0f, 0f, 1f);
-            localScale = new Vector3(1f, 1f, 1f);
+            localPosition = Vector3.zero;
+            localRotation = Quaternion.identity;
+            localScale = Vector3.one;
         }
 
         public Vector3 position
@@ -178,8 +178,8 @@ namespace UnityEngine
 
         public Vector3 forward
         {
-            get { return rotation * new Vector3(0f, 0f, 1f); }
-            set { rotation = Quaternion.LookRotation(value, new Vector3(0f, 1f, 0f)); }
+            get { return rotation * Vector3.forward; }
+            set { rotation = Quaternion.LookRotation(value, Vector3.up); }
         }
 
         public void Rotate(Vector3 eulerAngles)
@@ -216,12 +216,12 @@ namespace UnityEngine
 
         public void LookAt(Transform target)
         {
-            LookAt(target.position, new Vector3(0f, 1f, 0f));
+            LookAt(target.position, Vector3.up);
         }
 
         public void LookAt(Vector3 worldPosition)
         {
-            LookAt(worldPosition, new Vector3(0f, 1f, 0f));
+            LookAt(worldPosition, Vector3.up);
         }
 
         public void LookAt(Vector3 worldPosition, Vector3 worldUp)

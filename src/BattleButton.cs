@@ -227,9 +227,9 @@ public class BattleButton : MonoBehaviour
 		base.transform.localScale = Vector3.one * BattleButton.ButtonScale * this.introScale;
 		// True when locked, dead or only supporting dead bosses; hides the health meter and
 		// shrinks the border.
-		bool flag = this.battleData.IsLocked || this.battleData.IsDead || this.battleData.IsOnlySupportingDeadBosses;
-		// Respawning non-boss buttons keep a full-size border even when the flag is set.
-		if (this.Border != null && flag && (this.battleData.IsRaidBoss || !this.battleData.IsRespawning))
+		bool isLockedOrDead = this.battleData.IsLocked || this.battleData.IsDead || this.battleData.IsOnlySupportingDeadBosses;
+		// Respawning non-boss buttons keep a full-size border even when locked or dead.
+		if (this.Border != null && isLockedOrDead && (this.battleData.IsRaidBoss || !this.battleData.IsRespawning))
 		{
 			this.Border.transform.localScale = Vector3.one * ((!this.battleData.IsRaidBoss) ? 0.8f : 0.75f);
 		}
@@ -241,27 +241,27 @@ public class BattleButton : MonoBehaviour
 		{
 			// Seconds left before EndTime. With 43200 left the animation time is 1 - 43200/86400 =
 			// 0.5; it goes past 1 once the time is up.
-			float num = this.battleData.EndTime - GameTime.seconds;
-			if (num <= 0f)
+			float secondsLeft = this.battleData.EndTime - GameTime.seconds;
+			if (secondsLeft <= 0f)
 			{
 				this.timedBattleFX.gameObject.SetActive(false);
 			}
-			this.timedBattleFX.SetAnimationTime(1f - num / 86400f);
+			this.timedBattleFX.SetAnimationTime(1f - secondsLeft / 86400f);
 			this.timedBattleFX.InterpolationTime = BattleButton.ButtonAlpha;
 		}
 		if (this.newRivalFX != null)
 		{
-			float num2 = this.battleData.EndTime - GameTime.seconds;
-			if (num2 <= 0f)
+			float secondsLeft = this.battleData.EndTime - GameTime.seconds;
+			if (secondsLeft <= 0f)
 			{
 				this.newRivalFX.gameObject.SetActive(false);
 			}
-			this.newRivalFX.SetAnimationTime(1f - num2 / 86400f);
+			this.newRivalFX.SetAnimationTime(1f - secondsLeft / 86400f);
 			this.newRivalFX.InterpolationTime = BattleButton.ButtonAlpha;
 		}
 		if (this.Progress != null)
 		{
-			this.Progress.gameObject.SetActive(!flag);
+			this.Progress.gameObject.SetActive(!isLockedOrDead);
 			if (this.Progress.gameObject.activeSelf)
 			{
 				// Cutoff is the missing health, clamped to at least 0.001 so a full-health meter

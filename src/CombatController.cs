@@ -322,18 +322,18 @@ public class CombatController : MonoBehaviour
 	/// </summary>
 	protected void attachReticle(CombatEntity entity, bool isActive)
 	{
-		GameObject thing = getReticle(isActive);
+		GameObject reticleObject = getReticle(isActive);
 		if (entity == null)
 		{
-			thing.SetActive(false);
-			thing.transform.parent = null;
+			reticleObject.SetActive(false);
+			reticleObject.transform.parent = null;
 			return;
 		}
 		else
 		{
-			thing.transform.parent = entity.getTransform();
-			thing.transform.localPosition = Vector3.zero;
-			thing.SetActive(true);
+			reticleObject.transform.parent = entity.getTransform();
+			reticleObject.transform.localPosition = Vector3.zero;
+			reticleObject.SetActive(true);
 		}
 	}
 
@@ -361,11 +361,11 @@ public class CombatController : MonoBehaviour
 		// Failures creating float text are logged so they do not interrupt combat.
 		try
 		{
-			CombatFloatText thing = Instantiate(floatTextTemplate) as CombatFloatText;
-			thing.battleCamera = battleCamera.transform;
-			thing.transform.position = position;
-			thing.transform.localScale = scale * Vector3.one;
-			thing.DoFloat(text, color, icon);
+			CombatFloatText floatText = Instantiate(floatTextTemplate) as CombatFloatText;
+			floatText.battleCamera = battleCamera.transform;
+			floatText.transform.position = position;
+			floatText.transform.localScale = scale * Vector3.one;
+			floatText.DoFloat(text, color, icon);
 		}
 		catch (Exception e)
 		{

@@ -16,7 +16,7 @@ public class CombatSimSkillEnfeeble : CombatSimSkill
 			List<CombatSimCard> targetList = GetTargets(actor, skill, false);
 
 			ServiceCombatActionData actionData = new ServiceCombatActionData();
-			int weakenValue = skill.X;
+			int enfeebleValue = skill.X;
 
 			if(targetList.Count == 0)
 			{
@@ -25,17 +25,17 @@ public class CombatSimSkillEnfeeble : CombatSimSkill
 
 			foreach (CombatSimCard target in targetList)
 			{
-				target.SetEffectValue(CombatSimStatusEffectFactory.EFFECT_ENFEEBLE, weakenValue);
+				target.SetEffectValue(CombatSimStatusEffectFactory.EFFECT_ENFEEBLE, enfeebleValue);
 				ServiceCombatStatusData status = new ServiceCombatStatusData();
 				status.CardUID = target.CardUID;
 				status.StatusFlag = CombatSimStatusEffectFactory.EFFECT_ENFEEBLE;
-				status.StatusValue = weakenValue;
+				status.StatusValue = enfeebleValue;
 				actionData.AddStatus(status);
 				actionData.AddTarget(target.CardUID);
 			}
 
 			actionData.SkillID = skill.SkillID;
-			actionData.Value = weakenValue;
+			actionData.Value = enfeebleValue;
 			actionData.CardUID = actor.CardUID;
 			actor.owner.GetCombatSim().AddActionData(actionData);
 		}
@@ -47,8 +47,8 @@ public class CombatSimSkillEnfeeble : CombatSimSkill
 	/// </summary>
 	protected override bool IsValidTarget(CombatSimCard target, CardSkill skill)
 	{
-		int weakenEffect = target.GetEffectValue(CombatSimStatusEffectFactory.EFFECT_ENFEEBLE);
-		if(weakenEffect >= skill.X)
+		int enfeebleEffect = target.GetEffectValue(CombatSimStatusEffectFactory.EFFECT_ENFEEBLE);
+		if(enfeebleEffect >= skill.X)
 		{
 			return false;
 		}

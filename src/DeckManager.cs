@@ -232,11 +232,11 @@ public class DeckManager : GameManager {
 
 		// An occupied target slot is treated as a swap: the unit already there takes the moved
 		// card's old deck and slot, so the squad size stays the same.
-		var count = _InventoryCards.FirstOrDefault(c => c.SlotID == slot_id && c.DeckID == deckID);
+		var slotOccupant = _InventoryCards.FirstOrDefault(c => c.SlotID == slot_id && c.DeckID == deckID);
 		// card swap:
-		if (count != null) {
-			count.DeckID = cardData.DeckID;
-			count.SlotID = cardData.SlotID;
+		if (slotOccupant != null) {
+			slotOccupant.DeckID = cardData.DeckID;
+			slotOccupant.SlotID = cardData.SlotID;
 			newDeckSize = getNumDeckCards(deck.DeckID);
 		} else if (deckID == cardData.DeckID) {
 			// order change
@@ -492,11 +492,11 @@ public class DeckManager : GameManager {
 		
 		// Damage recovers by 1 for every RepairSpeed seconds, and never goes below 0. Example:
 		// SquadDamage 10, RepairSpeed 60, 130 s elapsed gives 10 - 2 = 8.
-		var n = (int)(GameTime.seconds - deck.RepairStartTime);
+		var elapsedSeconds = (int)(GameTime.seconds - deck.RepairStartTime);
 		// The division is on integers when RepairSpeed is an int, so the Floor has no further
 		// effect, and a RepairSpeed of 0 would throw.
-		var m = (int)Mathf.Floor(n / deck.RepairSpeed);
-		var result = deck.SquadDamage - m;
+		var repairedDamage = (int)Mathf.Floor(elapsedSeconds / deck.RepairSpeed);
+		var result = deck.SquadDamage - repairedDamage;
 		if (result < 0) result = 0;
 		return result;
 	}

@@ -112,8 +112,8 @@ public class DungeonAttacks : MonoBehaviour
 		if (this.numAttempts <= 0)
 		{
 			// Whole seconds until the next recharge.
-			int num = (int)(dungeonEvent.BattleData.GetNextUpdateTime() - GameTime.seconds);
-			this.attackTimerLabel.text = "Next: " + FormatUtils.TimeConcise(num, 2);
+			int secondsToRecharge = (int)(dungeonEvent.BattleData.GetNextUpdateTime() - GameTime.seconds);
+			this.attackTimerLabel.text = "Next: " + FormatUtils.TimeConcise(secondsToRecharge, 2);
 			this.attackTimerLabel.gameObject.SetActive(true);
 		}
 		else

@@ -140,10 +140,10 @@ public class EditSettingsPopup : Popup
             message = message.Substring(message.Length - 30);
         }
 
-        bool done = true;
+        bool trimming = true;
 
         // Drops two characters from the front until the estimated width is at most 300.
-        while(done)
+        while(trimming)
         {
             if (messageLabel.GetEstimatedMeshBoundsForString(message).size.x > 300f)
             {
@@ -151,7 +151,7 @@ public class EditSettingsPopup : Popup
             }
             else
             {
-                done = false;
+                trimming = false;
             }
         }
 

@@ -58,9 +58,9 @@ public class EventTimelineManager : GameManager
     {
         if (activeEvents == null) { return false; }
 
-        foreach (ServiceEventData ad in activeEvents)
+        foreach (ServiceEventData activeEvent in activeEvents)
         {
-            if (ad.EventID == event_id)
+            if (activeEvent.EventID == event_id)
                 return true;
         }
 
@@ -73,13 +73,13 @@ public class EventTimelineManager : GameManager
     /// </summary>
     public void setActiveEvents(List<ServiceEventData> updatedEvents)
     {
-        foreach (ServiceEventData ad in updatedEvents)
+        foreach (ServiceEventData updatedEvent in updatedEvents)
         {
             // Only the first unseen event becomes newEvent; a later unseen event in the same
             // update is ignored until the next refresh.
-            if (!hasEvent(ad.EventID))
+            if (!hasEvent(updatedEvent.EventID))
             {
-                newEvent = ad;
+                newEvent = updatedEvent;
                 break;
             }
         }

@@ -35,10 +35,9 @@ public class FilterOptionBox : GridElement
             Managers.Sprite.SwapSprite(icon, TSprite.Card, filterOption.icon);
         }
         highlight.SetActive(settingPanel.isOptionSelected(filterOption.id));
-        // The dimmer is shown when no inventory unit has this skill, because ShouldDimIcon returns
-        // true when the skill is present.
+        // The dimmer is shown when no inventory unit has this skill.
         if (dimmer != null)
-            dimmer.SetActive(!settingPanel.ShouldDimIcon(filterOption.id));
+            dimmer.SetActive(!settingPanel.InventoryHasSkill(filterOption.id));
     }
 
     public void onTapped() 

@@ -68,7 +68,7 @@ public class FilterSettingPanel : MonoBehaviour
     /// Walks every card in the inventory on each call, so its cost grows with inventory size times
     /// skills.
     /// </summary>
-    public bool ShouldDimIcon(string optionID)
+    public bool InventoryHasSkill(string optionID)
     {
         HashSet<SkillType> targeted = new HashSet<SkillType>();
         // Loop through all units in inventory and gather the skills for each unit

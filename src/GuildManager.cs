@@ -92,10 +92,10 @@ public class GuildManager : GameManager
         }
 
         // Every response is also checked for a result message, so any guild call can show a popup.
-        ServiceBasicData faction = new ServiceBasicData(response);
-        if (!string.IsNullOrEmpty(faction.ResultMessage))
+        ServiceBasicData resultData = new ServiceBasicData(response);
+        if (!string.IsNullOrEmpty(resultData.ResultMessage))
         {
-            Managers.ScreenMgr.Say(faction.ResultMessage);
+            Managers.ScreenMgr.Say(resultData.ResultMessage);
         }
     }
 

@@ -4,7 +4,7 @@ public class KeyboardUtil
 {
 	public delegate void CallbackUpdateKeyboard(string val, string cursor);
 	public delegate void CallbackCompleteKeyboard(string val);
-	public delegate void CallbackKeyboardPosition(Rect rekt);
+	public delegate void CallbackKeyboardPosition(Rect keyboardArea);
 
 	float CursorRate = 1.0f;
 	public const string CURSOR_INDICATOR = "|";

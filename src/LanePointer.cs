@@ -12,9 +12,9 @@ public class LanePointer : MonoBehaviour {
     public void setPointer(Vector3 center, float targetX) {
         float totalLength = 12;
         float ratio = -(center.x - targetX) / 640;
-        float textureOffset = (Mathf.Abs(ratio) * totalLength);
+        float textureScale = (Mathf.Abs(ratio) * totalLength);
         mesh.localScale = new Vector3(ratio, 1, 1);
-        laneMaterial.mainTextureScale = new Vector2(textureOffset, 1);
+        laneMaterial.mainTextureScale = new Vector2(textureScale, 1);
         transform.position = center;
         // Scrolls the texture once per second to animate the pointer.
         float xOffset = Mathf.Repeat(Time.time, 1);

@@ -239,8 +239,8 @@ public class Managers : AbstractManagers
             string image_extensions = ".jpg.png.bmp.gif.swf";
             // The last four characters are looked up in the extension list, so "hero.png" compares
             // as "hero".
-            string _son_of_a_bitch = card_pic.Substring(card_pic.Length - 4, 4);
-            if (image_extensions.IndexOf(_son_of_a_bitch) != -1) {
+            string extension = card_pic.Substring(card_pic.Length - 4, 4);
+            if (image_extensions.IndexOf(extension) != -1) {
                 card_pic = card_pic.Substring(0, card_pic.Length - 4);
             }
 

@@ -196,8 +196,8 @@ public class PlayerManager : GameManager
             // Unlike Energy, this adds fractional stamina measured from the server's last stamina
             // time, so the value can be non-integer.
             float secondsSinceLastStamina = AbstractManagers.GameTime.seconds - _lastStaminaTime;
-            float minuteSinceLastStamina = (float)secondsSinceLastStamina / (float)_staminaRechargeTime;
-            return Math.Min(_stamina + minuteSinceLastStamina, MaxStamina);
+            float staminaRecovered = (float)secondsSinceLastStamina / (float)_staminaRechargeTime;
+            return Math.Min(_stamina + staminaRecovered, MaxStamina);
         }
     }
 

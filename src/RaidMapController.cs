@@ -317,15 +317,15 @@ public class RaidMapController : MapInputInterface
 	/// the positive colours with a forward scroll if reverse is set, otherwise black to white with
 	/// a slow backward scroll. In any other case the colours are left unchanged.
 	/// </summary>
-	private void UpdateLink(LineRenderer line, BattleData a, BattleData b, bool reverse)
+	private void UpdateLink(LineRenderer line, BattleData source, BattleData dest, bool reverse)
 	{
 		line.gameObject.SetActive(true);
 
-        if (b.IsLocked || b.IsDead)
+        if (dest.IsLocked || dest.IsDead)
         {
             line.gameObject.SetActive(false);
         }
-        else if (a.IsDead)
+        else if (source.IsDead)
         {
             if (reverse)
             {
@@ -369,33 +369,33 @@ public class RaidMapController : MapInputInterface
 		if (this.buttons.Count == 0) { return null; }
 
 		BattleButton button = null;
-		foreach (BattleButton action in this.buttons.Values)
+		foreach (BattleButton candidate in this.buttons.Values)
 		{
-			if (!action.gameObject.activeSelf) { continue; }
-			BattleData battleData = action.battleData;
+			if (!candidate.gameObject.activeSelf) { continue; }
+			BattleData battleData = candidate.battleData;
 			if (this.PreviouslySelectedBattleID == battleData.ServiceData.SelectionID)
 			{
-				button = action;
+				button = candidate;
 				break;
 			}
 		}
 
 		// If there is no previously selected battle, then select the raid boss battle.
 		if (button != null) { return button; }
-		foreach (BattleButton action in this.buttons.Values)
+		foreach (BattleButton candidate in this.buttons.Values)
 		{
-			if (!action.gameObject.activeSelf) { continue; }
-			BattleData battleData = action.battleData;
+			if (!candidate.gameObject.activeSelf) { continue; }
+			BattleData battleData = candidate.battleData;
 			// With no break here, the last matching boss in dictionary order wins.
 			if (battleData.IsRaidBoss && !battleData.IsLocked)
 			{
-				button = action;
+				button = candidate;
 			}
 		}
 
 		if (button != null) { return button; }
 		// Takes the first entry only; this fallback ignores whether the button is active.
-		foreach (BattleButton action in this.buttons.Values) { return action; }
+		foreach (BattleButton candidate in this.buttons.Values) { return candidate; }
 		
 		return null;
 	}
@@ -457,19 +457,19 @@ public class RaidMapController : MapInputInterface
 		int.TryParse(this.selectedButton.battleData.battle_id, out selectedBattleID);
 
 		ServiceRaidData raidData = Managers.Raid.getRaid(this.selectedRaidID);
-		int battle = raidData.BattleNodes.IndexOf(selectedBattleID);
-		battle += direction;
-		if (battle < 0)
+		int nodeIndex = raidData.BattleNodes.IndexOf(selectedBattleID);
+		nodeIndex += direction;
+		if (nodeIndex < 0)
 		{
-			battle = raidData.BattleNodes.Count - 1;
+			nodeIndex = raidData.BattleNodes.Count - 1;
 		}
-		else if (battle >= raidData.BattleNodes.Count)
+		else if (nodeIndex >= raidData.BattleNodes.Count)
 		{
-			battle = 0;
+			nodeIndex = 0;
 		}
 
 		// Throws if the node at this index has no button, for example a battle skipped in SpawnUI.
-		BattleButton button = this.getBattleButton(raidData.BattleNodes[battle]);
+		BattleButton button = this.getBattleButton(raidData.BattleNodes[nodeIndex]);
 		this.OnSelectBattle(button);
 	}
 

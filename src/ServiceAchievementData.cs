@@ -60,18 +60,18 @@ public class ServiceAchievementData : ServiceData
 		// for emptiness.
 		if (ViewAction == "0")
 			ViewAction = string.Empty;
-		JSONObject ach;
+		JSONObject reward;
 		// gold, wb, equip and StoreItemID stay 0, and unit stays null, when there is no "reward"
 		// object.
-		if (json.TryGetField("reward", out ach))
+		if (json.TryGetField("reward", out reward))
 		{
-			ach.FieldValue ("sc", out gold, 0);
-			ach.FieldValue ("hc", out wb, 0);
+			reward.FieldValue ("sc", out gold, 0);
+			reward.FieldValue ("hc", out wb, 0);
 			// Path reads "id" from the nested "item" object inside reward.
-			ach.Path(new string[] { "item" }).FieldValue ("id", out equip, 0);
-			ach.FieldValue ("store_item", out StoreItemID, 0);
-			if (ach.HasField("unit"))
-				unit = new ServiceCardData(ach.GetField("unit"));
+			reward.Path(new string[] { "item" }).FieldValue ("id", out equip, 0);
+			reward.FieldValue ("store_item", out StoreItemID, 0);
+			if (reward.HasField("unit"))
+				unit = new ServiceCardData(reward.GetField("unit"));
 		}
 		speechOpen 		= getSpeechLines(json.GetField("speech"));
 		speechComplete 	= getSpeechLines(json.GetField("speech_complete"));

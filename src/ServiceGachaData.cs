@@ -39,7 +39,7 @@ public class ServiceGachaData : DorvaDex.Data.ServiceData
         this.Cards = new List<GachaUnit>( );
         // Per-card received counts are keyed by the unit id as a string, so each card's num is
         // looked up by that key.
-        Json garrison = json.Path( "cards_received" );
+        Json cardsReceived = json.Path( "cards_received" );
         Json cards = json.GetField( "card" );
         // A missing or empty "card" array leaves Cards as an empty list, never null, so
         // GetGachaType reports "item".
@@ -48,7 +48,7 @@ public class ServiceGachaData : DorvaDex.Data.ServiceData
             foreach ( Json card in cards.list )
             {
                 GachaUnit unit = new GachaUnit( card );
-                garrison.FieldValue( unit.unitID.ToString( ) , out unit.num );
+                cardsReceived.FieldValue( unit.unitID.ToString( ) , out unit.num );
                 this.Cards.Add( unit );
             }
         }
@@ -61,9 +61,9 @@ public class ServiceGachaData : DorvaDex.Data.ServiceData
             foreach ( Json item in items.list )
             {
                 // Received counts for items are keyed by item id, the same way as the card counts.
-                GachaItem GachaItem = new GachaItem( item );
-                itemReceived.FieldValue( GachaItem.itemID.ToString( ) , out GachaItem.num );
-                this.Items.Add( GachaItem );
+                GachaItem gachaItem = new GachaItem( item );
+                itemReceived.FieldValue( gachaItem.itemID.ToString( ) , out gachaItem.num );
+                this.Items.Add( gachaItem );
             }
         }
     }

@@ -12,7 +12,7 @@ public class ServiceItemFusionData : DorvaDex.Data.ServiceData
     /// <summary>
     /// Holds the recipe's "item_id".
     /// </summary>
-    public int UnitID { get; set; }
+    public int ItemID { get; set; }
     public List<int> From { get; set; }
     public List<int> Into { get; set; }
     #endregion
@@ -34,7 +34,7 @@ public class ServiceItemFusionData : DorvaDex.Data.ServiceData
         From = new List<int>( );
         Into = new List<int>( );
 
-        UnitID = JSONUtils.ToJSONInt( json , "item_id" );
+        ItemID = JSONUtils.ToJSONInt( json , "item_id" );
 
         Json components = null;
         if ( json.TryGetField( "components" , out components ) )

@@ -120,8 +120,8 @@ public class StoreController : MonoBehaviour
         gpCred.CostIcon = string.Empty;
         items.Add(gpCred);
 
-        for (int steamIndex = 0; steamIndex < Managers.Store.StoreItems.Count; steamIndex++)
-            items.Add(StoreData.Create(Managers.Store.StoreItems[steamIndex]));
+        for (int i = 0; i < Managers.Store.StoreItems.Count; i++)
+            items.Add(StoreData.Create(Managers.Store.StoreItems[i]));
 
         Messenger.Broadcast("STORE_ITEMS_REFRESHED");
     }

@@ -67,7 +67,7 @@ public class StoreInfoPanel : MonoBehaviour
 		
 		// Counts the bonus visuals, unit and item, to choose the slot layout; with none the plain
 		// picture is shown.
-		int bones = 0;
+		int bonusCount = 0;
 		itemUnit.gameObject.SetActive(false);
 		itemThumbnail.gameObject.SetActive(false);
 		itemImage.gameObject.SetActive(true);
@@ -82,19 +82,19 @@ public class StoreInfoPanel : MonoBehaviour
 			unit = new ServiceCardData(item.UnitID);
 			unit.Level = item.UnitLevel;
 			itemUnit.LoadCard(unit);
-			bones++;
+			bonusCount++;
 		}
 		if(item.ItemBonus > 0){
 			itemThumbnail.gameObject.SetActive(true);
 			itemImage.gameObject.SetActive(false);
 			itemThumbnail.Load(item.ItemBonus);
-			bones++;
+			bonusCount++;
 		}
 		
-		if(bones == 2){
+		if(bonusCount == 2){
 			setBonusParent(itemUnit.gameObject, leftSlot);
 			setBonusParent(itemThumbnail.gameObject, rightSlot);
-		}else if(bones == 1){
+		}else if(bonusCount == 1){
 			// Both go to the center slot, and only the active one is visible.
 			setBonusParent(itemUnit.gameObject, centerSlot);
 			setBonusParent(itemThumbnail.gameObject, centerSlot);

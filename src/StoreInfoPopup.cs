@@ -70,7 +70,7 @@ public class StoreInfoPopup : Popup
 			scrapLabel.text = "" + item.ScrapBonus;
 		}
 		
-		int bones = 0;
+		int bonusCount = 0;
 		itemUnit.gameObject.SetActive(false);
 		itemThumbnail.gameObject.SetActive(false);
 		itemImage.gameObject.SetActive(true);
@@ -80,13 +80,13 @@ public class StoreInfoPopup : Popup
 			// Unlike the panel, this builds the card from the card data with level and trait.
 			unit = new ServiceCardData(Managers.Card.GetCardByID(item.UnitID), item.UnitLevel, item.TraitID);
 			itemUnit.LoadCard(unit);
-			bones++;
+			bonusCount++;
 		}
 		if(item.ItemBonus > 0){
 			itemThumbnail.gameObject.SetActive(true);
 			itemImage.gameObject.SetActive(false);
 			itemThumbnail.Load(item.ItemBonus);
-			bones++;
+			bonusCount++;
 		}
 		
 		// The previous pooled crate is hidden and returned before each reopen, so crates do not
@@ -101,10 +101,10 @@ public class StoreInfoPopup : Popup
 			webSprite = null;
 		}
 		
-		if(bones == 2){
+		if(bonusCount == 2){
 			setBonusParent(itemUnit.gameObject, leftSlot);
 			setBonusParent(itemThumbnail.gameObject, rightSlot);
-		}else if(bones == 1){
+		}else if(bonusCount == 1){
 			setBonusParent(itemUnit.gameObject, centerSlot);
 			setBonusParent(itemThumbnail.gameObject, centerSlot);
 		}else if(!string.IsNullOrEmpty(item.MeshName)){

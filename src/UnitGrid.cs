@@ -117,7 +117,7 @@ public class UnitGrid : SwipeGrid, IInventoryFilter
             return result;
         });
         // Two entries stack only when card, level, trait and equipment all agree.
-        Func<ServiceCardData, ServiceCardData, bool> ArraysMatch = (ServiceCardData a, ServiceCardData b) =>
+        Func<ServiceCardData, ServiceCardData, bool> CanStack = (ServiceCardData a, ServiceCardData b) =>
         {
             return a.CardID == b.CardID && a.Level == b.Level && a.TraitID == b.TraitID && a.EquipmentID == b.EquipmentID;
         };
@@ -129,7 +129,7 @@ public class UnitGrid : SwipeGrid, IInventoryFilter
             ServiceCardData scd1 = filteredInventory[j - 1];
             if (scd1.UnitIndex != upgradingUnitIndex)
             {
-                while (j < filteredInventory.Count && ArraysMatch(scd1, filteredInventory[j]))
+                while (j < filteredInventory.Count && CanStack(scd1, filteredInventory[j]))
                 {
                     if (filteredInventory[j].UnitIndex == upgradingUnitIndex)
                     {

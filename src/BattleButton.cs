@@ -246,7 +246,7 @@ public class BattleButton : MonoBehaviour
 			{
 				this.timedBattleFX.gameObject.SetActive(false);
 			}
-			this.timedBattleFX.SetAnimationTime(1f - secondsLeft / 86400f);
+			this.timedBattleFX.SetAnimationTime(1f - secondsLeft / secondsPerDay);
 			this.timedBattleFX.InterpolationTime = BattleButton.ButtonAlpha;
 		}
 		if (this.newRivalFX != null)
@@ -256,7 +256,7 @@ public class BattleButton : MonoBehaviour
 			{
 				this.newRivalFX.gameObject.SetActive(false);
 			}
-			this.newRivalFX.SetAnimationTime(1f - secondsLeft / 86400f);
+			this.newRivalFX.SetAnimationTime(1f - secondsLeft / secondsPerDay);
 			this.newRivalFX.InterpolationTime = BattleButton.ButtonAlpha;
 		}
 		if (this.Progress != null)

@@ -138,12 +138,12 @@ public class CombatSimDeck
 				}
 				break;
 			//Handle Play Card
-			case 3:
+			case CombatSim.PHASE_PLAY:
 				if(isCurrentTurn)
 					HandlePlayPhase();
 				break;
 			//Do nothing about the rest of the status or set the animation
-			case 5:
+			case CombatSim.PHASE_ACTION:
 				break;
 			case CombatSim.ACTION_COMBAT_TURN_END:
 				break;
@@ -179,7 +179,7 @@ public class CombatSimDeck
 		// The first draw takes three cards; every later draw takes one.
 		if(nextDrawIndex == 0)
 		{
-			for(int i=0; i<3; i++)
+			for(int i=0; i<CombatSim.STARTING_HAND_SIZE; i++)
 			{
 				DrawCard();
 			}

@@ -14,7 +14,7 @@ public class CombatSimSkillAttack : CombatSimSkill
 
 	public override void HandleSkill(CardSkill skill, CombatSimCard actor, int phase, bool isCurrentTurn)
 	{
-		if(phase == 5)
+		if(phase == CombatSim.PHASE_ACTION)
 		{
 			ClearStatusData();
 			//Get target from opponent's deck

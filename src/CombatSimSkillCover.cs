@@ -15,7 +15,7 @@ public class CombatSimSkillCover : CombatSimSkill
 	/// </summary>
 	public override void HandleSkill(CardSkill skill, CombatSimCard actor, int phase, bool isCurrentTurn)
 	{
-		if(phase == 5)
+		if(phase == CombatSim.PHASE_ACTION)
 		{
 			CombatSimCard target = actor.GetTargetCard();
 			// A positive UID means an enemy deck card is in front; commanders have negative UIDs.

@@ -11,7 +11,7 @@ public class CombatSimSkillWeaken : CombatSimSkill
 
 	public override void HandleSkill(CardSkill skill, CombatSimCard actor, int phase, bool isCurrentTurn)
 	{
-		if(phase == 5)
+		if(phase == CombatSim.PHASE_ACTION)
 		{
 			List<CombatSimCard> targetList = GetTargets(actor, skill, false);
 

@@ -118,7 +118,7 @@ public class EquipmentManager : GameManager
 
         // Commander equipment skips the unit and skill checks entirely when the caller asks to
         // show it.
-        if (showCommanderEquipment && equip.Type == 2) // 2 == commander equipment
+        if (showCommanderEquipment && equip.Type == ServiceEquipmentData.TYPE_COMMANDER_EQUIPMENT)
         {
             return true;
         }

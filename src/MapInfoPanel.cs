@@ -343,7 +343,7 @@ public class MapInfoPanel : MonoBehaviour
                 }
 
                 icon.transform.localPosition = new Vector3(bossIconSpacing * bossCount, 50, 0);
-                icon.scale                   = Vector3.one * 0.4f;
+                icon.scale                   = Vector3.one * bossIconScale;
 
                 ++bossCount;
             }

@@ -161,7 +161,7 @@ public class NewEventPopup : Popup
         {
             controller.onTapRanking(eventData.RankingID, eventData.RankingIndex);
         }
-        else if (eventData.Type == 3)
+        else if (eventData.Type == EndlessDungeonManager.EVENT_TYPE)
         {
             Managers.ScreenMgr.EventOverviewPopup.OpenPopup<EventOverviewPopup>().Refresh(eventData);
         }

@@ -290,7 +290,7 @@ public class AchievementPopup : Popup
         if (d != null && d.gold > Managers.Player.MaxGold - Managers.Player.Gold)
         {
             Managers.ScreenMgr.ConfirmPopup.setConfirmCallback(ConfirmedAchievement);
-            Managers.ScreenMgr.ConfirmPopup.openConfirm("Claim Objective", "This awards more credits than you can currently store.  Claim reward anyway and lose " + (int)(d.gold + Managers.Player.Gold - Managers.Player.MaxGold) + " credits?", "OK", "Cancel");
+            Managers.ScreenMgr.ConfirmPopup.openConfirm("Claim Objective", "This awards more credits than you can currently store.  Claim reward anyway and lose " + (d.gold + Managers.Player.Gold - Managers.Player.MaxGold) + " credits?", "OK", "Cancel");
             
         }
         else

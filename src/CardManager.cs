@@ -171,8 +171,7 @@ public class CardManager : GameManager {
   /// </summary>
   public List<SkillType> GetVisibleSkills()
   {
-    var filteredSkillTypes = _SkillTypes.Where(s => !s.IsHidden).ToList();
-    return filteredSkillTypes ;
+    return _SkillTypes.Where(s => !s.IsHidden).ToList();
   }
 
   public int getSkillOrder(string skillTypeID) {
@@ -213,8 +212,7 @@ public class CardManager : GameManager {
     CardLevelStats card_lvl = card.getLevel(level);
     if (card_lvl == null) { return null; }
 
-    CardSkill cs = card_lvl.Skills.FirstOrDefault(cs2 => cs2.SkillID == skillID);
-    return cs;
+    return card_lvl.Skills.FirstOrDefault(cs => cs.SkillID == skillID);
   }   
 
   public string getSkillDisplay(int cardID, string skillID, int level) {
@@ -255,8 +253,7 @@ public class CardManager : GameManager {
   }
 
   public string getCardSkillName(CardSkill cardSkill) {
-    string name = getSkillName(cardSkill.SkillID);
-    return name;
+    return getSkillName(cardSkill.SkillID);
   }
   
   public string getSkillIcon(string skillID) {

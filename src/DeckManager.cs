@@ -202,8 +202,7 @@ public class DeckManager : GameManager {
 	}
 
 	public int getRetreatDamage() {
-		var deck = CurrentDeck;
-		return deck.RetreatDamage;
+		return CurrentDeck.RetreatDamage;
 	}
 
 	public void AddCardToDeck(int deckID, int unit_index, int slot_id = -1) {

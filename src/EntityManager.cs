@@ -58,9 +58,7 @@ public class EntityManager : GameManager
 	public Entity getEntity (string uid)
 	{
 		if (hasEntity (uid)) {
-			Entity e = entityMap [uid];
-
-			return e;
+			return entityMap [uid];
 		}
 
 		return null;

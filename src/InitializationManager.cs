@@ -82,8 +82,7 @@ public class InitializationManager : GameManager
 		}
 		else
 		{
-			float time = Time.realtimeSinceStartup;
-			attributes.Add("time_in_background", (int)(time - _startTime));
+			attributes.Add("time_in_background", (int)(Time.realtimeSinceStartup - _startTime));
 
 		    HandleNewSession(true);
 		}

@@ -31,8 +31,7 @@ public class LeagueUpdatePopup : MonoBehaviour
 
     private void Start()
     {
-        string str = Managers.League.PlayerLeagueData.serverMessage;
-        messageLabel.text = str;
+        messageLabel.text = Managers.League.PlayerLeagueData.serverMessage;
 
         // A larger tier number is treated as a lower league, so a rise in the number plays the
         // "Down" animation.

@@ -131,8 +131,7 @@ public partial class MapCameraController : MonoBehaviour {
 
         dragging = true;
 
-        Vector3 pos = fingerPos.ToWorldPos();
-        startFingerPos = pos;
+        startFingerPos = fingerPos.ToWorldPos();
     }
 
     public Vector3 ScreenToMapPoint(Vector2 screenPoint)

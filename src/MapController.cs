@@ -272,8 +272,7 @@ public class MapController : MapInputInterface
 		} else {
 			leagueUpdateListener.SetActive(true);
 			navigationBar.SetActionButtonIcon(1);
-			Coroutine waitForUpdateMapAPIResponse = StartCoroutine(Managers.ScreenMgr.UpdateMapData());
-			yield return waitForUpdateMapAPIResponse;
+			yield return StartCoroutine(Managers.ScreenMgr.UpdateMapData());
 			CreateMissionButtons();
 			CreateRaidButtons();
 			CreatePVPButtons();
@@ -298,8 +297,7 @@ public class MapController : MapInputInterface
 	}
 
 	IEnumerator Coroutine_OnGuildWarTimeExpired() {
-		Coroutine waitForUpdateMapAPIResponse = StartCoroutine(Managers.GuildWar.GetGuildWarStatus());
-		yield return waitForUpdateMapAPIResponse;
+		yield return StartCoroutine(Managers.GuildWar.GetGuildWarStatus());
 		// The player may have left guild-war mode while the status request was running.
 		if (!isGuildWarMode) {
 			yield break;
@@ -621,8 +619,7 @@ public class MapController : MapInputInterface
 			}
 
 			BattleButton button = CreateBattleButton(mapRegions[raidData.Location].transform, "marker_raid", raidIcon);
-			BattleData battleData = new BattleData(raidData);
-			button.battleData = battleData;
+			button.battleData = new BattleData(raidData);
 		}
 	}
 
@@ -744,8 +741,7 @@ public class MapController : MapInputInterface
 			foreach (ServiceRivalData item in rivalData) {
 				BattleButton bt = CreateBattleButton(mapRegions[item.Location].transform, "marker_pvp", item.IsBounty ? bountyIcon : pvpIcon);
 
-				BattleData data = new BattleData(item);
-				bt.battleData = data;
+				bt.battleData = new BattleData(item);
 			}
 
 			updateRegionColors();

@@ -69,8 +69,7 @@ public class MaterialSwap : MonoBehaviour {
 
     public void restoreMaterials() {
         foreach (var entry in oldMaterialMap) {
-            Material material = oldMaterialMap[entry.Key];
-            entry.Key.material = material;
+            entry.Key.material = oldMaterialMap[entry.Key];
             entry.Key.gameObject.SetActive(true);
         }
         oldMaterialMap.Clear();

@@ -21,7 +21,7 @@ public class ParticleScaler : MonoBehaviour
     public void setScale(float scale )
     {
         this.scale = scale;
-        ParticleSystem[] systems = (ParticleSystem[])(gameObject.GetComponentsInChildren<ParticleSystem>());
+        ParticleSystem[] systems = gameObject.GetComponentsInChildren<ParticleSystem>();
         foreach( ParticleSystem p in systems )
         {
             // The scale multiplies the current values, so calling this repeatedly compounds. For

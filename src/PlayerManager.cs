@@ -196,7 +196,7 @@ public class PlayerManager : GameManager
             // Unlike Energy, this adds fractional stamina measured from the server's last stamina
             // time, so the value can be non-integer.
             float secondsSinceLastStamina = AbstractManagers.GameTime.seconds - _lastStaminaTime;
-            float staminaRecovered = (float)secondsSinceLastStamina / (float)_staminaRechargeTime;
+            float staminaRecovered = secondsSinceLastStamina / (float)_staminaRechargeTime;
             return Math.Min(_stamina + staminaRecovered, MaxStamina);
         }
     }

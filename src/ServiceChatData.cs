@@ -44,11 +44,9 @@ public class ServiceChatData : ServiceData
     }
     public string getMessage()
     {
-        string str = string.Empty;
         // Builds the colour-coded line: name colour, the name, message colour, ": ", then the
         // text.
-        str = string.Format("{0}{1}{2}: {3}", COLOR_PLAYERNAME, userName, COLOR_BASIC_MESSAGE, text);
-        return str;
+        return string.Format("{0}{1}{2}: {3}", COLOR_PLAYERNAME, userName, COLOR_BASIC_MESSAGE, text);
     }
 
 }

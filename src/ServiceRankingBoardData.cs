@@ -42,7 +42,7 @@ public class ServiceRankingBoardData : ServiceData
         {
             for (int i = 0; i < rankingList.list.Count; i++)
             {
-                Rankings.Add(new ServiceRankingData((JSONObject)rankingList.list[i]));
+                Rankings.Add(new ServiceRankingData(rankingList.list[i]));
             }
         }
     }

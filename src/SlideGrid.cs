@@ -144,8 +144,7 @@ public class SlideGrid : MonoBehaviour
 			_elements.Add(element);
 		}
 
-		GridElement go = _elements[i];
-		return go;
+		return _elements[i];
 	}
 
 

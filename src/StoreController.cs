@@ -372,8 +372,7 @@ public class StoreController : MonoBehaviour
         {
             return 0;
         }
-        int order = ((StoreData)a).Priority - ((StoreData)b).Priority;
-        return order;
+        return ((StoreData)a).Priority - ((StoreData)b).Priority;
     }
     #endregion
 

@@ -45,7 +45,7 @@ public class TypeWriterLabel : TextLabel
 			
 			// Several characters can appear in one frame; with a speed of 0.01 and a 0.035 s
 			// frame, three are added and 0.005 s is carried over.
-			int addChars = Mathf.FloorToInt ((float) timeSinceUpdate / TypeWriterSpeed);
+			int addChars = Mathf.FloorToInt (timeSinceUpdate / TypeWriterSpeed);
 				
 			timeSinceUpdate -= addChars * TypeWriterSpeed;
 				

@@ -172,8 +172,7 @@ public class APIResponse : GameServiceResponse
 			{
 				if(data)
 				{
-					ServiceEventData eventData = new ServiceEventData(data);
-					Events.Add( eventData);
+					Events.Add( new ServiceEventData(data));
 				}
 			}
 			// Passed on even when empty, so the manager's events are replaced by an empty list.

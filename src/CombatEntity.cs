@@ -145,8 +145,7 @@ public class CombatEntity : Entity {
 		health = maxHealth;
 
 		// calculate speed
-		int actualCost = Managers.Card.getCardCost(cardData.CardID, cardData.Level);
-		cost = actualCost;
+		cost = Managers.Card.getCardCost(cardData.CardID, cardData.Level);
 		// A lower cost gives a faster unit, e.g. cost 0 moves at 100 and cost 4 at 25; any other
 		// cost keeps the previous speed, which starts at 30.
 		switch (cost)
@@ -256,8 +255,7 @@ public class CombatEntity : Entity {
 	public void setLanePosition(int index)
 	{
 		fieldOrder = index;
-        var location = getLanePosition(index);
-		setDestination(location);
+		setDestination(getLanePosition(index));
         Messenger<int>.Broadcast("FIELD_SLOT_USED", index);
 
         autoPointTurret ();
@@ -763,7 +761,7 @@ public class CombatEntity : Entity {
         if (this.healthBar == null)
         {
             GameObject tip = (GameObject)Instantiate(Resources.Load("UI/Health Bar Mini"));
-            this.healthBar = tip.GetComponent<CombatInfoTooltip>() as CombatInfoTooltip;
+            this.healthBar = tip.GetComponent<CombatInfoTooltip>();
             this.healthBar.transform.localScale = getHealthBarScale();
         }
 			

@@ -764,8 +764,7 @@ public class CombatPlayer : MonoBehaviour {
 		// Screen centre at a depth of 1000 units gives the world point the camera is currently
 		// looking at.
 		Vector3 center = new Vector3(combatController.battleCamera.pixelWidth/2, combatController.battleCamera.pixelHeight/2, depth);
-		Vector3 world = combatController.battleCamera.ScreenToWorldPoint(center);
-		return world;
+		return combatController.battleCamera.ScreenToWorldPoint(center);
 
 	}
 	
@@ -826,8 +825,8 @@ public class CombatPlayer : MonoBehaviour {
             // message has been handled.
             if(!Managers.Tutorial.HasMessagePending) {
 				HideHand();
-				foreach(ServiceCombatPlayData i in CurrentTurn.Plays) {
-					PlayCard(IsPlayerTurn, i.CardUID, GetCardData(i.CardUID), i.FieldOrder);
+				foreach(ServiceCombatPlayData play in CurrentTurn.Plays) {
+					PlayCard(IsPlayerTurn, play.CardUID, GetCardData(play.CardUID), play.FieldOrder);
 				}
 				// Clearing the flag here lets the player pick a card again on their next turn.
 				if(IsPlayerTurn) _playingCard = false;

@@ -52,8 +52,8 @@ public class EquipmentGrid : SwipeGrid
 
             // Key is rarity times 10000 plus ID, so rarity sorts first; this holds while IDs stay
             // below 10000.
-            int val1 = (int)(Managers.Equipment.getEquipmentRarity(e1.EquipmentID) * 10000 + e1.EquipmentID);
-            int val2 = (int)(Managers.Equipment.getEquipmentRarity(e2.EquipmentID) * 10000 + e2.EquipmentID);
+            int val1 = Managers.Equipment.getEquipmentRarity(e1.EquipmentID) * 10000 + e1.EquipmentID;
+            int val2 = Managers.Equipment.getEquipmentRarity(e2.EquipmentID) * 10000 + e2.EquipmentID;
 
             // Compared in reverse, so the highest rarity and ID come first.
             return val2.CompareTo(val1);

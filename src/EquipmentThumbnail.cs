@@ -163,14 +163,14 @@ public class EquipmentThumbnail : SwipeElement
             itemSkillSlots.Add(d);
         }
         // Type 2 items drop the "+" on skill values, except skills starting with "enhance".
-        bool resourcePrefix = (equipment.Type == 2);
+        bool isCommanderEquipment = (equipment.Type == ServiceEquipmentData.TYPE_COMMANDER_EQUIPMENT);
         int xOffset = 50;
         // Centres the row with a 50-unit spacing; integer division makes 1 skill start at 20 and 3
         // skills at -30.
         int xStart = 20 + (((1 - numSkills) / 2) * xOffset);
         for (int i = 0; i < numSkills; i++)
         {
-            String skillXDesc = ((resourcePrefix == false || skills[i].SkillID.StartsWith("enhance")) ? "+" : String.Empty) + skills[i].X;
+            String skillXDesc = ((isCommanderEquipment == false || skills[i].SkillID.StartsWith("enhance")) ? "+" : String.Empty) + skills[i].X;
             itemSkillSlots[i].SetSkill(GetSkillIconSprite(skills[i].SkillID), skillXDesc);
             itemSkillSlots[i].Refresh();
             itemSkillSlots[i].gameObject.SetActive(true);

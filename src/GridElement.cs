@@ -35,7 +35,7 @@ public class GridElement : MonoBehaviour
 			{
 				return Managers.Data.GetJSONData(listField + "\\" + (_index + 1));
 			}
-			return Grid.Contents.list[_index] as JSONObject;
+			return Grid.Contents.list[_index];
 		}
 	}
 

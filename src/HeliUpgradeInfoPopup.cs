@@ -101,10 +101,10 @@ public class HeliUpgradeInfoPopup : Popup {
 			setTitle(HeaderName);
 			
 			int level = Managers.Upgrade.getUpgradeLevel(upgrade_id);
-			ServiceUpgradeLevelDefinition subdata = def.getLevel(level);
+			ServiceUpgradeLevelDefinition currentData = def.getLevel(level);
 			ServiceUpgradeLevelDefinition nextData = def.getLevel(level + 1);
 
-			statPanel.load(subdata, nextData);
+			statPanel.load(currentData, nextData);
 
 			this.statPanelWidget.gameObject.SetActive(true);
 			this.skillDetails.gameObject.SetActive(false);
@@ -147,10 +147,10 @@ public class HeliUpgradeInfoPopup : Popup {
 
 			// Remaining seconds, computed from game time; for example finish 1000 and now 940
 			// gives 60.
-			int totalTime = (int)(finishTime - DorvaDex.AbstractManagers.GameTime.seconds);
+			int secondsLeft = (int)(finishTime - DorvaDex.AbstractManagers.GameTime.seconds);
 			
             // finish
-            if (totalTime <= 0 ) {
+            if (secondsLeft <= 0 ) {
                 // When time runs out, a data refresh is requested instead of waiting for the popup
                 // to end the research itself.
                 Managers.Initialization.Refresh();
@@ -159,10 +159,10 @@ public class HeliUpgradeInfoPopup : Popup {
 			{
 				// set progress bar
 				timerProgress.SetValue((int)(DorvaDex.AbstractManagers.GameTime.seconds - startTime), (int)(finishTime - startTime));
-                timerProgress.SetText("" + FormatUtils.TimeFull(totalTime) + " left");
+                timerProgress.SetText("" + FormatUtils.TimeFull(secondsLeft) + " left");
 
                 // The speed-up price follows the remaining time, so it is recomputed on each tick.
-                rushCost = Managers.Store.getSpeedUpCost(totalTime);
+                rushCost = Managers.Store.getSpeedUpCost(secondsLeft);
                 spendVCWidget.SetCost(rushCost);
 			}
 		} else {
@@ -225,9 +225,9 @@ public class HeliUpgradeInfoPopup : Popup {
 		} else {
 			int currentLevel = Managers.Upgrade.getUpgradeLevel(upgrade_id);
 			ServiceUpgradeDefinition def = Managers.Upgrade.getDefinition(upgrade_id);
-			ServiceUpgradeLevelDefinition upgrades_data = def.getLevel(currentLevel + 1);
+			ServiceUpgradeLevelDefinition nextLevelData = def.getLevel(currentLevel + 1);
 
-			int cost = upgrades_data.SoftCost;
+			int cost = nextLevelData.SoftCost;
 			// If coins fall short nothing happens here and no message is shown.
 			if(Managers.Store.canAffordCoins(cost)) {
 				Managers.Upgrade.startUpgrade(upgrade_id);

@@ -19,7 +19,7 @@ public class ItemReward:GridElement
 
         // Expects every itemID to resolve to equipment; the WebImage read below uses the result
         // directly.
-        ServiceEquipmentData inventory = Managers.Equipment.getEquipmentByID(item.itemID);
+        ServiceEquipmentData equipment = Managers.Equipment.getEquipmentByID(item.itemID);
 
         WebLoadingSprite image = sprite.gameObject.GetComponent<WebLoadingSprite>();
         if (image == null)
@@ -27,14 +27,14 @@ public class ItemReward:GridElement
             image = sprite.gameObject.AddComponent<WebLoadingSprite>();
         }
 		// With a web image, the bundle sprite name is left blank so only the web source is used.
-		if (!string.IsNullOrEmpty(inventory.WebImage))
+		if (!string.IsNullOrEmpty(equipment.WebImage))
 		{
-			image.SetSprite(TSprite.UI, string.Empty, inventory.WebImage, true);
+			image.SetSprite(TSprite.UI, string.Empty, equipment.WebImage, true);
 			
 		}
 		else
 		{
-			image.SetSprite(TSprite.UI, inventory.Image, inventory.WebImage, true);
+			image.SetSprite(TSprite.UI, equipment.Image, equipment.WebImage, true);
 		}
         updateTooltip();
     }
@@ -45,10 +45,10 @@ public class ItemReward:GridElement
         if (tooltip == null)
             tooltip = gameObject.AddComponent<TooltipButton>();
 
-        ServiceEquipmentData inventory = Managers.Equipment.getEquipmentByID(item.itemID);
+        ServiceEquipmentData equipment = Managers.Equipment.getEquipmentByID(item.itemID);
 		
-        tooltip.iconName = inventory.Image;
-        tooltip.name = inventory.Name;
+        tooltip.iconName = equipment.Image;
+        tooltip.name = equipment.Name;
         tooltip.desc = "Component used in Fusions";
         tooltip.scale = 1.0f;
     }

@@ -84,15 +84,15 @@ public class MeshAsset
 
     private void centerHull()
     {
-        Transform monsterHull = findChild("hull");
+        Transform hull = findChild("hull");
 
-        if(monsterHull != null)
+        if(hull != null)
         {
             // Only hulls higher than 2 units up get lowered, so low hulls keep their authored
             // height.
-            if(monsterHull.localPosition.y > 2f)
+            if(hull.localPosition.y > 2f)
             {
-                this.mesh.transform.Translate(0, -monsterHull.localPosition.y, 0);
+                this.mesh.transform.Translate(0, -hull.localPosition.y, 0);
             }
         }
     }

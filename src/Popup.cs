@@ -73,7 +73,7 @@ public class Popup : MonoBehaviour
 	
 	protected virtual void Start()
 	{
-		transition = this.gameObject.GetComponent<PopupTransition>() as PopupTransition;
+		transition = this.gameObject.GetComponent<PopupTransition>();
 	}
 
 	/// <summary>
@@ -164,7 +164,7 @@ public class Popup : MonoBehaviour
 	public virtual void CloseButtonTapped()
 	{
 		// if this is scalable closing, then we need to animate away first
-		ScaleIn scalePopup = this.gameObject.GetComponent<ScaleIn>() as ScaleIn;
+		ScaleIn scalePopup = this.gameObject.GetComponent<ScaleIn>();
 		// Modal popups close at once even when they have a ScaleIn; otherwise the close waits for
 		// the disappear animation.
 		if(scalePopup == null || IsModal)
@@ -186,20 +186,20 @@ public class Popup : MonoBehaviour
 		if(closeButton == null)
 		{
 			closeButton = (GameObject)Instantiate(Resources.Load("UI/CloseButton"));
-			tk2dButton nut = closeButton.GetComponent<tk2dButton>();
+			tk2dButton button = closeButton.GetComponent<tk2dButton>();
 			// The button sends its tap to this popup; the button's own prefab decides the message
 			// name.
-			nut.targetObject = this.gameObject;
+			button.targetObject = this.gameObject;
 		}
 		closeButton.transform.parent = this.transform;
 		
 		Vector2 buttonSize = ScreenUtil.getSize(closeButton);
-		Vector2 screenSize = ScreenUtil.getSize(this.gameObject);
+		Vector2 popupSize = ScreenUtil.getSize(this.gameObject);
 		float scale = 1f;
 		float zVal = Managers.ScreenMgr.ActiveCamera.ScreenExtents.width / 2f;
 		// This places the button in the top-right corner, one unit in from each edge. z = -495
 		// keeps it in front of the header at -402.
-		closeButton.transform.localPosition = new Vector3((screenSize.x - (buttonSize.x * scale)) / 2 + 1, (screenSize.y - (buttonSize.y * scale)) / 2 + 1, -495f);
+		closeButton.transform.localPosition = new Vector3((popupSize.x - (buttonSize.x * scale)) / 2 + 1, (popupSize.y - (buttonSize.y * scale)) / 2 + 1, -495f);
 		closeButton.transform.localScale = new Vector3(scale, scale, 1f);
     }
 
@@ -214,11 +214,11 @@ public class Popup : MonoBehaviour
 		tooltipButton.transform.parent = this.transform;
 		
 		Vector2 buttonSize = ScreenUtil.getSize(tooltipButton.gameObject);
-		Vector2 screenSize = ScreenUtil.getSize(this.gameObject);
+		Vector2 popupSize = ScreenUtil.getSize(this.gameObject);
 		float scale = 1;
 		// This places the button at the top-left, inset by 2 horizontally and 4 vertically, at the
 		// same depth as the close button.
-		tooltipButton.transform.localPosition = new Vector3(((buttonSize.x * scale) - screenSize.x) / 2 + 2, (screenSize.y - (buttonSize.y * scale)) / 2 - 4, -495f);
+		tooltipButton.transform.localPosition = new Vector3(((buttonSize.x * scale) - popupSize.x) / 2 + 2, (popupSize.y - (buttonSize.y * scale)) / 2 - 4, -495f);
 		tooltipButton.transform.localScale = new Vector3(scale, scale, 1f);
 	}
 
@@ -239,14 +239,14 @@ public class Popup : MonoBehaviour
 			popupHeader.TitleTextSlot.text = headerName;
 			popupHeader.TitleTextSlot.Commit();
 		}
-		Vector2 buttonSize = ScreenUtil.getSize(header);
-		Vector2 screenSize = ScreenUtil.getSize(this.gameObject);
+		Vector2 headerSize = ScreenUtil.getSize(header);
+		Vector2 popupSize = ScreenUtil.getSize(this.gameObject);
 		tk2dSlicedSprite sprite = header.GetComponent<tk2dSlicedSprite>();
 		// The header is 2 units narrower than the popup and keeps the prefab's height.
-		sprite.dimensions = new Vector2(screenSize.x - 2, buttonSize.y);
+		sprite.dimensions = new Vector2(popupSize.x - 2, headerSize.y);
 		// x = 1 balances the 2-unit narrowing so the header stays centred. It sits 3 units below
 		// the top edge.
-		header.transform.localPosition = new Vector3(1, (screenSize.y - buttonSize.y) / 2 - 3, -402f);
+		header.transform.localPosition = new Vector3(1, (popupSize.y - headerSize.y) / 2 - 3, -402f);
 		header.transform.localScale = new Vector3(1f, 1f, 1f);
 
 	}
@@ -264,7 +264,7 @@ public class Popup : MonoBehaviour
 	public void show()
 	{
 		// The transition is fetched again because show may run before Start has cached it.
-		transition = this.gameObject.GetComponent<PopupTransition>() as PopupTransition;
+		transition = this.gameObject.GetComponent<PopupTransition>();
 		if(transition != null)
 			transition.show();
 		else

@@ -29,7 +29,7 @@ public class PromotionsController : SlottedMonoBehaviour
             Slot slot = getSlot(slotIndex);
             if (slot != null)
             {
-                StoreBox box = slot.gameObject.GetComponent<StoreBox>() as StoreBox;
+                StoreBox box = slot.gameObject.GetComponent<StoreBox>();
                 if (box != null)
                 {
                     box.UpdateElement(data, itemSelected);

@@ -279,9 +279,7 @@ public class RaidDetailsPanel : MonoBehaviour
         BossnameLoot.text = string.Empty;
         Health.text = string.Empty;
 
-        List<DataObject> ListItems = new List<DataObject>();
-
-        RewardGrid.RefreshData(ListItems);
+        RewardGrid.RefreshData(new List<DataObject>());
 
         for (int i = 0; i < skills.Length; ++i)
         {
@@ -331,8 +329,7 @@ public class RaidDetailsPanel : MonoBehaviour
             // Equipment rewards repeat one tile per unit, so a count of 3 shows three tiles.
             for (int i = 0; i < pair.num; ++i)
             {
-                var equip = Managers.Equipment.getEquipmentByID(pair.id);
-                ListItems.Add(equip);
+                ListItems.Add(Managers.Equipment.getEquipmentByID(pair.id));
             }
         }
 

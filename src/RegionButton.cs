@@ -12,14 +12,12 @@ public class RegionButton : MonoBehaviour
 
 	public Vector3 getCenter()
 	{
-		MeshRenderer mr = GetComponent<MeshRenderer>();
-		return mr.bounds.center;
+		return GetComponent<MeshRenderer>().bounds.center;
 	}
 
 	public void setMaterial(Material material)
 	{
-		MeshRenderer mr = GetComponent<MeshRenderer>();
-		mr.material = material;
+		GetComponent<MeshRenderer>().material = material;
 	}
 
 	public enum State

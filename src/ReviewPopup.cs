@@ -110,8 +110,7 @@ public class ReviewPopup : Popup
 
     public void OnLeaveFeedbackTapped()
     {
-        string link = Managers.App.GetConfigString("review_feedback_link", "http://support.example");
-        Application.OpenURL(link);
+        Application.OpenURL(Managers.App.GetConfigString("review_feedback_link", "http://support.example"));
         PlayerPrefs.SetInt("skipReview", 1);
         this.ClosePopup();
     }

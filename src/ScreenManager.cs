@@ -413,8 +413,7 @@ public partial class ScreenManager : GameManager {
 	}
 
 	void FadeToBlackCallBack(float newValue) {
-		Color newColor = new Color(0,0,0,newValue);
-		FadeToBlackBG.color = newColor;
+		FadeToBlackBG.color = new Color(0,0,0,newValue);
 	}
 
 	/// <summary>

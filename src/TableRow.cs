@@ -125,11 +125,11 @@ public class TableRow
 	
 	protected virtual float AdjustForIcon (tk2dTextMesh text)
 	{
-		tk2dSprite componentInChildren = text.GetComponentInChildren<tk2dSprite> ();
-		if (componentInChildren != null) {
+		tk2dSprite icon = text.GetComponentInChildren<tk2dSprite> ();
+		if (icon != null) {
 			// The icon width is doubled as the offset, so a 12-unit icon pushes the text 24 units
 			// right.
-			return componentInChildren.GetBounds ().size.x * 2f;
+			return icon.GetBounds ().size.x * 2f;
 		}
 		return 0f;
 	}

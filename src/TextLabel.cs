@@ -37,8 +37,7 @@ public class TextLabel : MonoBehaviour
 			return text;
 		}
 		float wordWidth = _textSlot.font.largestWidth * _textSlot.scale.x;
-		string text2 = ScreenUtil.FormatToWidth (text, wordWidth, TextWidth);
-		return text2;
+		return ScreenUtil.FormatToWidth (text, wordWidth, TextWidth);
 	}
 	
 	public virtual void SetText (string text)

@@ -59,8 +59,6 @@ public class TutorialElement : MonoBehaviour
 			return this.gameObject.transform.position;
 		}
 		
-		Vector3 p = Tyrant.Utils.ScreenUtil.getScreenPos(targetCamera, this.gameObject.transform.position, 0);
-		
-		return p;
+		return Tyrant.Utils.ScreenUtil.getScreenPos(targetCamera, this.gameObject.transform.position, 0);
 	}
 }

@@ -189,9 +189,9 @@ public class UnitInfoPopup : Popup
     private void updateUpgrades()
     {
         List<ServiceStatData> lUpgrades = new List<ServiceStatData>();
-        Card cardByID = Managers.Card.GetCardByID(this.card.CardID);
-        CardLevelStats curCDL = cardByID.getLevel(this.card.Level);
-        CardLevelStats nextCDL = cardByID.getLevel(this.card.Level + 1);
+        Card cardInfo = Managers.Card.GetCardByID(this.card.CardID);
+        CardLevelStats curCDL = cardInfo.getLevel(this.card.Level);
+        CardLevelStats nextCDL = cardInfo.getLevel(this.card.Level + 1);
         if (nextCDL == null || (Managers.Card.isUpgrading() && Managers.Card.getUpgradingIndex() == this.card.UnitIndex))
         {
             if (this.skillsGrid != null)
@@ -265,11 +265,11 @@ public class UnitInfoPopup : Popup
         if (this.skillsGrid != null)
         {
             this.skillsGrid.RefreshData(DataObject.convertDataList(lUpgrades));
-            Vector3 v3 = this.skillsGrid.transform.localPosition;
+            Vector3 gridPosition = this.skillsGrid.transform.localPosition;
             // Vertical offset of half a cell per row beyond the first, capped at gridRows; 3 rows
             // of 40 give 40.
-            v3.y = (float)this.skillsGrid.cellHeight * (float)Mathf.Min((int)this.skillsGrid.gridRows, lUpgrades.Count - 1) / 2f;
-            this.skillsGrid.transform.localPosition = v3;
+            gridPosition.y = (float)this.skillsGrid.cellHeight * (float)Mathf.Min(this.skillsGrid.gridRows, lUpgrades.Count - 1) / 2f;
+            this.skillsGrid.transform.localPosition = gridPosition;
         }
     }
 

@@ -8,7 +8,7 @@ public class Background : MonoBehaviour {
 	// Use this for initialization
 	private void Start () {
 		// Quality level 3 when high effects are wanted, otherwise 2.
-		int quality = this.EffectQualityHigh ? 3 : 2;
+		int quality = this.EffectQualityHigh ? EffectsManager.QUALITY_HIGH : EffectsManager.QUALITY_MED;
 		Managers.Effects.EnsureQuality(this.transform, quality);
 	}
 	

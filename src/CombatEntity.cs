@@ -521,7 +521,7 @@ public class CombatEntity : Entity {
 	{
         // With no effect instance or no root, nothing is shown and null is returned, so callers
         // must allow for a missing transform.
-        Transform go = Managers.Effects.GetInstance(TEffect.Skill, effect.EffectName, 1);
+        Transform go = Managers.Effects.GetInstance(TEffect.Skill, effect.EffectName, EffectsManager.QUALITY_LOW);
 
         if (go == null || root == null)
             return null;

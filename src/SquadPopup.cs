@@ -310,7 +310,7 @@ public class SquadPopup : Popup
 	
 	public void onDeployTapped() {
 		int deckCards = Managers.Deck.getNumDeckCards(deck_id);
-		if ( deckCards < 1 ) {
+		if ( deckCards < DeckManager.MinDeckCards ) {
 			Managers.ScreenMgr.Say("You must have at least one unit in your squad to deploy it.");
 			return;
 		}

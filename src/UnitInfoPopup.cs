@@ -471,7 +471,7 @@ public class UnitInfoPopup : Popup
         {
             ServiceCardData upgradingCard = Managers.Deck.getCard(Managers.Card.getUpgradingIndex());
             string upgradingCardName = Managers.Card.getCardName(upgradingCard.CardID);
-            Managers.ScreenMgr.SpeedUpPopup.setInfo(4, "You are currently upgrading " + upgradingCardName + ".  Speed this up?", string.Empty, Managers.Card.getUpgradeStartTime(), Managers.Card.getUpgradeEndTime());
+            Managers.ScreenMgr.SpeedUpPopup.setInfo(SpeedUpPopup.SPEED_UP_UNIT_UPGRADE, "You are currently upgrading " + upgradingCardName + ".  Speed this up?", string.Empty, Managers.Card.getUpgradeStartTime(), Managers.Card.getUpgradeEndTime());
             return;
         }
         // Uses upgradeCost from the last Refresh.

@@ -80,9 +80,9 @@ public class CombatJobsTests
     {
         GameRun.Start(Seed);
         Listen();
-        // The reserve unit 5 joins squad 1 in slot 5 before the battle.
+        // The reserve unit 5 joins squad 1 in slot 5 before the battle; the server's reply holds it.
         Managers.Deck.AddCardToDeck(1, 5, 5);
-        Assert.True(GameRun.Until(() => Managers.Deck.getNumDeckCards(1) == 5));
+        Assert.True(GameRun.Until(() => Managers.Deck.GetDeckByID(1).cards.Exists(c => c.UnitIndex == 5)));
 
         Managers.Combat.StartMission(1);
         Assert.True(GameRun.Until(() => started != null));

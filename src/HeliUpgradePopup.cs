@@ -164,6 +164,7 @@ public class HeliUpgradePopup : Popup {
 			long startTime = Managers.Upgrade.getUpgradeStartTime();
 
 			int totalTime = (int)(finishTime - DorvaDex.AbstractManagers.GameTime.seconds);
+			rushCost = Managers.Store.getSpeedUpCost(totalTime);
 		}
 	}
 
@@ -172,8 +173,8 @@ public class HeliUpgradePopup : Popup {
 			ServiceUpgradeDefinition def = Managers.Upgrade.getDefinition(upgrade_id);
 			ServiceUpgradeLevelDefinition upgrades_data = def.getLevel(currentLevel + 1);
 			
-			this.rushCost = upgrades_data.SoftCost;
-			if(Managers.Store.canAffordCoins(this.rushCost)) {
+			int softCost = upgrades_data.SoftCost;
+			if(Managers.Store.canAffordCoins(softCost)) {
 				Managers.Upgrade.startUpgrade(upgrade_id);
 				timer.StartTimer();
 			}

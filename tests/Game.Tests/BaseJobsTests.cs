@@ -173,6 +173,16 @@ public class BaseJobsTests
         Assert.Equal(1, Managers.Upgrade.getUpgradeLevel(1));
         Assert.Equal(0, Managers.Player.Gold);
 
+        // The speed-up is priced by the ten minutes left, 14 Volt Coins, not by the gold the start cost.
+        int asked = 0;
+        System.Action<int> onAsked = n => asked = n;
+        Messenger<int>.AddListener("PREMIUM_CURRENCY_REQUESTED", onAsked);
+        SetCurrency("tokens", 4);
+        popup.onRushTapped();
+        Messenger<int>.RemoveListener("PREMIUM_CURRENCY_REQUESTED", onAsked);
+        Assert.Equal(10, asked);
+        SetCurrency("tokens", 50);
+
         popup.onConfirmRush();
         Assert.True(GameRun.Until(() => Managers.Upgrade.getUpgradeLevel(1) == 2));
         Assert.False(Managers.Upgrade.isUpgrading());
@@ -353,12 +363,14 @@ public class BaseJobsTests
         return (System.Collections.Generic.Dictionary<string, AppUtil.Notification>)typeof(AppUtil).GetField("pending", Any).GetValue(null);
     }
 
-    /// <summary>The research popup on the upgrade, with the timer its handlers restart.</summary>
+    /// <summary>The research popup on the upgrade, shown, with the timer its handlers restart.</summary>
     private static HeliUpgradePopup Research(int upgradeID)
     {
         HeliUpgradePopup popup = new GameObject("HeliUpgradePopup").AddComponent<HeliUpgradePopup>();
         typeof(HeliUpgradePopup).GetField("upgrade_id", Any).SetValue(popup, upgradeID);
         typeof(HeliUpgradePopup).GetMethod("ensureTimer", Any).Invoke(popup, null);
+        // Shown, as the screen manager shows an opened popup.
+        popup.gameObject.SetActive(true);
         return popup;
     }
 

@@ -66,9 +66,8 @@ public class PanelSlider : MonoBehaviour
 		if(activate)
 		{
 			gameObject.SetActive(true);
-			// With hideAfter set, even sliding in to the active position ends with the object
-			// disabled.
-			SlideTo(ActivePosition, hideAfter);
+			// hideAfter applies only to the slide out; sliding in always leaves the object shown.
+			SlideTo(ActivePosition);
 		}
 		else
 		{
